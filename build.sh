@@ -10,7 +10,7 @@ test)
 	runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 	status=0
 	for dll in tests/*/bin/Debug/net48/*Tests.dll; do
-		MONO_IOMAP=all xvfb-run -a mono "$runner" "$dll" -noshadow || status=1
+		MONO_IOMAP=all xvfb-run -a mono "$runner" "$dll" -noshadow -noappdomain || status=1
 	done
 	exit $status ;;
 run)

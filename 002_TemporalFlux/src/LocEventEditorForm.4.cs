@@ -514,8 +514,10 @@ namespace Temporal_Flux
                 {
                     nDst = LabelHash[sKey];
                     // A link writes the label's 16-bit address into this function's pointer slot
-                    // in the header, not into the command's bytes.
-                    if ((nComArr[0] & 0x08) == 0x08) SNES.SetShort(nData, nAddr + 1, nDst);
+                    // in the header, not into the command's bytes; the header and its pointers
+                    // count from byte 1, or from byte 4 on ROM type 2.
+                    int nStart = GlobalShared.nRomType == 2 ? 4 : 1;
+                    if ((nComArr[0] & 0x08) == 0x08) SNES.SetShort(nData, nAddr + nStart, (uint)(nDst + 1 - nStart));
                     else
                     {
                         // Direction decides the opcode: 0x10 jumps forward, 0x11 jumps back. The

@@ -30,7 +30,7 @@ namespace Temporal_Flux
             // commands are met in any event. They are only flushed and closed at the end, so any
             // early return leaves them open.
             FileStream[] ComFile = new FileStream[256];
-            int Ctr = SaveFileDlg.FileName.LastIndexOf('\\');
+            int Ctr = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
             string CFile;
             StreamWriter[] ComWriter = new StreamWriter[256];
             for (ushort x = 0; x < 256; ++x)
@@ -58,7 +58,7 @@ namespace Temporal_Flux
                 FileStream outStream = null;
                 try
                 {
-                    Ctr = SaveFileDlg.FileName.LastIndexOf('\\');
+                    Ctr = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
                     CFile = SaveFileDlg.FileName.Remove(Ctr, SaveFileDlg.FileName.Length - Ctr) + "\\LocEvents" +
                         SNES.HexStr(x, 3) + ".txt";
                     outStream = File.Open(CFile,
@@ -118,10 +118,10 @@ namespace Temporal_Flux
                     StartAddr[LEIndex] = new ushort[16];
                     for (ActIndex = 0; ActIndex < 16; ++ActIndex)
                     {
-                        // Each stored pointer gets 1 added so it can be compared directly with
-                        // nCommandSpot.
+                        // Each stored pointer gets the header offset added so it can be compared
+                        // directly with nCommandSpot.
                         StartAddr[LEIndex][ActIndex] = (ushort)(SNES.GetShort(LEData,
-                            (uint)(TidyModify + (ActIndex << 1) + (LEIndex << 5))) + 1);
+                            (uint)(TidyModify + (ActIndex << 1) + (LEIndex << 5))) + TidyModify);
                     }
                 }
 

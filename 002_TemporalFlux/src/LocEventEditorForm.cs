@@ -12,21 +12,21 @@ namespace Temporal_Flux
         public LocEventEditorForm(MDIForm CallingForm)
         {
             InitializeComponent();
-            // MForm is set together with MdiParent, before the category tables and the calls below
-            // that may read it.
-            base.MdiParent = MForm = CallingForm;
+            // MForm is set before the category tables and the calls below that may read it.
+            MForm = CallingForm;
 
             // Category table for variant 0, indexed by opcode byte: entry n is the category of
             // opcode n, so the entry for opcode 0x2D sits at row 20, column D. Inserting or
-            // removing an entry shifts every later opcode into the wrong category. The trailing
-            // entry past the F0 row is element 256 and is never reached by the copy loop below.
+            // removing an entry shifts every later opcode into the wrong category. The 40 row holds
+            // only 40 to 4E, so each later row starts one opcode early and the entry past the F0
+            // row is opcode FF.
             nComType[0] = new LocComCat[]
             {                                               // 00                                            0F
                 LocComCat.End, LocComCat.Unknown, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.SpriteDrawing, LocComCat.ObjectFunction, LocComCat.ObjectFunction, LocComCat.SpriteMovement, LocComCat.SpriteMovement, LocComCat.Facing,       // 00
                 LocComCat.Goto, LocComCat.Goto, LocComCat.Comparison, LocComCat.Comparison, LocComCat.Comparison, LocComCat.Comparison, LocComCat.Comparison, LocComCat.Facing, LocComCat.CheckStory, LocComCat.Assignment, LocComCat.CheckResult, LocComCat.Facing, LocComCat.Assignment, LocComCat.Facing, LocComCat.Facing, LocComCat.Facing, // 10
                 LocComCat.Assignment, LocComCat.ObjectCoords, LocComCat.ObjectCoords, LocComCat.Facing, LocComCat.Facing, LocComCat.Facing, LocComCat.Facing, LocComCat.Comparison, LocComCat.Comparison, LocComCat.Text, LocComCat.BitMath, LocComCat.BitMath, LocComCat.Unknown, LocComCat.CheckButton, LocComCat.SceneManip, LocComCat.SceneManip, // 20
                 LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.BitMath, LocComCat.Palette, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.Unused, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.Unused, LocComCat.Unused, LocComCat.CheckButton, // 30
-                LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.Unused, LocComCat.Unused, LocComCat.Animation, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.MemCpy, // 40
+                LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.CheckButton, LocComCat.Unused, LocComCat.Unused, LocComCat.Animation, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.MemCpy, // 40
                 LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.SpriteDrawing, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.ByteMath, LocComCat.SpriteDrawing, LocComCat.ByteMath, LocComCat.ByteMath, // 50
                 LocComCat.ByteMath, LocComCat.ByteMath, LocComCat.ByteMath, LocComCat.SpriteDrawing, LocComCat.BitMath, LocComCat.BitMath, LocComCat.BitMath, LocComCat.BitMath, LocComCat.BitMath, LocComCat.SpriteDrawing, LocComCat.BitMath, LocComCat.SpriteDrawing, LocComCat.BitMath, LocComCat.SpriteDrawing, LocComCat.SpriteDrawing, LocComCat.Unused, // 60
                 LocComCat.BitMath, LocComCat.Unused, LocComCat.ByteMath, LocComCat.ByteMath, LocComCat.ByteMath, LocComCat.Unused, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Assignment, LocComCat.Unused, LocComCat.Unused, LocComCat.SpriteMovement, LocComCat.SpriteMovement, LocComCat.SpriteDrawing, LocComCat.SpriteDrawing, LocComCat.SpriteDrawing, // 70

@@ -90,7 +90,7 @@ namespace Temporal_Flux
 					// MapSpin. The record bytes must be written first, or the tile data lands in
 					// the previous map's record. The size is cast to ushort, so it wraps if the
 					// offset plus the compressed size exceeds 65535.
-					GlobalState.SaveRec[(int)SaveRecordType.MapData][GlobalShared.WorkingData[e + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + CompVar.nCompressedSize);
+					GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + CompVar.nCompressedSize);
 				}
 				else
 				{
@@ -105,12 +105,12 @@ namespace Temporal_Flux
 						TileMap.MapData[c + TileMap.MapTilePropOff + nMapSize] = TileMap.MapTileProp[c * 3 + 1];
 						TileMap.MapData[c + TileMap.MapTilePropOff + (nMapSize << 1)] = TileMap.MapTileProp[c * 3 + 2];
 					}
-					GlobalState.SaveRec[(int)SaveRecordType.MapData][GlobalShared.WorkingData[e + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + nMapSize * 3);
+					GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + nMapSize * 3);
 				}
 				// Only the first nDataSize bytes of MapData are copied into the record.
-				Array.Copy(TileMap.MapData, 0, GlobalState.SaveRec[(int)SaveRecordType.MapData][GlobalShared.WorkingData[e + 4]].nData,
-							0, GlobalState.SaveRec[(int)SaveRecordType.MapData][GlobalShared.WorkingData[e + 4]].nDataSize);
-				GlobalState.SaveRec[(int)SaveRecordType.MapData][GlobalShared.WorkingData[e + 4]].bModified = true;
+				Array.Copy(TileMap.MapData, 0, GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nData,
+							0, GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nDataSize);
+				GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].bModified = true;
 			}
 			GlobalShared.PostStatus("Done");
 		}
@@ -180,7 +180,7 @@ namespace Temporal_Flux
 			bmpL12Tiles = new Bitmap(256, 512, PixelFormat.Format32bppArgb);
 			if (GlobalState.LocPropForm.L12TilesetSpin.Value < 64)
 			{
-				L12TileAsm = GlobalState.SaveRec[(int)SaveRecordType.L12Tilemap][(byte)GlobalState.LocPropForm.L12TilesetSpin.Value].nData;
+				L12TileAsm = GlobalState.SaveRec[(int)RecType.LocTileAsmL12][(byte)GlobalState.LocPropForm.L12TilesetSpin.Value].nData;
 
 				//Get the palette
 
@@ -385,7 +385,7 @@ namespace Temporal_Flux
 			bmpL3Tiles = new Bitmap(256, 256, PixelFormat.Format32bppArgb);
 			if (GlobalState.LocPropForm.L3TilesetSpin.Value < 23)
 			{
-				L3TileAsm = GlobalState.SaveRec[(int)SaveRecordType.L3Tilemap][(byte)GlobalState.LocPropForm.L3TilesetSpin.Value].nData;
+				L3TileAsm = GlobalState.SaveRec[(int)RecType.LocTileAsmL3][(byte)GlobalState.LocPropForm.L3TilesetSpin.Value].nData;
 
 				//Get the palette
 				GetSnesPaletteVar PalVar = new GetSnesPaletteVar();

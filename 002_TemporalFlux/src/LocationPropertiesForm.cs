@@ -161,7 +161,7 @@ namespace Temporal_Flux
             this.LocPropPanel.SuspendLayout();
             this.L12TilesetSpin.BeginInit();
             this.L3TilesetSpin.BeginInit();
-            this.imgL12SelectedTile.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.imgL12SelectedTile)).BeginInit();
             this.PalShiftSpin.BeginInit();
             this.PaletteSpin.BeginInit();
             this.RightSpin.BeginInit();
@@ -583,7 +583,7 @@ namespace Temporal_Flux
             this.LocPropPanel.ResumeLayout(false);
             this.L12TilesetSpin.EndInit();
             this.L3TilesetSpin.EndInit();
-            this.imgL12SelectedTile.EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.imgL12SelectedTile)).EndInit();
             this.PalShiftSpin.EndInit();
             this.PaletteSpin.EndInit();
             this.RightSpin.EndInit();

@@ -270,6 +270,7 @@ namespace Temporal_Flux
 			// 
 			this.menuItem2.Index = 1;
 			this.menuItem2.Text = "Default Names";
+			this.menuItem2.Click += new System.EventHandler(OnDefaultNames);
 			// 
 			// menuItem8
 			// 
@@ -877,6 +878,7 @@ namespace Temporal_Flux
 			// Location names come from sDefLocation, or from sBetaLocation when nRomType is 2;
 			// then all eight overworld names are reset from sDefOverworld.
 			Array.Copy(GlobalShared.sDefOverworld, 0, GlobalShared.sOverworld, 0, 8);
+			GlobalState.MForm.FillNameLists();
 		}
 
 		//decode chest data to file

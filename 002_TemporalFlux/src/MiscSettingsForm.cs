@@ -656,7 +656,6 @@ namespace Temporal_Flux
 			InitializeComponent();
 			// Must be stored before any InitForm call, which dereferences it.
 			MForm = CallingForm;
-			this.MdiParent = MForm;
 		}
 
 		/// <summary> 

@@ -30,6 +30,49 @@ namespace Temporal_Flux
 			RecSave = new SaveDel(OESave);
 		}
 
+		/// <summary>
+		/// Reads the record, then the comments of its notes file when the hash stored there
+		/// matches the data read; the comment lists are left empty otherwise.
+		/// </summary>
+		public override bool Get()
+		{
+			bool ret = base.Get();
+			CommentsList = new List<string>();
+			CommentAddrList = new List<ushort>();
+			// the same name SaveComments writes
+			string fileName = MForm.OpenROM.FileName + ".proj\\" + (this.GetType() == typeof(LESaveRecord) ? "Loc" : "OW") + SNES.HexStr(nID, 3) + ".Notes";
+			if (File.Exists(fileName))
+			{
+				try
+				{
+					using (BinaryReader BReaderLoad = new BinaryReader(File.OpenRead(fileName), Encoding.Unicode))
+					{
+						// signature, encode mode and offset (read past), then the checksum
+						bool bNotes = BReaderLoad.ReadString() == "FLUXNOTES";
+						BReaderLoad.ReadUInt16();
+						BReaderLoad.ReadUInt16();
+						byte[] checksum = BReaderLoad.ReadBytes(BReaderLoad.ReadInt32());
+						// notes written for other data are not read
+						if (bNotes && BitConverter.ToString(checksum) == BitConverter.ToString(new SHA1Managed().ComputeHash(nData)))
+						{
+							for (int i = BReaderLoad.ReadInt32(); i > 0; i--)
+							{
+								CommentAddrList.Add(BReaderLoad.ReadUInt16());
+								CommentsList.Add(BReaderLoad.ReadString());
+							}
+						}
+					}
+				}
+				catch
+				{
+					// a damaged notes file gives no comments
+					CommentAddrList.Clear();
+					CommentsList.Clear();
+				}
+			}
+			return ret;
+		}
+
 		public bool OESave()
 		{
 			// The result is SimpleSave's alone; a failed notes write only posts a status message.

@@ -139,7 +139,6 @@ namespace Temporal_Flux
 			// MForm must be set before InitComControls, which takes the comment box font from
 			// MForm.TransForm.
 			MForm = CallingForm;
-			MdiParent = MForm;
 			// CategoryCombo's index is used directly as the category number into sOWCom and
 			// sLocVar, so these names must come in the same order as those arrays.
 			CategoryCombo.Items.AddRange(GlobalState.sOWComType);
@@ -673,7 +672,7 @@ namespace Temporal_Flux
 						{	
 							// The second argument false means the clipboard does not keep the list
 							// after the program exits.
-							Clipboard.SetDataObject(new List<TreeNode>(OWEventTree.SelectedNodes), false);
+							Clipboard.SetDataObject(new DataObject(new List<TreeNode>(OWEventTree.SelectedNodes)), false);
 						}
 						e.Handled = true;
 					}
@@ -713,7 +712,7 @@ namespace Temporal_Flux
 							List<TreeNode> ClipList = new List<TreeNode>(OWEventTree.SelectedNodes);
 							// Cut puts the selection on the clipboard before removing it from the
 							// tree.
-							Clipboard.SetDataObject(ClipList,false);
+							Clipboard.SetDataObject(new DataObject(ClipList),false);
 							for (i = 0; i < ClipList.Count; i++)
 							{
 								ComNode = ClipList[i];
@@ -3871,7 +3870,7 @@ namespace Temporal_Flux
 			// One output file per opcode 0x00–0x52, named OWEventCommandXX.txt and written with
 			// Encoding.Unicode.
 			StreamWriter[] fOut = new StreamWriter[256];
-			int MarkPos = SaveFileDlg.FileName.LastIndexOf('\\');
+			int MarkPos = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
 			String xSaveFile;
 			for (ushort i = 0; i < 83; i++)
 			{
@@ -3893,7 +3892,7 @@ namespace Temporal_Flux
 				xBuf = "";
 				try
 				{
-					MarkPos = SaveFileDlg.FileName.LastIndexOf('\\');
+					MarkPos = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
 					xSaveFile = SaveFileDlg.FileName.Remove(MarkPos, SaveFileDlg.FileName.Length - MarkPos) + "\\OWEvents" + SNES.HexStr(i, 3) + ".txt";
 					fFile = File.Open(xSaveFile, FileMode.Create, FileAccess.Write, FileShare.Read);
 				}

@@ -949,7 +949,7 @@ namespace Temporal_Flux
 				{
 					ExitSpin.Maximum = 0;
 				}
-				((OverworldForm) MForm.ActiveMdiChild).TileMap.RestoreMap();
+				MForm.OWPropForm.ActiveMap.TileMap.RestoreMap();
 			}		
 		}
 		private void OnChangeSrcX(object sender, System.EventArgs e)
@@ -961,7 +961,7 @@ namespace Temporal_Flux
 				// together.
 				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x1] = (byte) ((byte) SrcXSpin.Value | (AvailableCombo.SelectedIndex << 7));
 				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
-				((OverworldForm) MForm.ActiveMdiChild).TileMap.RestoreMap();
+				MForm.OWPropForm.ActiveMap.TileMap.RestoreMap();
 			}		
 		}
 		private void OnChangeSrcY(object sender, System.EventArgs e)
@@ -970,7 +970,7 @@ namespace Temporal_Flux
 			{
 				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x2] = (byte) SrcYSpin.Value;
 				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
-				((OverworldForm) MForm.ActiveMdiChild).TileMap.RestoreMap();
+				MForm.OWPropForm.ActiveMap.TileMap.RestoreMap();
 			}		
 		}
 		private void OnChangeDest(object sender, System.EventArgs e)

@@ -549,7 +549,7 @@ namespace Temporal_Flux
                     case 17:
                         {
                             sDisplay += "PlaySong, ";
-                            sDisplay = DisplayMusic(nData, nDataCtr, sDisplay);
+                            sDisplay = DisplayMusic(nData, (ushort)(nDataCtr + 1), sDisplay);
                             sDisplay += ")";
                         }
                         break;

@@ -1288,7 +1288,7 @@ namespace Temporal_Flux
 			GlobalState.L12TilesForm.DrawSelectedTile((byte)QuadCombo.SelectedIndex);
 			// Flags the subtile-assembly record chosen by L12TASMSpin as modified so the edited
 			// words are saved with it.
-			GlobalState.SaveRec[(int)RecType.SR_Subtile][(int)L12TASMSpin.Value].bModified = true;
+			GlobalState.SaveRec[(int)RecType.OWTileAsmL12][(int)L12TASMSpin.Value].bModified = true;
 			// Reloads the controls from the word just written so that they show the stored value.
 			SelectSubtileAsm((byte)QuadCombo.SelectedIndex);
 			Cursor.Current = Cursors.WaitCursor;

@@ -57,7 +57,6 @@ namespace Temporal_Flux
 		{
 			InitializeComponent();
 			MForm = CallingForm;
-			this.MdiParent = MForm;
 			TransForm = MForm.TransForm;
 			// One slot per string group, indexed by StrRecType. InitForm fills the slots and
 			// leaves the menu text slot null on the Japanese release.
@@ -433,11 +432,11 @@ namespace Temporal_Flux
 			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.nItemNameLen);
 
 			// The chest form's item combo shares this item-name table and displays its Value
-			// column. Its bNoUpdate flag is raised only while the data source is swapped.
+			// column. Its bNoUpdate flag stays raised until the table is filled below, or the
+			// list's moves would be stored in the selected chest.
 			MForm.ChestForm.bNoUpdate = true;
 			MForm.ChestForm.ItemCombo.DataSource = StrSaveRec.StringTable;
 			MForm.ChestForm.ItemCombo.DisplayMember = "Value";
-			MForm.ChestForm.bNoUpdate = false;
 
 			// Item Descriptions
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.ItemDesc];
@@ -487,12 +486,12 @@ namespace Temporal_Flux
 			StrRec[(int)StrRecType.LocationNames] = new StringRecList();
 
 			// The overworld-exit form's name combo binds to this same table, displaying Value and
-			// using Index as the selected value.
+			// using Index as the selected value. Like the chest form's, its bNoUpdate flag stays
+			// raised until the table is filled below.
 			MForm.OWExForm.bNoUpdate = true;
 			MForm.OWExForm.NameCombo.DataSource = StrSaveRec.StringTable;
 			MForm.OWExForm.NameCombo.DisplayMember = "Value";
 			MForm.OWExForm.NameCombo.ValueMember = "Index";
-			MForm.OWExForm.bNoUpdate = false;
 
 			// Menu Text
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.MenuText];
@@ -657,6 +656,10 @@ namespace Temporal_Flux
 				StrSaveRec.nID = (byte)i;
 				StrSaveRec.StringsGet();
 			}
+			MForm.ChestForm.bNoUpdate = false;
+			MForm.OWExForm.bNoUpdate = false;
+			// A reopened image shows its own table of the chosen group
+			OnChangeStringGroup(null, EventArgs.Empty);
 		}
 
 		/// <summary>

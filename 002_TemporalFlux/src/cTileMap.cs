@@ -1079,7 +1079,7 @@ namespace Temporal_Flux {
             }
 
             if (MForm.mnuAllNLZ.Enabled) {
-                uint nNLZValueAddr = (uint)((FluxShared.GlobalShared.GetRomAddr(FluxShared.RomAddr.NLZValues)) + (((byte)MForm.OWPropForm.TilePropSpin.Value) << 1) + 0xF);
+                uint nNLZValueAddr = (uint)((FluxShared.GlobalShared.GetRomAddr(FluxShared.RomAddr.NLZValues)) + (MForm.OWPropForm.OverworldCombo.SelectedIndex << 1) + 0xF);
                 if (FluxShared.GlobalShared.WorkingData[nNLZValueAddr] == 0xDA) {
                     return;
                 }

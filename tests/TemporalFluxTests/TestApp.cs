@@ -1,0 +1,71 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using Temporal_Flux;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One main window for the whole test run (GlobalState.Init runs once per process), on its own UI
+/// thread with a message loop; tests run their steps on that thread through Run.
+/// </summary>
+static class TestApp
+{
+	static MDIForm MForm;
+	static Exception StartFailure;
+	static readonly object Lock = new object();
+
+	public static void Run(Action<MDIForm> Step)
+	{
+		lock (Lock)
+			if (MForm == null)
+			{
+				ManualResetEvent Ready = new ManualResetEvent(false);
+				Thread UI = new Thread(() =>
+				{
+					try
+					{
+						MForm = new MDIForm();
+						MForm.Shown += (s, e) => Ready.Set();
+						Application.Run(MForm);
+					}
+					catch (Exception ex)
+					{
+						StartFailure = ex;
+						Ready.Set();
+					}
+				});
+				UI.SetApartmentState(ApartmentState.STA);
+				UI.IsBackground = true;
+				UI.Start();
+				Ready.WaitOne();
+				// Ends the message loop before the runner exits, so the UI thread is not aborted.
+				AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+				{
+					MForm.BeginInvoke((MethodInvoker)Application.ExitThread);
+					UI.Join(5000);
+				};
+			}
+		if (StartFailure != null)
+			throw new Exception("Main window failed", StartFailure);
+		Exception Failure = null;
+		MForm.Invoke((MethodInvoker)delegate
+		{
+			try { Step(MForm); }
+			catch (Exception ex) { Failure = ex; }
+		});
+		if (Failure != null)
+			throw new Exception("Step failed", Failure);
+	}
+
+	/// <summary>
+	/// Opens a fresh test image (written to a temporary file) in the main window.
+	/// </summary>
+	public static string Open(MDIForm MForm, TestRom Rom)
+	{
+		string sFile = Rom.Write();
+		Assert.True(MForm.LoadROM(sFile));
+		return sFile;
+	}
+}
