@@ -7,18 +7,13 @@ using FluxShared;
 using GGRLib;
 using Temporal_Flux;
 using Xunit;
+using static TestApp;
 
 public class LocEventTests
 {
-	static object F(object o, string s) { return o.GetType().GetField(s, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
-	static void Call(object o, string s, object e = null)
-	{
-		o.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).First(m => m.Name == s && m.GetParameters().Length == 2).Invoke(o, new object[] { null, e ?? EventArgs.Empty });
-	}
 	static NumericUpDown Spin(LocEventEditorForm Ed, int i) { return ((FlatSpin[])F(Ed, "ComSpin"))[i]; }
 	static ComboBox Combo(LocEventEditorForm Ed, int i) { return ((FlatCombo[])F(Ed, "ComCombo"))[i]; }
 	static TextBox Text(LocEventEditorForm Ed, int i) { return ((TextBox[])F(Ed, "ComText"))[i]; }
-	static byte[] Data(TreeNode Node) { return ((TreeNodeExt)Node.Tag).nData; }
 	static string[] Texts(TreeNode Node) { return Node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray(); }
 	static TreeNode Slot(LocEventEditorForm Ed, int nObj, int nSlot) { return Ed.LocEventTree.Nodes[nObj].Nodes[nSlot]; }
 
@@ -43,12 +38,6 @@ public class LocEventTests
 	static int Input(LocEventEditorForm Ed, int i)
 	{
 		return ((Panel)F(Ed, "CommandPanel")).Controls.Contains(Combo(Ed, i)) ? Combo(Ed, i).SelectedIndex : (int)Spin(Ed, i).Value;
-	}
-
-	// Answers the next modal dialog from inside its modal loop.
-	static void Answer<T>(MDIForm MForm, Action<T> Fill) where T : Form
-	{
-		MForm.BeginInvoke((MethodInvoker)delegate { Fill(Application.OpenForms.OfType<T>().Last()); });
 	}
 
 	// The Events link of the location panel, on location 0's event.

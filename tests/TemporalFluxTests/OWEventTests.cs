@@ -8,11 +8,10 @@ using FluxShared;
 using GGRLib;
 using Temporal_Flux;
 using Xunit;
+using static TestApp;
 
 public class OWEventTests
 {
-	static object F(object o, string s) { return o.GetType().GetField(s, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
-	static void Call(object o, string s, object e = null) { o.GetType().GetMethod(s, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).Invoke(o, new object[] { e is DragEventArgs ? Tree((OWEventEditorForm)o) : null, e ?? EventArgs.Empty }); }
 	static TreeViewMS Tree(OWEventEditorForm Ed) { return (TreeViewMS)F(Ed, "OWEventTree"); }
 	static NumericUpDown Spin(OWEventEditorForm Ed, int i) { return ((NumericUpDown[])F(Ed, "ComSpin"))[i]; }
 	static ComboBox Combo(OWEventEditorForm Ed, int i) { return ((FlatCombo[])F(Ed, "ComCombo"))[i]; }
@@ -50,13 +49,6 @@ public class OWEventTests
 		});
 	}
 
-	// Answers the modal dialog shown next, from inside its modal loop.
-	static void Answer(MDIForm MForm, Action<Form> Fill)
-	{
-		MForm.BeginInvoke((MethodInvoker)delegate { Fill(Application.OpenForms.Cast<Form>().Last()); });
-	}
-
-	static byte[] Data(TreeNode Node) { return ((TreeNodeExt)Node.Tag).nData; }
 
 	[Fact]
 	public void EditCommandsLabelAndLink()
@@ -85,7 +77,7 @@ public class OWEventTests
 			Spin(Ed, 0).Value = 5;
 			Call(Ed, "OnUpdateCommand");
 			// labelled, and the goto linked to it
-			Answer(MForm, Dlg => { ((PromptForm)Dlg).PromptText.Text = " mid "; Dlg.DialogResult = DialogResult.OK; });
+			Answer<Form>(MForm, Dlg => { ((PromptForm)Dlg).PromptText.Text = " mid "; Dlg.DialogResult = DialogResult.OK; });
 			Call(Ed, "OnLabel");
 			Select(Ed, "[0008]");
 			Combo(Ed, 0).SelectedItem = "[mid]";
@@ -121,8 +113,8 @@ public class OWEventTests
 			TreeNode Target = Node(Ed, "[000B]");
 			System.Drawing.Point At = EvTree.PointToScreen(new System.Drawing.Point(Target.Bounds.X + 2, Target.Bounds.Y + 2));
 			DragEventArgs Drag = new DragEventArgs(null, 0, At.X, At.Y, DragDropEffects.Move, DragDropEffects.Move);
-			Call(Ed, "OnDragOver", Drag);
-			Call(Ed, "OnDragDrop", Drag);
+			Call(Ed, "OnDragOver", Drag, EvTree);
+			Call(Ed, "OnDragDrop", Drag, EvTree);
 			Assert.Equal(new[] { "[0000] InitMemory", "[0000] InitMemory", "", "[000B] End", "[0008] Goto [000B]",
 				"[0003] SetSpeed(10)", "[0005] If(ObjectMem.05 == 00) Goto [000B]", "" }, Texts(Ed));
 			// pasted nodes are copies with their own data
@@ -215,7 +207,7 @@ public class OWEventTests
 			string sDir = Path.Combine(Path.GetTempPath(), "owdecode" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(sDir);
 			// the file name picked in the save dialog only gives the folder
-			Answer(MForm, Dlg =>
+			Answer<Form>(MForm, Dlg =>
 			{
 				Dlg.Controls.OfType<ComboBox>().First(c => c.Text == "(not used)").Text = Path.Combine(sDir, "any.txt");
 				Dlg.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
@@ -241,7 +233,7 @@ public class OWEventTests
 		{
 			GlobalState.sEventLabels.Add("[label]");
 			SelectLabelForm Dlg = new SelectLabelForm();
-			Answer(MForm, Shown => Shown.Close());
+			Answer<Form>(MForm, Shown => Shown.Close());
 			Dlg.ShowDialog();
 			Assert.Equal(GlobalState.sEventLabels[0], Dlg.LabelCombo.SelectedItem);
 			Assert.Equal(GlobalState.sEventLabels.Count, Dlg.LabelCombo.Items.Count);

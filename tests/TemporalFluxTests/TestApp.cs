@@ -1,6 +1,9 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using GGRLib;
 using Temporal_Flux;
 using Xunit;
 
@@ -57,6 +60,23 @@ static class TestApp
 		});
 		if (Failure != null)
 			throw new Exception("Step failed", Failure);
+	}
+
+	// A non-public field, and a non-public or public (sender, e) handler called as its control
+	// calls it.
+	public static object F(object o, string s) { return o.GetType().GetField(s, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+	public static void Call(object o, string s, object e = null, object Sender = null)
+	{
+		o.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).First(m => m.Name == s && m.GetParameters().Length == 2).Invoke(o, new object[] { Sender, e ?? EventArgs.Empty });
+	}
+
+	// The command bytes behind an event editor's tree node.
+	public static byte[] Data(TreeNode Node) { return ((TreeNodeExt)Node.Tag).nData; }
+
+	// Answers the next modal dialog from inside its modal loop.
+	public static void Answer<T>(MDIForm MForm, Action<T> Fill) where T : Form
+	{
+		MForm.BeginInvoke((MethodInvoker)delegate { Fill(Application.OpenForms.OfType<T>().Last()); });
 	}
 
 	/// <summary>
