@@ -11,9 +11,7 @@ namespace FluxShared
 	{
 		private long nLowAddr;		// file offset of the low 16 bits
 		private long nBankAddr;		// file offset of the bank byte
-		private long nOpAddr;		// opcode before the bank operand (kept, not used)
 		private int nOffset;		// added to the address read
-		private bool bFlagA, bFlagB;	// meaning unknown; every caller passes true (kept, not used)
 
 		/// <summary>
 		/// A 3-byte little-endian SNES pointer stored at file offset nAddr.
@@ -26,16 +24,14 @@ namespace FluxShared
 
 		/// <summary>
 		/// A pointer split over code operands: the low word at nLowAddr, the bank byte at nBankAddr
-		/// (nOpAddr is the opcode before it); nOffset is added to the address.
+		/// (nOpAddr is the opcode before it); nOffset is added to the address. What the two flags
+		/// tell is not known: every caller passes true, and they are not used.
 		/// </summary>
 		public PointerRecord(long nLowAddr, long nBankAddr, long nOpAddr, int nOffset, bool bFlagA, bool bFlagB)
 		{
 			this.nLowAddr = nLowAddr;
 			this.nBankAddr = nBankAddr;
-			this.nOpAddr = nOpAddr;
 			this.nOffset = nOffset;
-			this.bFlagA = bFlagA;
-			this.bFlagB = bFlagB;
 		}
 
 		/// <summary>

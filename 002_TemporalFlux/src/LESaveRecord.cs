@@ -3,10 +3,10 @@
  * its textbox commands show. The packet's String Index command (B8) holds the SNES address of a
  * table of 16-bit pointers, in the table's bank, to the strings, each ending with a 00 byte; a
  * textbox command's operand indexes that table. The strings are read with the record and decoded
- * through the translation tables the first time StrRec is read (the tables of the image are ready
- * only after every record has loaded). With bStringsModified set, saving the record writes them
- * back, in place when they fit and no other event reads them, else past the end of the image,
- * and points the String Index commands at them.
+ * in the dialogue font, as the Strings window codes its groups, the first time StrRec is read
+ * (the tables of the image are ready only after every record has loaded). With
+ * bStringsModified set, saving the record writes them back, in place when they fit and no other
+ * event reads them, else past the end of the image, and points the String Index commands at them.
  */
 using System;
 using System.Collections.Generic;
@@ -94,7 +94,13 @@ namespace Temporal_Flux
 				foreach (byte nIdx in StrRec.StringArr.Keys) nMax = Math.Max(nMax, nIdx);
 				byte[][] nStr = new byte[nMax + 1][];
 				uint nSize = (uint)(nMax + 1) * 2, nPos = nSize, i;
-				for (i = 0; i <= nMax; i++) nSize += (uint)(nStr[i] = Encode(StrRec.GetString((byte)i))).Length;
+				// each string in the dialogue font, with its closing 00
+				for (i = 0; i <= nMax; i++)
+				{
+					nStr[i] = StrSaveRecord.Encode(StrRec.GetString((byte)i), AlphaType.Dialogue);
+					Array.Resize(ref nStr[i], nStr[i].Length + 1);
+					nSize += (uint)nStr[i].Length;
+				}
 				byte[] nBlock = new byte[nSize];
 				for (i = 0; i <= nMax; i++)
 				{
@@ -148,43 +154,12 @@ namespace Temporal_Flux
 			{
 				int nStr = (int)(SNES.GetShort(nStrBlock, i * 2) - (nTable & 0xFFFF));
 				if (nStr < 0 || nStr >= nStrBlock.Length) continue;
-				string sStr = Decode(nStrBlock, nStr);
+				int nEnd = nStr;
+				while (nEnd < nStrBlock.Length && nStrBlock[nEnd] != 0) nEnd++;
+				string sStr = StrSaveRecord.Decode(nStrBlock, (uint)nStr, (uint)(nEnd - nStr), AlphaType.Dialogue);
 				Strings.Add((byte)i, new StringRec(sStr, nTable + (uint)i * 2, nTable + (uint)nStr, (ushort)sStr.Length) { sOriginal = sStr });
 			}
 			return Strings;
-		}
-
-		/// <summary>
-		/// Text of the string at nPos up to its 00: each symbol through the translation table of
-		/// font 0, a symbol with no entry in alphabet 0 as a prefix when the pair has one, any other
-		/// byte as the character of its value (as StringReplacer.CopySymbol writes it).
-		/// </summary>
-		private string Decode(byte[] nBuf, int nPos)
-		{
-			string sStr = "", sSym;
-			for (; nPos < nBuf.Length && nBuf[nPos] != 0; nPos++)
-			{
-				sSym = MForm.TransForm.GetDictVal(0, 0, nBuf[nPos]);
-				if (sSym.Length == 0 && nPos + 1 < nBuf.Length && nBuf[nPos + 1] != 0 && (sSym = MForm.TransForm.GetDictVal(0, nBuf[nPos], nBuf[nPos + 1])).Length != 0) nPos++;
-				sStr += sSym.Length != 0 ? sSym : ((char)nBuf[nPos]).ToString();
-			}
-			return sStr;
-		}
-
-		/// <summary>
-		/// Bytes of a string and its 00: the first symbol of font 0 whose text matches at each
-		/// place, else the character itself.
-		/// </summary>
-		private byte[] Encode(string sStr)
-		{
-			StringReplacer Replacer = new StringReplacer() { sOriginal = sStr, TransForm = MForm.TransForm, nFont = 0 };
-			for (ushort i = 0; i < sStr.Length; )
-			{
-				if (!Replacer.ReplaceRange(ref i, 0, 1, 0xFF)) Replacer.CopySymbol(ref i);
-			}
-			byte[] nOut = new byte[Replacer.sCompressed.Length + 1];
-			for (int i = 0; i < Replacer.sCompressed.Length; i++) nOut[i] = (byte)Replacer.sCompressed[i];
-			return nOut;
 		}
 	}
 }

@@ -57,14 +57,14 @@ namespace Temporal_Flux
 			if (nRecSize != 0)
 			{
 				// Fixed-length names, padded with spaces that are not shown
-				byte nSpace = Encode(" ")[0];
+				byte nSpace = Encode(" ", nAlphaType)[0];
 				nOrigSize = (uint)(nRecords * nRecSize);
 				for (uint i = 0; i < nRecords; i++)
 				{
 					uint nAddr = nOrigAddr + i * nRecSize, nLength = nRecSize;
 					while (nLength > 0 && Rom[nAddr + nLength - 1] == nSpace)
 						nLength--;
-					StrList.Add(new StringRec(Decode(nAddr, nLength), 0, nAddr, (ushort)nLength));
+					StrList.Add(new StringRec(Decode(Rom, nAddr, nLength, nAlphaType), 0, nAddr, (ushort)nLength));
 				}
 			}
 			else if (nRecords != 0)
@@ -158,7 +158,7 @@ namespace Temporal_Flux
 
 		private void ShowBytes(DataRow Row)
 		{
-			byte[] nBytes = Encode(Text(Row));
+			byte[] nBytes = Encode(Text(Row), nAlphaType);
 			Row["Length"] = nBytes.Length;
 			Row["Compressed"] = HexBytes(nBytes, 0, (uint)nBytes.Length);
 		}
@@ -168,10 +168,10 @@ namespace Temporal_Flux
 			if (nRecSize != 0)
 			{
 				// Cut at the record size, padded with the space
-				byte nSpace = Encode(" ")[0];
+				byte nSpace = Encode(" ", nAlphaType)[0];
 				for (int i = 0; i < StrList.Count; i++)
 				{
-					byte[] nName = Encode(Text(StringTable.Rows[i]));
+					byte[] nName = Encode(Text(StringTable.Rows[i]), nAlphaType);
 					for (int j = 0; j < nRecSize; j++)
 						GlobalShared.WorkingData[StrList[i].nStringAddress + j] = j < nName.Length ? nName[j] : nSpace;
 				}
@@ -183,7 +183,7 @@ namespace Temporal_Flux
 			{
 				foreach (DataRow Row in StringTable.Rows)
 				{
-					nStrBuf.AddRange(Encode(Text(Row)));
+					nStrBuf.AddRange(Encode(Text(Row), nAlphaType));
 					nStrBuf.Add(0);
 				}
 				nStrBuf.Add(0);
@@ -199,7 +199,7 @@ namespace Temporal_Flux
 			Dictionary<string, int> Written = new Dictionary<string, int>();
 			foreach (StringIndex Str in Order)
 			{
-				byte[] nBytes = Encode(Text(StringTable.Rows[Str.nIndex]));
+				byte[] nBytes = Encode(Text(StringTable.Rows[Str.nIndex]), nAlphaType);
 				string sKey = HexBytes(nBytes, 0, (uint)nBytes.Length);
 				int nOff;
 				if (nReuseBreak == ReuseBreakType.None || !Written.TryGetValue(sKey, out nOff))
@@ -249,21 +249,24 @@ namespace Temporal_Flux
 			uint nEnd = nAddr;
 			while (GlobalShared.WorkingData[nEnd] != 0)
 				nEnd++;
-			StrList.Add(new StringRec(Decode(nAddr, nEnd - nAddr), nPtr, nAddr, (ushort)(nEnd - nAddr)));
+			StrList.Add(new StringRec(Decode(GlobalShared.WorkingData, nAddr, nEnd - nAddr, nAlphaType), nPtr, nAddr, (ushort)(nEnd - nAddr)));
 		}
 
-		private string Decode(uint nAddr, uint nLength)
+		/// <summary>
+		/// The text of nLength bytes of Rom from nAddr in font nFont; a byte the font has no text
+		/// for shows as {hh}. The event editor's dialogue goes through here too.
+		/// </summary>
+		internal static string Decode(byte[] Rom, uint nAddr, uint nLength, AlphaType nFont)
 		{
-			byte[] Rom = GlobalShared.WorkingData;
 			TranslationForm TransForm = GlobalState.MForm.TransForm;
 			string sText = "";
 			for (uint i = nAddr; i < nAddr + nLength; i++)
 			{
 				// In the compressed fonts 01 and 02 select the alphabet of the next byte
 				byte nAlphabet = 0;
-				if (CompMode() == StrCompMode.Normal && (Rom[i] == 1 || Rom[i] == 2) && i + 1 < nAddr + nLength)
+				if (CompMode(nFont) == StrCompMode.Normal && (Rom[i] == 1 || Rom[i] == 2) && i + 1 < nAddr + nLength)
 					nAlphabet = Rom[i++];
-				string sSymbol = TransForm.GetDictVal((byte)nAlphaType, nAlphabet, Rom[i]);
+				string sSymbol = TransForm.GetDictVal((byte)nFont, nAlphabet, Rom[i]);
 				if (sSymbol.Length == 0)
 					sSymbol = (nAlphabet != 0 ? "{" + SNES.HexStr(nAlphabet) + "}" : "") + "{" + SNES.HexStr(Rom[i]) + "}";
 				sText += sSymbol;
@@ -272,19 +275,19 @@ namespace Temporal_Flux
 		}
 
 		/// <summary>
-		/// The bytes of sText in the group's font, without the closing 00. At each place {hh} is
+		/// The bytes of sText in font nFont, without the closing 00. At each place {hh} is
 		/// byte hh; else, where the font is compressed, the first substring that matches; else the
 		/// font's first matching symbol (in the ASCII font only those starting with '{'); else the
 		/// character itself.
 		/// </summary>
-		private byte[] Encode(string sText)
+		internal static byte[] Encode(string sText, AlphaType nFont)
 		{
 			StringReplacer Replacer = new StringReplacer();
 			Replacer.TransForm = GlobalState.MForm.TransForm;
-			Replacer.nFont = (byte)nAlphaType;
+			Replacer.nFont = (byte)nFont;
 			// A text box may give bare line feeds
 			Replacer.sOriginal = sText.Replace("\r\n", "\n").Replace("\n", "\r\n");
-			StrCompMode nMode = CompMode();
+			StrCompMode nMode = CompMode(nFont);
 			byte nStart = (byte)GlobalShared.GetRomValue(RomValue.SubstringStart);
 			int nEnd = nStart + GlobalShared.GetRomValue(RomValue.Substring0Count) - 1;
 			string s = Replacer.sOriginal;
@@ -308,9 +311,9 @@ namespace Temporal_Flux
 			return nBytes;
 		}
 
-		private StrCompMode CompMode()
+		private static StrCompMode CompMode(AlphaType nFont)
 		{
-			switch (nAlphaType)
+			switch (nFont)
 			{
 				case AlphaType.MainFont:
 				case AlphaType.Dialogue:

@@ -15,7 +15,8 @@ partial class TestRom
 	/// </summary>
 	partial void AddLocEvents()
 	{
-		uint nStr = Put(new byte[] { 0, 0, 0, 0, 0x48, 0x45, 0x4C, 0x4C, 0x4F, 0, 0x42, 0x59, 0x45, 0 });
+		// "HELLO" and "BYE" in the dialogue (main) font, each with its 00
+		uint nStr = Put(new byte[] { 0, 0, 0, 0, 0xCB, 0xC8, 0xCF, 0xCF, 0xD2, 0, 0xC5, 0xDC, 0xC8, 0 });
 		SNES.SetShort(Data, nStr, SNES.GetSnesAddr(nStr + 4));
 		SNES.SetShort(Data, nStr + 2, SNES.GetSnesAddr(nStr + 10));
 		uint nTable = SNES.GetSnesAddr(nStr);
