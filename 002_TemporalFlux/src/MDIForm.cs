@@ -399,6 +399,8 @@ namespace Temporal_Flux
 			// Resets the names and fills every list that shows them.
 			MapForm.OnDefaultNames(null, EventArgs.Empty);
 			StrForm.InitForm();
+			// Posted before the settings load, so that its error stays in view.
+			PostMainStatus("Opened " + Path.GetFileName(sFile) + " (" + ((Rom)nType).ToString() + ")");
 			MSForm.InitForm();
 			foreach (IFluxPlugin Plugin in Plugins)
 				Plugin.GetRecords();
@@ -406,7 +408,6 @@ namespace Temporal_Flux
 			mnuSave.Enabled = true;
 			mnuWindow.Enabled = true;
 			nOpenTime = DateTime.Now.Ticks;
-			PostMainStatus("Opened " + Path.GetFileName(sFile) + " (" + ((Rom)nType).ToString() + ")");
 			return true;
 		}
 

@@ -478,6 +478,7 @@ namespace Temporal_Flux
 			{
 				// Stores the count back as bytes, e.g. 6 chests become 24.
 				GlobalState.SaveRec[13][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize = (ushort)(((ushort)TotalChestsSpin.Value) << 2);
+				GlobalState.SaveRec[13][0].bModified = true;
 				if(TotalChestsSpin.Value == 0)
 				{
 					ChestSpin.Maximum = 0;

@@ -786,7 +786,7 @@ namespace Temporal_Flux {
 
             if (LocForm.mnuExplicit[0].Checked) {
                 if (nType == 0) {
-                    if (LocForm.mnuSolidity.Checked || LocForm.mnuZPlane.Checked || LocForm.mnuWind.Checked || LocForm.mnuDoorTrigger.Checked || LocForm.mnuUnk120.Checked || LocForm.mnuNPC.Checked) {
+                    if (LocForm.mnuSolidity.Checked || LocForm.mnuZPlane.Checked || LocForm.mnuWind.Checked || LocForm.mnuDoorTrigger.Checked || LocForm.mnuUnk120.Checked || LocForm.mnuNPC.Checked || LocForm.mnuBattle.Checked) {
                         ushort offset = (ushort)(3 * ((y * nMaxWidth) + x));
                         if (LocH == 1 && LocW == 1) {
                             // The two low bits of the property byte belong to the tile numbers, so

@@ -273,11 +273,14 @@ public class LocationTests
 			TreasureForm Chests = MForm.ChestForm;
 			Assert.Equal(new decimal[] { 1, 4, 6 }, new[] { Chests.TotalChestsSpin.Value, Chests.XSpin.Value, Chests.YSpin.Value });
 			Assert.Equal(1, Chests.ItemCombo.SelectedIndex);
+			SaveRecord Rec = GlobalState.SaveRec[(int)RecType.Treasure][0];
+			// After a save, a new count alone marks the table for the next save.
+			MForm.SaveROM();
 			Chests.TotalChestsSpin.Value = 2;
+			Assert.True(Rec.bModified);
 			Chests.ChestSpin.Value = 1;
 			Chests.XSpin.Value = 9;
 			Chests.YSpin.Value = 10;
-			SaveRecord Rec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 			Func<byte[]> Chest = () => new ArraySegment<byte>(Rec.LocalRec[0].nData, 4, 4).ToArray();
 			Chests.TypeCombo.SelectedIndex = 0;
 			Chests.ItemCombo.SelectedIndex = 3;
@@ -319,6 +322,13 @@ public class LocationTests
 			Drag(Loc, MouseButtons.Right, 5, 3, 5, 3);
 			Assert.Equal(0x080034u, MForm.TPropForm.nTilePropSwatch);
 			Assert.Equal(2, MForm.TPropForm.SolidityCombo.SelectedIndex);
+			// Battle Solidity alone paints (4,0)'s properties too, and keeps the tile.
+			MapMenu(Loc, "Solidity").PerformClick();
+			MapMenu(Loc, "Battle Solidity").PerformClick();
+			Drag(Loc, MouseButtons.Right, 4, 0, 4, 0);
+			Drag(Loc, MouseButtons.Left, 6, 3, 6, 3);
+			Assert.Equal(0x018000u, PSVRender.SNES.GetInt24(Loc.TileMap.MapTileProp, 3 * (3 * 16 + 6)));
+			Assert.Equal(1 + (3 * 16 + 6) % 7, Tile(Loc, 0, 6, 3));
 			Loc.Close();
 		});
 	}

@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using FluxShared;
 using Xunit;
 
@@ -18,6 +19,8 @@ public class MiscSettingsTests
 			MForm.MSForm.PartyMenuNPCCombo.SelectedIndex = 4;
 			MForm.SaveROM();
 			Assert.True(MForm.LoadROM(sFile));
+			StatusBarPanel Status = (StatusBarPanel)TestApp.F(MForm, "MainStatus");
+			Assert.StartsWith("Opened ", Status.Text);
 
 			Assert.Equal(0x21, MForm.MSForm.ManagePartyLocSpin.Value);
 			Assert.Equal(0x1F0, MForm.MSForm.DactylMapSpin.Value);
@@ -28,6 +31,12 @@ public class MiscSettingsTests
 			Assert.Equal(4, MForm.MSForm.PartyMenuNPCCombo.SelectedIndex);
 			// The late Last Village byte follows the one the spin sets.
 			Assert.Equal(7, GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillageLate)]);
+
+			// A type 2 image with party-menu music past the 72 songs shows the load error.
+			TestRom Bad = new TestRom(2);
+			Bad.Data[Bad.Addr(RomAddr.PartyMenuMusic)] = 0x60;
+			TestApp.Open(MForm, Bad);
+			Assert.Equal("Error - File may be corrupt", Status.Text);
 		});
 	}
 }
