@@ -191,13 +191,6 @@ namespace Temporal_Flux
                             GlobalState.sEventLabels.Add("[" + SNES.HexStr(nDataCtr) + "]");
                             comNode.Text = GlobalState.sEventLabels[GlobalState.sEventLabels.Count - 1] + " ";
                             comNode.Text = comNode.Text + this.DisplayCommand(this.Rec.nData, nDataCtr).Replace("\r\n", @"\n");
-                            // An undocumented opcode has no known size, so the counter jumps to
-                            // the end of the data and this slot's decoding stops after this
-                            // command.
-                            if (comNode.Text.IndexOf("Undocumented", 0) > -1)
-                            {
-                                nDataCtr = (ushort) this.Rec.nDataSize;
-                            }
                             switch (nOpcode)
                             {
                                 case 0x2e:
@@ -255,6 +248,12 @@ namespace Temporal_Flux
                                         nComSize = (ushort) (nComSize + 3);
                                     }
                                     break;
+                            }
+                            // An undocumented opcode has no known size, so the command takes the
+                            // rest of its script and this slot's decoding stops after it.
+                            if (comNode.Text.IndexOf("Undocumented", 0) > -1)
+                            {
+                                nComSize = (ushort) (nScriptEnd - nDataCtr);
                             }
                             (comExt = (TreeNodeExt) comNode.Tag).nData = new byte[nComSize + 2];
                             Array.Copy(this.Rec.nData, nDataCtr, comExt.nData, 2, nComSize);
@@ -339,6 +338,7 @@ namespace Temporal_Flux
                 PromptForm form = new PromptForm();
                 form.ShowDialog();
                 string text = form.PromptText.Text.Trim();
+                form.Dispose();
                 if (text != "")
                 {
                     GlobalState.sEventLabels.Add("[" + text + "]");
@@ -386,6 +386,7 @@ namespace Temporal_Flux
                 form.ShowDialog();
                 // The selected item can be null if nothing was picked in the dialog.
                 string text = (string) form.LabelCombo.SelectedItem;
+                form.Dispose();
                 TreeNode parent = this.LocEventTree.SelectedNode;
                 if (parent != null)
                 {

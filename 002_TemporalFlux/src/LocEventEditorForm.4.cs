@@ -486,7 +486,7 @@ namespace Temporal_Flux
             // 0x107, giving 0x107-0x100-2+1 = 6.
             if ((nComArr[0] & 0x04) == 0x04)
             {
-                for (byte i = 0; i < ComNode.Nodes.Count; i++) GetNodeData(ComNode.Nodes[i], ref nData, ref nCurAddr);
+                for (int i = 0; i < ComNode.Nodes.Count; i++) GetNodeData(ComNode.Nodes[i], ref nData, ref nCurAddr);
                 byte nSubSize = (byte)(nCurAddr - nSrcPtr - nNumArg + 1);
                 nData[nSrcPtr + nNumArg - 1] = nSubSize;
             }
@@ -552,7 +552,7 @@ namespace Temporal_Flux
 
 
             if ((nComArr[0] & 0x04) == 0x04)
-                for (byte i = 0; i < ComNode.Nodes.Count; i++) ProcessLabels(ComNode.Nodes[i], ref nData, nAddr, ref nCurAddr);
+                for (int i = 0; i < ComNode.Nodes.Count; i++) ProcessLabels(ComNode.Nodes[i], ref nData, nAddr, ref nCurAddr);
         }
 
         #endregion

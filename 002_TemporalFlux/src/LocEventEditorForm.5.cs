@@ -25,13 +25,13 @@ namespace Temporal_Flux
             Cursor = Cursors.WaitCursor;
 
             ushort nEventID = EventIndex;
-            
+            string sStatus = "Events decoded to file";
+
             // All 256 per-command writers stay open for the whole run, so lines can be appended as
-            // commands are met in any event. They are only flushed and closed at the end, so any
-            // early return leaves them open.
+            // commands are met in any event. They are only flushed and closed at the end.
             FileStream[] ComFile = new FileStream[256];
             int Ctr = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
-            string CFile;
+            string CFile = "";
             StreamWriter[] ComWriter = new StreamWriter[256];
             for (ushort x = 0; x < 256; ++x)
             {
@@ -51,7 +51,7 @@ namespace Temporal_Flux
                 uint nPos = 0x360000 + ((uint)x * 0xE);                  // Pos of this entry
                 ushort nSize = SNES.GetShort(GlobalShared.WorkingData, nPos + 8);
                 // EventIndex is changed on every pass and only restored once the whole loop
-                // finishes. Each early return leaves it pointing at the last event that was read.
+                // finishes.
                 EventIndex = nSize;
                 string sNew = "";
 
@@ -66,9 +66,9 @@ namespace Temporal_Flux
                 }
                 catch
                 {
-                    // If one event file cannot be opened, the whole dump stops here. The
-                    // per-command files stay open and the wait cursor is not reset.
-                    return;
+                    // If one event file cannot be opened, the dump stops here and says so.
+                    sStatus = "Error - Cannot write " + CFile;
+                    break;
                 }
 
                 StreamWriter outFile = new StreamWriter(outStream,
@@ -215,11 +215,11 @@ namespace Temporal_Flux
                                 while (nCommandSpot < nIndex)
                                 {
                                     sNew = "";                          // Get the command
-                                    // Stops the whole dump if a command would start beyond the
-                                    // data. The files are left open and the cursor is not reset.
+                                    // Ends this range if a command would start beyond the
+                                    // data; the dump goes on with the next range.
                                     if (nCommandSpot >= LEInfo.nDataSize)  // Security
                                     {
-                                        return;
+                                        break;
                                     }
 
                                     byte nCom = LEData[nCommandSpot];
@@ -250,7 +250,7 @@ namespace Temporal_Flux
                                     // Only the base bytes are printed here. The variable tail
                                     // added below is printed separately after the arrow.
                                     PrintRawData(ref sNew, nCommandSpot, LEData,
-                                        (byte)nSecSize, false);      // Get bytecode
+                                        nSecSize, false);      // Get bytecode
 
                                     for (i = 0; i < nStackCtr; ++i)
                                         sNew += "   ";
@@ -305,7 +305,7 @@ namespace Temporal_Flux
                                         case 0x88:                      // Conditional look
                                         case 0xFE:                      // Transformation
                                             PrintRawData(ref sNew, nCommandSpot, LEData,
-                                                (byte)nSecSize, true);  // Try bytecode after
+                                                nSecSize, true);  // Try bytecode after
                                             break;
                                         default:
                                             break;
@@ -378,7 +378,7 @@ namespace Temporal_Flux
 
             EventIndex = nEventID;
 
-            GlobalShared.PostStatus("Events decoded to file");
+            GlobalShared.PostStatus(sStatus);
             Cursor = Cursors.Default;
         }
 
@@ -388,11 +388,11 @@ namespace Temporal_Flux
         /// command is shown including its tail.
         /// </summary>
         private void PrintRawData(ref string sOutput, uint nPos, byte[] nData,
-            byte nSize, bool bPost)
+            ushort nSize, bool bPost)
         {
             if (bPost)
                 sOutput += "   ->   ";
-            byte i;
+            int i;
             for (i = 0; i < nSize; ++i)
                 sOutput += SNES.HexStr(nData[nPos + i]);
             for (; i < 9; ++i)
@@ -463,7 +463,7 @@ namespace Temporal_Flux
             // Check for subnodes (misc 04 use)
             if ((nCommand[0] & 0x04) == 0x04)
             {
-                for (byte i = 0; i < ComNode.Nodes.Count; ++i)
+                for (int i = 0; i < ComNode.Nodes.Count; ++i)
                     PrepareDialogue(ComNode.Nodes[i], ref nStrCtr);
             }
         }
@@ -506,7 +506,7 @@ namespace Temporal_Flux
             // Check for subnodes (misc 04 use)
             if ((nCommand[0] & 0x04) == 0x04)
             {
-                for (byte i = 0; i < ComNode.Nodes.Count; ++i)
+                for (int i = 0; i < ComNode.Nodes.Count; ++i)
                     SetDialogue(ComNode.Nodes[i], ref nStrCtr);
             }
         }
@@ -555,7 +555,7 @@ namespace Temporal_Flux
             }
 
             // Recurse for all subnodes of each node (assuming command expects/handles dialogue strings in subnodes)
-            for (byte i = 0; i < ComNode.Nodes.Count && !bDone; ++i)
+            for (int i = 0; i < ComNode.Nodes.Count && !bDone; ++i)
             {
                 // Children are searched before they are tested themselves, so a match deeper in a
                 // child's subtree is reached before the child itself.

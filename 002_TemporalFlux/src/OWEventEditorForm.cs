@@ -649,7 +649,7 @@ namespace Temporal_Flux
 				{
 					TreeNode ComNode;
 					List<TreeNode> ClipList = new List<TreeNode>(OWEventTree.SelectedNodes);
-					for (byte i = 0; i < ClipList.Count; i++)
+					for (int i = 0; i < ClipList.Count; i++)
 					{
 						ComNode = ClipList[i];
 						byte[] nCom = ((TreeNodeExt)ComNode.Tag).nData;
@@ -904,11 +904,6 @@ namespace Temporal_Flux
 				GlobalState.sEventLabels.Add("[" + SNES.HexStr(nIP) + "]");
 				ComNode.Text = GlobalState.sEventLabels[GlobalState.sEventLabels.Count - 1] + " ";
 				ComNode.Text += DecodeCommand(nData, nIP);
-				// Decoding stops after a command whose text contains "Undocumented".
-				if (ComNode.Text.IndexOf("Undocumented", 0) > -1)	//assumes undocumented commands are at the end of the event
-				{
-					nIP = (ushort)GlobalState.SaveRec[2][nEventPacket].nDataSize;	//terminate
-				}
 				((TreeNodeExt)ComNode.Tag).nData = new byte[nDataSize + 2];	//prefix with nodes status
 				Array.Copy(nData, nIP, ((TreeNodeExt)ComNode.Tag).nData, 2, nDataSize);
 				((TreeNodeExt)ComNode.Tag).nData[1] = (byte)nComType[nCmd];
@@ -916,6 +911,11 @@ namespace Temporal_Flux
 				// Advances to the next command; the loop ends once nIP reaches the script's
 				// nDataSize.
 				nIP += nDataSize;
+				// Decoding stops after a command whose text contains "Undocumented".
+				if (ComNode.Text.IndexOf("Undocumented", 0) > -1)	//assumes undocumented commands are at the end of the event
+				{
+					nIP = (ushort)GlobalState.SaveRec[2][nEventPacket].nDataSize;	//terminate
+				}
 
 				// DecodeCommand ends End, Return, Goto and Direct Page Jump with a newline; the
 				// newline is removed from the text and a separator node follows the command.
@@ -1363,7 +1363,8 @@ namespace Temporal_Flux
 		/// </summary>
 		private void OnLabel(object sender, EventArgs e)
 		{
-			if (OWEventTree.SelectedNode == null)
+			// A separator (empty text) holds no command, so it takes no label.
+			if (OWEventTree.SelectedNode == null || OWEventTree.SelectedNode.Text == "")
 			{
 				return;
 			}
@@ -1371,6 +1372,7 @@ namespace Temporal_Flux
 			PromptForm PromptForm = new PromptForm();
 			PromptForm.ShowDialog();
 			String g = PromptForm.PromptText.Text.Trim();
+			PromptForm.Dispose();
 			if (g != "")
 			{
 				// The new label joins GlobalState.sEventLabels so the label combos offer it, and
@@ -2839,8 +2841,10 @@ namespace Temporal_Flux
 								nCmdNum = 0x0F;
 							}
 						}
-						else if (ComSpin[1].Value == 128 &&	//Mem
-							((ComSpin[2].Value - 0x7E7E00) % 7 == 0 || (ComSpin[2].Value - 0x7E8300) % 3 == 0 || (ComSpin[2].Value - 0x7E8180) % 3 == 0))
+						else if (ComSpin[1].Value == 128 &&	//Mem, inside one of the tables Update encodes
+							((ComSpin[2].Value >= 0x7E7E00 && ComSpin[2].Value < 0x7E8180 && (ComSpin[2].Value - 0x7E7E00) % 7 == 0) ||
+							(ComSpin[2].Value >= 0x7E8300 && ComSpin[2].Value < 0x7E8600 && (ComSpin[2].Value - 0x7E8300) % 3 == 0) ||
+							(ComSpin[2].Value >= 0x7E8180 && ComSpin[2].Value < 0x7E8300 && (ComSpin[2].Value - 0x7E8180) % 3 == 0)))
 						{
 							if (ComCombo[3].SelectedIndex == 0)
 							{
@@ -3090,8 +3094,9 @@ namespace Temporal_Flux
 						}
 						break;
 					case "Play Sound":
-						// Type 0 is 0x3B, Type 1 is 0x3C, on every ROM type.
-						if (ComSpin[2].Value == 0)
+						// Type 0 is 0x3B, Type 1 is 0x3C, on every ROM type; the Type spin is 6 on
+						// ROM type 2.
+						if (ComSpin[GlobalShared.nRomType != 2 ? 2 : 6].Value == 0)
 						{
 							nCmdNum = 0x3B;
 						}
@@ -3871,7 +3876,7 @@ namespace Temporal_Flux
 			// Encoding.Unicode.
 			StreamWriter[] fOut = new StreamWriter[256];
 			int MarkPos = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
-			String xSaveFile;
+			String xSaveFile = "";
 			for (ushort i = 0; i < 83; i++)
 			{
 				xSaveFile = SaveFileDlg.FileName.Remove(MarkPos, SaveFileDlg.FileName.Length - MarkPos) + "\\OWEventCommand" + SNES.HexStr((byte)i) + ".txt";
@@ -3882,6 +3887,7 @@ namespace Temporal_Flux
 			ushort nSize;
 			FileStream fFile = null;
 			String xBuf = "";
+			String sStatus = "Events decoded to file";
 			StreamWriter fOutFile;
 			for (ushort i = 0; i < 8; i++)	//8 ow event blocks
 			{
@@ -3898,8 +3904,9 @@ namespace Temporal_Flux
 				}
 				catch 
 				{
-					// If a block file cannot be opened the method returns at once.
-					return;
+					// If a block file cannot be opened the dump stops here and says so.
+					sStatus = "Error - Cannot write " + xSaveFile;
+					break;
 				}
 				fOutFile = new StreamWriter(fFile, Encoding.Unicode);
 				byte[] nEvent = GlobalState.SaveRec[2][nFirstEvent].nData;
@@ -3989,7 +3996,7 @@ namespace Temporal_Flux
 				fIndx[i].Close();
 			}
 
-			GlobalShared.PostStatus("Events decoded to file");
+			GlobalShared.PostStatus(sStatus);
 			this.Cursor = Cursors.Default;
 		}
 		/// <summary>

@@ -1229,7 +1229,7 @@ namespace Temporal_Flux
         {
             string sDisplay = "MemCpy88(";
 
-            byte nLoop;
+            int nLoop;
 
             // The mode byte at +1 decides how many operands follow. 0x00 has none, 0x20/0x30 have
             // two, 0x4x/0x5x have three, and 0x8x has a counted list.
@@ -1744,7 +1744,7 @@ namespace Temporal_Flux
 
         string ColorMath(byte[] nData, ushort nDataCtr)
         {
-            byte nLoop;
+            int nLoop;
             uint nDataLen;
 
             string sDisplay = "ColorMath(";
@@ -1794,8 +1794,6 @@ namespace Temporal_Flux
                     sDisplay += SNES.HexStr(nData[nDataCtr + 5]);
                 }
 
-                // nLoop is a byte, so the loop can only count to 255. A length word above 252
-                // would make it wrap instead of stop.
                 for (nLoop = 6; (uint)nLoop < nNumDataBytes; nLoop++)
                 {
                     sDisplay += ", " + SNES.HexStr(nData[nDataCtr + nLoop]);

@@ -129,8 +129,8 @@ namespace Temporal_Flux
 
 
         /// <summary>
-        /// Each entry gets a new StringRec holding its text, addresses, length and original text,
-        /// so changes to a cloned record leave this list's record as it was.
+        /// Each entry gets a new StringRec holding its text, addresses, length, original text and new
+        /// index, so changes to a cloned record leave this list's record as it was.
         /// </summary>
         public Dictionary<byte, StringRec> DeepClone()
         {
@@ -140,6 +140,7 @@ namespace Temporal_Flux
                 StringRec data = StringArr[key];
                 StringRec newData = new StringRec(data.sString, data.nStringPointerAddress, data.nStringAddress, data.nStringLength);
                 newData.sOriginal = data.sOriginal;
+                newData.nNewIndex = data.nNewIndex;
                 newDict.Add(key, newData);
             }
 

@@ -88,6 +88,15 @@ public class LocEventTests
 				Select(Ed, "[0050]");
 				Assert.Equal(new object[] { "Text", "Textbox", "C2" }, new[] { Ed.CategoryCombo.SelectedItem, Ed.CommandCombo.SelectedItem, Ed.VariantCombo.SelectedItem });
 				Assert.Equal(sStr[1], Text(Ed, 0).Text);
+
+				// An undocumented command keeps its own bytes to the end of its script, and the
+				// scripts after it are still read.
+				byte[] nData = GlobalState.SaveRec[(int)RecType.LocEvent][0].nData;
+				nData[0x56] = 0x88;
+				nData[0x57] = 0x10;
+				Ed = OpenEvents(MForm);
+				Assert.Equal(new byte[] { 0x88, 0x10, 0x05, 0x00, 0x00 }, Data(Find(Ed.LocEventTree.Nodes, "[0056]")).Skip(2));
+				Assert.Equal(new[] { "[005B] Facing", "[005D] Return" }, Texts(Slot(Ed, 1, 0)).Select(s => s.Substring(0, 13)));
 			}
 			Ed.Close();
 		});
@@ -153,6 +162,11 @@ public class LocEventTests
 			Assert.StartsWith("[004A]", Ed.LocEventTree.SelectedNode.Text);
 			Call(Ed, "OnFindText");
 			Assert.StartsWith("[0050]", Ed.LocEventTree.SelectedNode.Text);
+			// and round again, past a slot of more than 255 commands
+			for (int i = 0; i < 300; i++)
+				Slot(Ed, 1, 2).Nodes.Add(new TreeNode("[0000] Pause") { Tag = new TreeNodeExt { nData = new byte[] { 0, (byte)LocComCat.Pause, 0xAD, 0x08 } } });
+			Call(Ed, "OnFindText");
+			Assert.StartsWith("[004A]", Ed.LocEventTree.SelectedNode.Text);
 			Ed.Close();
 		});
 	}
@@ -277,6 +291,18 @@ public class LocEventTests
 			// the folder stays: the file dialog opens there next time
 			foreach (string sOut in Directory.GetFiles(sDir))
 				File.Delete(sOut);
+
+			// An event file that can't be made stops the dump with a message; the files so far
+			// are closed, and the cursor comes back.
+			Directory.CreateDirectory(Path.Combine(sDir, "LocEvents001.txt"));
+			Answer<Form>(MForm, Dlg => ((IButtonControl)Dlg.AcceptButton).PerformClick());
+			Call(Ed, "OnDecodeAll");
+			Assert.StartsWith("Error - Cannot write ", ((StatusBarPanel)F(MForm, "MainStatus")).Text);
+			Assert.Contains("000 ", File.ReadAllText(Path.Combine(sDir, "EventCommandAD.txt")));
+			Assert.Equal(Cursors.Default, Ed.Cursor);
+			Directory.Delete(Path.Combine(sDir, "LocEvents001.txt"));
+			foreach (string sOut in Directory.GetFiles(sDir))
+				File.Delete(sOut);
 			Ed.Close();
 		});
 	}
@@ -313,6 +339,28 @@ public class LocEventTests
 			Ed.LocEventTree.SelectedNode = Node;
 			Assert.Equal(nInputs, Enumerable.Range(0, nInputs.Length).Select(i => Input(Ed, i)));
 			Assert.Equal(sText, Text(Ed, 0).Text);
+			Ed.Close();
+		});
+	}
+
+	// A copy list of 252 bytes (count 254) is shown whole.
+	[Fact]
+	public void LongMemCpyIsShown()
+	{
+		TestApp.Run(MForm =>
+		{
+			TestApp.Open(MForm, new TestRom());
+			LocEventEditorForm Ed = OpenEvents(MForm);
+			TreeNode Node = Select(Ed, "[0052]");
+			Ed.CategoryCombo.SelectedIndex = (int)LocComCat.MemCpy;
+			Ed.CommandCombo.SelectedIndex = 1;
+			Ed.VariantCombo.SelectedItem = "88";
+			Input(Ed, 0, 0x80);
+			Input(Ed, 1, 0x11);
+			Text(Ed, 0).Text = string.Join(" ", Enumerable.Repeat("01", 252));
+			Call(Ed, "OnUpdateCommand");
+			Assert.Equal(254, Data(Node)[4]);
+			Assert.EndsWith(string.Concat(Enumerable.Repeat(", 01", 251)) + " })", Node.Text);
 			Ed.Close();
 		});
 	}

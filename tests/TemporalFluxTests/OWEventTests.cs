@@ -86,6 +86,49 @@ public class OWEventTests
 				"[0005] If(ObjectMem.05 == 00) Goto [000B]", "[mid]SetSpeed(05)", "[0008] Goto [mid]", "", "[000B] End", "" }, Texts(Ed));
 			Assert.Equal(new byte[] { 0, 11, 0x32, 0x40 }, Data(Node(Ed, "[0001]")));
 			Assert.Equal(new byte[] { 0, 16, 0x39, 0x05 }, Data(Node(Ed, "[mid]")));
+			// a separator takes no label
+			Tree(Ed).SelectedNode = Tree(Ed).Nodes.Cast<TreeNode>().First(n => n.Text == "");
+			MForm.BeginInvoke((MethodInvoker)delegate
+			{
+				foreach (PromptForm Prompt in Application.OpenForms.OfType<PromptForm>().ToList())
+				{
+					Prompt.PromptText.Text = "sep";
+					Prompt.DialogResult = DialogResult.OK;
+				}
+			});
+			Call(Ed, "OnLabel");
+			Assert.Equal(2, Texts(Ed).Count(s => s == ""));
+			Ed.Close();
+		});
+	}
+
+	// Bit Math on a plain address outside the tables is 0x14; Play Sound on type 2 takes its
+	// opcode from the Type input.
+	[Fact]
+	public void UpdatePicksTheOpcodeFromItsInputs()
+	{
+		TestApp.Run(MForm =>
+		{
+			TestApp.Open(MForm, new TestRom());
+			OWEventEditorForm Ed = OpenEvents(MForm);
+			Select(Ed, "[0003]");
+			Ed.CategoryCombo.SelectedIndex = (int)OWComCat.BitMath;
+			Spin(Ed, 1).Value = 128;
+			Spin(Ed, 2).Value = 0x7E0002;
+			Call(Ed, "OnUpdateCommand");
+			Assert.Equal(0x14, Data(Node(Ed, "[0003]"))[2]);
+			Ed.Close();
+
+			TestApp.Open(MForm, new TestRom(2));
+			Ed = OpenEvents(MForm);
+			Select(Ed, "[0003]");
+			Ed.CategoryCombo.SelectedIndex = (int)OWComCat.Sound;
+			Ed.CommandCombo.SelectedItem = "Play Sound";
+			for (int i = 0; i < 6; i++)
+				Spin(Ed, i).Value = i == 2 ? 0 : i + 1;
+			Spin(Ed, 6).Value = 1;
+			Call(Ed, "OnUpdateCommand");
+			Assert.Equal(new byte[] { 0x3C, 1, 2, 0, 4, 5, 6 }, Data(Node(Ed, "[0003]")).Skip(2));
 			Ed.Close();
 		});
 	}
@@ -120,6 +163,13 @@ public class OWEventTests
 			// pasted nodes are copies with their own data
 			Assert.NotSame(Data(EvTree.Nodes[0]), Data(EvTree.Nodes[1]));
 			Assert.Equal(Data(EvTree.Nodes[0]), Data(EvTree.Nodes[1]));
+			// a selection of more than 255 nodes is deleted whole
+			for (int i = 0; i < 300; i++)
+				EvTree.Nodes.Add(new TreeNode("") { Tag = new TreeNodeExt() });
+			EvTree.SelectedNode = EvTree.Nodes[0];
+			EvTree.SelectedNodes = EvTree.Nodes.Cast<TreeNode>().Skip(1).ToList();
+			Key(Ed, Keys.Delete);
+			Assert.Equal(new[] { "[0000] InitMemory" }, Texts(Ed));
 			Ed.Close();
 		});
 	}
