@@ -542,9 +542,11 @@ namespace Temporal_Flux {
 		}
 		public void LocationFocusEnter(MapForm LocForm) {
 			bLocChange = true;
-			// A 21-byte block gives 3 exits. Setting this spin raises OnChangeTotal when the value
-			// differs, which stores nDataSize back as a multiple of 7 and bounds ExitSpin.
+			// A 21-byte block gives 3 exits. OnChangeTotal stores nDataSize back as a multiple of 7
+			// and bounds ExitSpin; it is called explicitly too, as ValueChanged does not fire when
+			// the count is unchanged.
 			this.TotalExitsSpin.Value = GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize / 7;
+			OnChangeTotal(null, EventArgs.Empty);
 			this.ExitSpin.Value = 0;
 			// ValueChanged does not fire if ExitSpin was already 0, so the record is reloaded by
 			// an explicit call.

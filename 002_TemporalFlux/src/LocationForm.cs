@@ -391,13 +391,13 @@ namespace Temporal_Flux
 				GetSnesPaletteVar PalVar = new GetSnesPaletteVar();
 				PalVar.nPaletteColors = 15;
 				PalVar.nPaletteShift = 16;
+				PalVar.nSnesPalette = GlobalShared.WorkingData;
 				PalVar.nSnesStartIndex = 0;
 				PalVar.WorkingPalette = LPalette;
 				PalVar.nWorkStartIndex = 0;
 				PalVar.nPaletteSize = 16;
 				PalVar.nNumPalettes = 1;
 				PalVar.GetSnesPalette();
-				PalVar.nSnesPalette = GlobalShared.WorkingData;
 				PalVar.nNumPalettes = 7;
 				PalVar.nPaletteShift = 1;
 				PalVar.nWorkStartIndex = 16;

@@ -734,6 +734,7 @@ namespace Temporal_Flux
 				// Drawing into the Image does not repaint the control by itself; Invalidate makes
 				// it show.
 				imgMap.Invalidate();
+				Graph.Dispose();
 
 				nPrevMouseTileY = nTileY;
 				nPrevMouseTileX = nTileX;
@@ -828,6 +829,7 @@ namespace Temporal_Flux
 			PromptForm Prompt = new PromptForm();
 			Prompt.ShowDialog();
 			string sRename = Prompt.PromptText.Text.Trim();
+			Prompt.Dispose();
 
 			ushort nLocationNum = 0;
 			ushort nOverworldNum = 0;

@@ -792,8 +792,10 @@ namespace Temporal_Flux
                 GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage)] = (byte)this.EpochLastVillageSpin.Value;
                 GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.FirstUncompressedEnemy)] = (byte)this.UncompressedEnemySpin.Value;
                 GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.ManagePartyOW)] = (byte)this.ManagePartyOWSpin.Value;
-				// Written as a 16-bit value to the same fixed offset that InitForm reads.
-				SNES.SetShort((GlobalShared.WorkingData), 62205, (ushort)this.StartupLocSpin.Value);
+				// Written as a 16-bit value to the same fixed offset that InitForm reads, when the
+				// patch is applied.
+				if (!MForm.mnuStartupLoc.Enabled)
+					SNES.SetShort((GlobalShared.WorkingData), 62205, (ushort)this.StartupLocSpin.Value);
 				// Selected indices go back as bytes, so list position n is stored as n, the
 				// reverse of the load in InitForm.
 				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.GameOverMusic)] = (byte)this.GameOverCombo.SelectedIndex;

@@ -613,7 +613,7 @@ namespace Temporal_Flux
 			this.EventCodeIndexSpin.Size = new System.Drawing.Size(81, 17);
 			this.EventCodeIndexSpin.TabIndex = 84;
 			this.EventCodeIndexSpin.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this.EventCodeIndexSpin.Click += new System.EventHandler(this.OnChangeEventData);
+			this.EventCodeIndexSpin.ValueChanged += new System.EventHandler(this.OnChangeEventData);
 			// 
 			// label12
 			// 
@@ -725,7 +725,7 @@ namespace Temporal_Flux
 			this.EventYSpin.Size = new System.Drawing.Size(81, 17);
 			this.EventYSpin.TabIndex = 79;
 			this.EventYSpin.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this.EventYSpin.Click += new System.EventHandler(this.OnChangeEventData);
+			this.EventYSpin.ValueChanged += new System.EventHandler(this.OnChangeEventData);
 			// 
 			// EventXSpin
 			// 
@@ -741,7 +741,7 @@ namespace Temporal_Flux
 			this.EventXSpin.Size = new System.Drawing.Size(81, 17);
 			this.EventXSpin.TabIndex = 78;
 			this.EventXSpin.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this.EventXSpin.Click += new System.EventHandler(this.OnChangeEventData);
+			this.EventXSpin.ValueChanged += new System.EventHandler(this.OnChangeEventData);
 			// 
 			// DestCombo
 			// 

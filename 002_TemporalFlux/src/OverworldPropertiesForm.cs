@@ -1282,13 +1282,25 @@ namespace Temporal_Flux
 			nSubtileAsm |= (ushort)((byte)FlipHorizCombo.SelectedIndex << 14);
 			nSubtileAsm |= (ushort)((byte)FlipVertCombo.SelectedIndex << 15);
 			ushort nAddr = (ushort)((ActiveMap.TileMap.AreaSelected[0][0][0] << 3) + (QuadCombo.SelectedIndex << 1));
-			ActiveMap.L12TileAsm[nAddr] = (byte)(nSubtileAsm & 0xFF);
-			ActiveMap.L12TileAsm[nAddr + 1] = (byte)(nSubtileAsm >> 8);
+			// With the layer 3 view checked, the word goes to the layer 3 table SelectSubtileAsm
+			// read it from.
+			if (!ActiveMap.mnuLayer[2].Checked)
+			{
+				ActiveMap.L12TileAsm[nAddr] = (byte)(nSubtileAsm & 0xFF);
+				ActiveMap.L12TileAsm[nAddr + 1] = (byte)(nSubtileAsm >> 8);
 
-			GlobalState.L12TilesForm.DrawSelectedTile((byte)QuadCombo.SelectedIndex);
-			// Flags the subtile-assembly record chosen by L12TASMSpin as modified so the edited
-			// words are saved with it.
-			GlobalState.SaveRec[(int)RecType.OWTileAsmL12][(int)L12TASMSpin.Value].bModified = true;
+				GlobalState.L12TilesForm.DrawSelectedTile((byte)QuadCombo.SelectedIndex);
+				// Flags the subtile-assembly record chosen by L12TASMSpin as modified so the edited
+				// words are saved with it.
+				GlobalState.SaveRec[(int)RecType.OWTileAsmL12][(int)L12TASMSpin.Value].bModified = true;
+			}
+			else
+			{
+				ActiveMap.L3TileAsm[nAddr] = (byte)(nSubtileAsm & 0xFF);
+				ActiveMap.L3TileAsm[nAddr + 1] = (byte)(nSubtileAsm >> 8);
+				GlobalState.L3TilesForm.DrawSelectedTile((byte)QuadCombo.SelectedIndex);
+				GlobalState.SaveRec[(int)RecType.OWTileAsmL3][(int)L3TilesetSpin.Value].bModified = true;
+			}
 			// Reloads the controls from the word just written so that they show the stored value.
 			SelectSubtileAsm((byte)QuadCombo.SelectedIndex);
 			Cursor.Current = Cursors.WaitCursor;

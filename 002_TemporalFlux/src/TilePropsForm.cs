@@ -755,11 +755,11 @@ namespace Temporal_Flux
 				else if (SolidityCombo.SelectedIndex == 3)
 				{
 					// The mask keeps only the type byte. Bit 19 of entries 6 to 11 reaches the
-					// word through SolidModSpin, which is set to 1 for those entries below.
+					// word through SolidModSpin, which is set to 1 for those entries only.
 					nTilePropSwatch = nSolidQuads[SolidQuadCombo.SelectedIndex] & 0xFF;
 					if (sender == SolidityCombo)
 					{
-						SolidModSpin.Value = 1;
+						SolidModSpin.Value = SolidQuadCombo.SelectedIndex < 6 ? 0 : 1;
 						ZPlaneCombo.SelectedIndex = 0;
 					}
 					else if (sender == SolidQuadCombo)
@@ -876,9 +876,9 @@ namespace Temporal_Flux
 			else if (nProp < 0x78)
 			{
 				SolidityCombo.SelectedIndex = 3;
-				// Selects the first table entry equal to the type byte. If no entry matches,
+				// Selects the table entry equal to the type byte and bit 19. If no entry matches,
 				// SolidQuadCombo keeps its previous selection.
-				nProp = (uint)nTilePropSwatch & 0xFC;
+				nProp = (uint)nTilePropSwatch & 0x800FC;
 				for (int i = 0; i < 12; i++)
 					if (nSolidQuads[i] ==  nProp)
 					{

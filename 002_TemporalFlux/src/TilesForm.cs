@@ -129,10 +129,10 @@ namespace Temporal_Flux
 
 		public void SelectTile(ushort nTile)
 		{
-			// The tile index keeps the column in its low three bits and the row above them; nTile
-			// 11 gives x 48 and y 16 tileset pixels, multiplied by the zoom factor because the
-			// handlers divide it out again.
-			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, ((nTile & 0x07) << 4) * FluxShared.GlobalShared.nZoomFactor, ((nTile & 0x1f8) << 1) * FluxShared.GlobalShared.nZoomFactor, 0);
+			// The tile index keeps the column in its low four bits and the row above them, as
+			// OnMouseUp stores it; nTile 0x13 gives x 48 and y 16 tileset pixels, multiplied by the
+			// zoom factor because the handlers divide it out again.
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, ((nTile & 0x0F) << 4) * FluxShared.GlobalShared.nZoomFactor, (nTile & 0x1F0) * FluxShared.GlobalShared.nZoomFactor, 0);
 
 			// Passing this as sender makes OnMouseUp take the multiple-selection path, so the
 			// one-tile selection is converted and stored just as a click would be.
@@ -523,6 +523,7 @@ namespace Temporal_Flux
 
 					// refresh the screen-resetting the imgTiles.Image
 					imgTiles.Invalidate();
+					g.Dispose();
 
 					nPrevMouseTileX = nNewX;
 					nPrevMouseTileY = nNewY;

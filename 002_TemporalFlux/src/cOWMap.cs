@@ -40,14 +40,16 @@ namespace Temporal_Flux
 					ushort nExitX = (ushort)(((ExitRec.nData[nCount]    & 127) << 4) + 1);
 					// X uses the low 7 bits and Y the low 6 bits of the entry's first two bytes as
 					// tile units; bytes 5 and 3 give a 16-pixel box at (81, 41).
-					ushort nExitY = (ushort)(((ExitRec.nData[nCount + 1] & 63) << 4) - 7);
+					int nExitY = ((ExitRec.nData[nCount + 1] & 63) << 4) - 7;
 
 					// draw the exit rect
-					g.DrawRectangle(new Pen(Color.FromArgb(255, 255, 32, 32), 1), nExitX, nExitY, 15, 15);
+					using (Pen ExitPen = new Pen(Color.FromArgb(255, 255, 32, 32), 1))
+						g.DrawRectangle(ExitPen, nExitX, nExitY, 15, 15);
 
 					// advance to next exit
 					nCount += 7; 
 				}
+				g.Dispose();
 			}
 		}
 
@@ -93,14 +95,17 @@ namespace Temporal_Flux
 
                     // Each nibble colours an 8x8 quarter: bits 4-7 top-left, bits 0-3 top-right,
                     // bits 12-15 bottom-left, bits 8-11 bottom-right; word 0x1203 uses brushes 0,
-                    // 3, 1 and 2 in that order.
-                    g.FillRectangle(SolidityColoring[(int)nSolidityE], x << 4, y << 4, 8, 8);                   // se
-                    g.FillRectangle(SolidityColoring[(int)nSolidityNE], (x << 4) + 8, y << 4, 8, 8);            // sw
-                    g.FillRectangle(SolidityColoring[(int)nSolidityN], x << 4, (y << 4) + 8, 8, 8);				// ne
-                    g.FillRectangle(SolidityColoring[(int)nSolidityNN], (x << 4) + 8, (y << 4) + 8, 8, 8);      // nw
+                    // 3, 1 and 2 in that order. A nibble of 5 or more uses brush 5.
+                    g.FillRectangle(SolidityColoring[System.Math.Min((int)nSolidityE, 5)], x << 4, y << 4, 8, 8);                   // se
+                    g.FillRectangle(SolidityColoring[System.Math.Min((int)nSolidityNE, 5)], (x << 4) + 8, y << 4, 8, 8);            // sw
+                    g.FillRectangle(SolidityColoring[System.Math.Min((int)nSolidityN, 5)], x << 4, (y << 4) + 8, 8, 8);				// ne
+                    g.FillRectangle(SolidityColoring[System.Math.Min((int)nSolidityNN, 5)], (x << 4) + 8, (y << 4) + 8, 8, 8);      // nw
  
                 }
             }
+            g.Dispose();
+            foreach (SolidBrush Brush in SolidityColoring)
+                Brush.Dispose();
         }
 	}
 }

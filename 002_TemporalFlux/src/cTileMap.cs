@@ -413,7 +413,7 @@ namespace Temporal_Flux {
                                             RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], (byte)x, (byte)y);
                                         }
                                     } else {
-                                        if (bLayerOn[nLayerOrder[i]] && bmptmp1[nLayerOrder[i]]) {
+                                        if (bLayerOn[nLayerOrder[i]] && bmptmp[nLayerOrder[i]] && bmptmp1[nLayerOrder[i]]) {
                                             RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], (byte)x, (byte)y);
                                         }
                                     }
@@ -492,6 +492,7 @@ namespace Temporal_Flux {
                 }
 
                 bmpSubMap.UnlockBits(SubBMP);
+                bmpSubMap.Dispose();
             }
 
             bmpMap.UnlockBits(WorkingBMP);
@@ -843,7 +844,7 @@ namespace Temporal_Flux {
                     if (LocForm.mnuLayer[0].Checked) {
                         if (nLWidth[0] > x && nLHeight[0] > y) {
                             if (nType == 0) {
-                                MapTileProp[3 * ((y * nMaxWidth) + x)] &= 2;
+                                MapTileProp[3 * ((y * nMaxWidth) + x)] &= 0xFE;
                                 MapTileProp[3 * ((y * nMaxWidth) + x)] |= (byte)(LocArea[0][dx][dy] >> 8);
                             }
                             MapData[nLOffset[0] + (y * nLWidth[0]) + x] = (byte)(LocArea[0][dx][dy] & 0xFF);
@@ -1103,8 +1104,8 @@ namespace Temporal_Flux {
             ushort total = 0;
             for (byte l = 0; l < 3; l++) {
                 if (LocForm.mnuLayer[l].Checked) {
-                    for (byte iy = 0; iy < nMaxHeight; iy++) {
-                        for (byte ix = 0; ix < nMaxWidth; ix++) {
+                    for (byte iy = 0; iy < Math.Min(nMaxHeight, nLHeight[l]); iy++) {
+                        for (byte ix = 0; ix < Math.Min(nMaxWidth, nLWidth[l]); ix++) {
                             if (MapData[nLOffset[l] + (iy * nLWidth[l]) + ix] == nTile) {
                                 total++;
                             }
@@ -1118,8 +1119,8 @@ namespace Temporal_Flux {
             if (total < 20) {
                 for (byte l = 0; l < 3; l++) {
                     if (LocForm.mnuLayer[l].Checked) {
-                        for (byte iy = 0; iy < nMaxHeight; iy++) {
-                            for (byte ix = 0; ix < nMaxWidth; ix++) {
+                        for (byte iy = 0; iy < Math.Min(nMaxHeight, nLHeight[l]); iy++) {
+                            for (byte ix = 0; ix < Math.Min(nMaxWidth, nLWidth[l]); ix++) {
                                 if (MapData[nLOffset[l] + (iy * nLWidth[l]) + ix] == nTile) {
                                     ChangeMapSection(iy, (byte)(iy + 1), ix, (byte)(ix + 1));
                                 }

@@ -188,6 +188,10 @@ public class LocationTests
 			Drag(Loc, MouseButtons.Left, 0, 8, 3, 10);
 			Assert.Equal(new[] { 5, 6, 5, 5, 6, 5, 1 + (10 * 16) % 7 }, new[] { Tile(Loc, 0, 0, 8), Tile(Loc, 0, 1, 8),
 				Tile(Loc, 0, 2, 8), Tile(Loc, 0, 0, 9), Tile(Loc, 0, 1, 9), Tile(Loc, 0, 2, 9), Tile(Loc, 0, 0, 10) });
+			// The layer 1 paste keeps the cell's properties.
+			Loc.TileMap.MapTileProp[3 * (11 * 16 + 3)] = 0x34;
+			Drag(Loc, MouseButtons.Left, 3, 11, 3, 11);
+			Assert.Equal(new[] { 5, 0x34 }, new int[] { Tile(Loc, 0, 3, 11), Loc.TileMap.MapTileProp[3 * (11 * 16 + 3)] });
 			// Explicit Paste > Layer 2 writes the copied layer 2 tiles (21, 22) only.
 			Loc.mnuExplicit[2].PerformClick();
 			Drag(Loc, MouseButtons.Left, 0, 12, 0, 12);
@@ -258,6 +262,13 @@ public class LocationTests
 			// The new exit is outlined 16 wide and 48 high at (6,7).
 			MapMenu(Loc, "Exits").PerformClick();
 			Assert.Equal(Color.FromArgb(255, 255, 32, 32), ((Bitmap)Loc.imgMap.Image).GetPixel(96, 112 + 47));
+			// A location without exits allows exit 0 only, also when the count shown was 0 already
+			// and the range still the designer's.
+			GlobalState.LocPropForm.LocationCombo.SelectedIndex = 1;
+			Assert.Equal(0, Exits.TotalExitsSpin.Value);
+			Exits.ExitSpin.Maximum = 15;
+			Exits.LocationFocusEnter(Loc);
+			Assert.Equal(0, Exits.ExitSpin.Maximum);
 			Loc.Close();
 		});
 	}
@@ -329,6 +340,20 @@ public class LocationTests
 			Drag(Loc, MouseButtons.Left, 6, 3, 6, 3);
 			Assert.Equal(0x018000u, PSVRender.SNES.GetInt24(Loc.TileMap.MapTileProp, 3 * (3 * 16 + 6)));
 			Assert.Equal(1 + (3 * 16 + 6) % 7, Tile(Loc, 0, 6, 3));
+			// Solid Quads: entry 0 (NW) keeps bit 19 clear; entry 7, a three-quad one, is painted
+			// and read back as itself.
+			ComboBox Quads = (ComboBox)TestApp.F(MForm.TPropForm, "SolidQuadCombo");
+			MForm.TPropForm.SolidityCombo.SelectedIndex = 3;
+			Quads.SelectedIndex = 0;
+			MForm.TPropForm.SolidityCombo.SelectedIndex = 0;
+			MForm.TPropForm.SolidityCombo.SelectedIndex = 3;
+			Assert.Equal(0x74u, MForm.TPropForm.nTilePropSwatch & 0x1800FF);
+			Quads.SelectedIndex = 7;
+			Assert.Equal(0x80064u, MForm.TPropForm.nTilePropSwatch & 0x1800FF);
+			Drag(Loc, MouseButtons.Left, 7, 3, 7, 3);
+			Quads.SelectedIndex = 0;
+			Drag(Loc, MouseButtons.Right, 7, 3, 7, 3);
+			Assert.Equal(7, Quads.SelectedIndex);
 			Loc.Close();
 		});
 	}

@@ -9,7 +9,10 @@ public class MiscSettingsTests
 	{
 		TestApp.Run(MForm =>
 		{
-			string sFile = TestApp.Open(MForm, new TestRom());
+			// The startup-location patch is not applied, so its word at 0xF2FD stays as it is.
+			TestRom Rom = new TestRom();
+			Rom.Data[0xF2FD] = 0x5A;
+			string sFile = TestApp.Open(MForm, Rom);
 			MForm.MSForm.ManagePartyLocSpin.Value = 0x21;
 			MForm.MSForm.DactylMapSpin.Value = 0x1F0;
 			MForm.MSForm.EpochLastVillageSpin.Value = 7;
@@ -31,6 +34,7 @@ public class MiscSettingsTests
 			Assert.Equal(4, MForm.MSForm.PartyMenuNPCCombo.SelectedIndex);
 			// The late Last Village byte follows the one the spin sets.
 			Assert.Equal(7, GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillageLate)]);
+			Assert.Equal(0x5A, GlobalShared.WorkingData[0xF2FD]);
 
 			// A type 2 image with party-menu music past the 72 songs shows the load error.
 			TestRom Bad = new TestRom(2);

@@ -100,6 +100,18 @@ public class OverworldTests
 			Change(Prop.MapSpin, 1);
 			Prop.L3TilesetSpin.Value = 1;
 			Assert.NotNull(F.L3TileAsm);
+
+			// With the layer 3 view on, a quarter edit of the picked tile goes to layer 3's table.
+			Menu(F, "Layer 3");
+			Mouse(MForm, F, MouseButtons.Right, 0, 0);
+			typeof(OverworldPropertiesForm).GetMethod("OnSelectSubtileAsm", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(MouseEventArgs) }, null)
+				.Invoke(Prop, new object[] { Prop.imgL12SelectedTile, new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+			byte[] nL12 = (byte[])F.L12TileAsm.Clone();
+			Prop.SubtileSpin.Value = 0x55;
+			Assert.Equal(0x55, SNES.GetShort(F.L3TileAsm, 0));
+			Assert.Equal(nL12, F.L12TileAsm);
+			Assert.True(GlobalState.SaveRec[(int)RecType.OWTileAsmL3][1].bModified);
+			Menu(F, "Layer 3");
 		});
 	}
 
@@ -160,6 +172,9 @@ public class OverworldTests
 			F.SetDisplayMode(DisplayMode.Normal);
 			Color Plain = F.TileMap.bmpMap.GetPixel(x, y);
 			Assert.Equal(Plain, ((Bitmap)F.imgMap.Image).GetPixel(x, y));
+			// a solidity nibble past the six colours takes the last
+			if (sMenu == "Solidity")
+				SNES.SetShort(GlobalState.SaveRec[10][0].nData, (uint)F.TileMap.MapData[0x1800] << 1, 0x00C0);
 			Menu(F, sMenu);
 			Assert.NotEqual(Plain, ((Bitmap)F.imgMap.Image).GetPixel(x, y));
 			Menu(F, sMenu);
@@ -189,7 +204,6 @@ public class OverworldTests
 			X.EventXSpin.Value = 0x20;
 			X.EventYSpin.Value = 0x21;
 			X.EventCodeIndexSpin.Value = 2;
-			Raise(X.EventCodeIndexSpin, "Click");
 			X.PointerTotalSpin.Value = 1;
 			X.AddressSpin.Value = 0x120;
 			SaveRecord Rec = GlobalState.SaveRec[3][0];
