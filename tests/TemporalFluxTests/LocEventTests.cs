@@ -292,6 +292,16 @@ public class LocEventTests
 			foreach (string sOut in Directory.GetFiles(sDir))
 				File.Delete(sOut);
 
+			// A range that runs past the event's data ends there, and the dump goes on.
+			GlobalState.SaveRec[(int)RecType.LocEvent][0].nDataSize -= 6;
+			Answer<Form>(MForm, Dlg => ((IButtonControl)Dlg.AcceptButton).PerformClick());
+			Call(Ed, "OnDecodeAll");
+			GlobalState.SaveRec[(int)RecType.LocEvent][0].nDataSize += 6;
+			Assert.Equal("Events decoded to file", ((StatusBarPanel)F(MForm, "MainStatus")).Text);
+			Assert.Contains("1FF ", File.ReadAllText(Path.Combine(sDir, "EventCommandAD.txt")));
+			foreach (string sOut in Directory.GetFiles(sDir))
+				File.Delete(sOut);
+
 			// An event file that can't be made stops the dump with a message; the files so far
 			// are closed, and the cursor comes back.
 			Directory.CreateDirectory(Path.Combine(sDir, "LocEvents001.txt"));
