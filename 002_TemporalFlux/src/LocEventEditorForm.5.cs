@@ -313,9 +313,9 @@ namespace Temporal_Flux
 
                                     sNew += "\n";
                                     // Once a command is reported as undocumented, its size is
-                                    // unknown, so the rest of this range is skipped.
+                                    // unknown, so it takes the rest of this range.
                                     if (sNew.IndexOf("Undocumented", 0) > -1)
-                                        nCommandSpot = (ushort)LEInfo.nDataSize;
+                                        nSecSize = (ushort)(nIndex - nCommandSpot);
 
                                     outFile.Write(sNew);
                                     ComWriter[nCom].Write(SNES.HexStr(x, 3)

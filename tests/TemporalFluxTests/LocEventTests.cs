@@ -278,6 +278,9 @@ public class LocEventTests
 		TestApp.Run(MForm =>
 		{
 			TestApp.Open(MForm, new TestRom(nType));
+			// an undocumented command ends only its own range
+			if (nType == 0)
+				Array.Copy(new byte[] { 0x88, 0x10 }, 0, GlobalState.SaveRec[(int)RecType.LocEvent][0].nData, 0x56, 2);
 			LocEventEditorForm Ed = OpenEvents(MForm);
 			string sDir = Path.Combine(Path.GetTempPath(), "locev" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(sDir);
@@ -287,6 +290,7 @@ public class LocEventTests
 			string sLoc = File.ReadAllText(Path.Combine(sDir, "LocEvents000.txt"));
 			Assert.Contains(sSlot, sLoc);
 			Assert.Contains(sCom, sLoc);
+			Assert.Contains(nType == 0 ? "[005B] Facing" : "[0033] Return", sLoc);
 			Assert.Contains("1FF ", File.ReadAllText(Path.Combine(sDir, "EventCommandAD.txt")));
 			// the folder stays: the file dialog opens there next time
 			foreach (string sOut in Directory.GetFiles(sDir))
