@@ -445,23 +445,6 @@ public class LocationTests
 		});
 	}
 
-	// Answers the next modal dialog: puts sText in its prompt and presses OK, or Cancel when
-	// sText is null.
-	static void AnswerPrompt(MDIForm MForm, string sText)
-	{
-		MForm.BeginInvoke((MethodInvoker)delegate
-		{
-			foreach (Form Open in Application.OpenForms)
-				if (Open is PromptForm)
-				{
-					((PromptForm)Open).PromptText.Text = "typed";
-					if (sText != null)
-						((PromptForm)Open).PromptText.Text = sText;
-					((Button)(sText != null ? Open.AcceptButton : Open.CancelButton)).PerformClick();
-				}
-		});
-	}
-
 	// Rename (F2) on location 0x1F2 renames it and overworld 2 in every list; Cancel changes
 	// nothing; Default Names resets all names in the lists.
 	[Fact]
@@ -472,13 +455,13 @@ public class LocationTests
 			LocationForm Loc = OpenLoc(MForm, 0, 0x1F2);
 			MenuItem Rename = MapMenu(Loc, "Rename...");
 			Assert.Equal(Shortcut.F2, Rename.Shortcut);
-			AnswerPrompt(MForm, " Keep ");
+			TestApp.AnswerPrompt(MForm, " Keep ");
 			Rename.PerformClick();
 			ComboBox[] Lists = { GlobalState.LocPropForm.LocationCombo, MForm.ExForm.DestCombo, MForm.OWExForm.DestCombo };
 			Assert.Equal("{1F2} Keep", GlobalShared.sLocation[0x1F2]);
 			Assert.All(Lists, List => Assert.Equal("{1F2} Keep", List.Items[0x1F2]));
 			Assert.Equal("{2} Keep", MForm.OWPropForm.OverworldCombo.Items[2]);
-			AnswerPrompt(MForm, null);
+			TestApp.AnswerPrompt(MForm, null);
 			Rename.PerformClick();
 			Assert.Equal("{1F2} Keep", GlobalShared.sLocation[0x1F2]);
 

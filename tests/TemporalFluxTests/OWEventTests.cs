@@ -88,14 +88,7 @@ public class OWEventTests
 			Assert.Equal(new byte[] { 0, 16, 0x39, 0x05 }, Data(Node(Ed, "[mid]")));
 			// a separator takes no label
 			Tree(Ed).SelectedNode = Tree(Ed).Nodes.Cast<TreeNode>().First(n => n.Text == "");
-			MForm.BeginInvoke((MethodInvoker)delegate
-			{
-				foreach (PromptForm Prompt in Application.OpenForms.OfType<PromptForm>().ToList())
-				{
-					Prompt.PromptText.Text = "sep";
-					Prompt.DialogResult = DialogResult.OK;
-				}
-			});
+			AnswerPrompt(MForm, "sep");
 			Call(Ed, "OnLabel");
 			Assert.Equal(2, Texts(Ed).Count(s => s == ""));
 			Ed.Close();

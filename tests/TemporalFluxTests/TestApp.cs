@@ -79,6 +79,23 @@ static class TestApp
 		MForm.BeginInvoke((MethodInvoker)delegate { Fill(Application.OpenForms.OfType<T>().Last()); });
 	}
 
+	// Answers the next modal dialog: puts sText in its prompt and presses OK, or Cancel when
+	// sText is null.
+	public static void AnswerPrompt(MDIForm MForm, string sText)
+	{
+		MForm.BeginInvoke((MethodInvoker)delegate
+		{
+			foreach (Form Open in Application.OpenForms)
+				if (Open is PromptForm)
+				{
+					((PromptForm)Open).PromptText.Text = "typed";
+					if (sText != null)
+						((PromptForm)Open).PromptText.Text = sText;
+					((Button)(sText != null ? Open.AcceptButton : Open.CancelButton)).PerformClick();
+				}
+		});
+	}
+
 	/// <summary>
 	/// Opens a fresh test image (written to a temporary file) in the main window.
 	/// </summary>
