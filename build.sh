@@ -14,5 +14,5 @@ test)
 	done
 	exit $status ;;
 run)
-	MONO_IOMAP=all exec mono 002_TemporalFlux/bin/Debug/net48/TemporalFlux.exe ;;
+	MONO_IOMAP=all exec mono TemporalFlux/bin/Debug/net48/TemporalFlux.exe ;;
 esac
