@@ -65,26 +65,5 @@ namespace FluxShared
         /// by RomAddr.
         /// </summary>
         Count,
-
-        // Names the callers read for the slots above.
-        TilePropTable = LocProp,
-        LocationData = LocProp,
-        L12Tilesets = LocTileset,
-        CompressedGfx = LocTilesL12,
-        L12Palette = LocPal,
-        MusicTracks = Instruments,
-        OWMaps_NLZ = NLZPatch,
-        NLZValues = NLZPatch,
-        OWMaps_Data = OWProp,
-        ManagePartyLocation = MPLoc,
-        ManagePartyOW = MPOW,
-        PartyEquipScroll = PartyEquip,
-        EnemyNameAddr = EnemyNames,
-        ItemNameAddr = ItemNames,
-        TechNameAddr = TechNames,
-        BlackOmenStoryline = BlackOmenStory,
-        EpochLastVillageLate = EpochLastVillage2,
-        PartyMenuNPC = PartyMenuNpc,
-        FirstUncompressedEnemy = UncompressedEnemy,
     };
 }

@@ -24,18 +24,6 @@ namespace FluxShared
         /// <summary>
         /// Must stay last so it equals the slot count.
         /// </summary>
-        Count,
-
-        // Names the callers read for the slots above.
-        MusicTrackCount = SongCount,
-        NumberOfMusic = SongCount,
-        NumSong = SongCount,
-        MIN_NON_CUSTOM_SONG_ID = SongCount,
-        StrCompress = LocationNameType,
-        nEnemiesFL = EnemyNameCount,
-        nEnemyNameLen = EnemyTechNameLength,
-        nItemNameLen = ItemNameLength,
-        nItems = ItemCount,
-        nTechs = TechNameCount
+        Count
     };
 }

@@ -21,19 +21,6 @@ namespace FluxShared
         TechDesc,
         Treasure,
         Years,
-        Count,
-
-        // Names the callers read for the groups above.
-        AgeNames = Ages,
-        StoryChptrNames = Chapters,
-        Credits = ClosingCredits,
-        ENEMY = Enemies,
-        EnemyNames = Enemies,
-        ITEM = ItemNames,
-        LocationNames = Locations,
-        MenuText = Menu,
-        SettingText = Settings,
-        TreasureText = Treasure,
-        YearLvlNames = Years
+        Count
     }
 }

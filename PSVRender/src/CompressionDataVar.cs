@@ -11,7 +11,7 @@ namespace PSVRender
 	/// 2 word fill, 3 increasing fill, 4 repeat from an absolute big-endian output address.
 	/// A header of FF ends the stream.
 	///
-	/// Rle / DataGrouping (tile properties): the 3-byte cells are grouped into three planes (byte 0
+	/// Rle (tile properties): the 3-byte cells are grouped into three planes (byte 0
 	/// of every cell, then every byte 1, then every byte 2) and the grouped stream is run-length
 	/// coded. Control byte 00-7F: the next control+1 bytes are copied (1..128); 80-FF: the next byte
 	/// is repeated (control & 7F)+3 times (3..130). No terminator: the decoder stops after
@@ -280,7 +280,7 @@ namespace PSVRender
 		}
 		#endregion
 
-		#region Rle / DataGrouping
+		#region Rle
 		// Grouped position j of n bytes is cell (j % plane), byte j / plane of the interleaved data
 		private static int Interleaved(int j, int nPlane)
 		{

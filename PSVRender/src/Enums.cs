@@ -8,12 +8,7 @@ namespace PSVRender
 	public enum BitPlanes : byte
 	{
 		BitPlane1 = 1,
-		BitPlane3 = 4,
-		One = 1,
-		BPP1 = 1,
-		Five = 5,
-		BPP5 = 5,
-		FivePlane = 5
+		BitPlane3 = 4
 	}
 
 	/// <summary>How a drawn pixel is combined with the sub-screen pixel.</summary>
@@ -24,11 +19,10 @@ namespace PSVRender
 		Subtractive
 	}
 
-	/// <summary>Rle and DataGrouping are one routine (the tile-property stream).</summary>
+	/// <summary>Rle is the tile-property stream.</summary>
 	public enum CompressionRoutines : byte
 	{
 		LC_LZ2,
-		Rle,
-		DataGrouping = Rle
+		Rle
 	}
 }

@@ -729,7 +729,7 @@ namespace Temporal_Flux
 				case 'L': return GlobalShared.sLocation;
 				case 'i':
 					object[] sItems = new object[256];
-					for (ushort i = 0; i < 256; i++) sItems[i] = "{" + SNES.HexStr((byte)i) + "} " + GlobalShared.GetStrFromGroup(StrRecType.ITEM, i);
+					for (ushort i = 0; i < 256; i++) sItems[i] = "{" + SNES.HexStr((byte)i) + "} " + GlobalShared.GetStrFromGroup(StrRecType.ItemNames, i);
 					return sItems;
 			}
 			return null;

@@ -60,7 +60,7 @@ namespace Temporal_Flux
 			if (nIndex < 65535)
 			{
 				uint e;
-				e = GlobalShared.GetRomAddr(RomAddr.TilePropTable) + nIndex * 14;		// 14 is the size of each record in the table
+				e = GlobalShared.GetRomAddr(RomAddr.LocProp) + nIndex * 14;		// 14 is the size of each record in the table
 				GlobalShared.WorkingData[e + 1] = (byte)GlobalState.LocPropForm.L12TilesetSpin.Value;
 				GlobalShared.WorkingData[e + 2] = (byte)GlobalState.LocPropForm.L3TilesetSpin.Value;
 				GlobalShared.WorkingData[e + 3] = (byte)GlobalState.LocPropForm.PaletteSpin.Value;
@@ -72,7 +72,7 @@ namespace Temporal_Flux
 
 				//Write tile proporties
 				GlobalShared.PostStatus("Writing tile properties");
-				if (GlobalShared.nRomType != (int)RomType.SMASNES)
+				if (GlobalShared.nRomType != (byte)Rom.JPN10)
 				{
 					CompressionDataVar CompVar = new CompressionDataVar();
 					// Tile properties are 3 bytes per tile and are RLE-compressed into MapData
@@ -125,7 +125,7 @@ namespace Temporal_Flux
 			if (GlobalState.LocPropForm.L12TilesetSpin.Value < 64)
 			{
 				// Each tileset entry is 8 bytes, one graphic number per slot.
-				nTileOff = GlobalShared.GetRomAddr(RomAddr.L12Tilesets) + ((uint)GlobalState.LocPropForm.L12TilesetSpin.Value << 3);
+				nTileOff = GlobalShared.GetRomAddr(RomAddr.LocTileset) + ((uint)GlobalState.LocPropForm.L12TilesetSpin.Value << 3);
 
 				//Decompress the graphics
 				GlobalShared.PostStatus("Decompressing graphics");
@@ -136,7 +136,7 @@ namespace Temporal_Flux
 					// it held before.
 					if (nTileset[nGraphic] < 224)
 					{
-						DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.CompressedGfx) + nTileset[nGraphic] * 3));
+						DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.LocTilesL12) + nTileset[nGraphic] * 3));
 						DecVar.DecompressData();
 
 						// Slots 0 to 4 fill 4096 bytes each at slot*4096. Slot 5 copies only 3968
@@ -199,12 +199,12 @@ namespace Temporal_Flux
 				PalVar.nWorkStartIndex = 16;
 				// Each palette entry in the table is 210 bytes. Seven palettes are loaded into
 				// LPalette from colour 16 onward.
-				PalVar.nSnesStartIndex = GlobalShared.GetRomAddr(RomAddr.L12Palette) + (uint)GlobalState.LocPropForm.PaletteSpin.Value * 210;
+				PalVar.nSnesStartIndex = GlobalShared.GetRomAddr(RomAddr.LocPal) + (uint)GlobalState.LocPropForm.PaletteSpin.Value * 210;
 				PalVar.GetSnesPalette();
 
 				#region new code
 				PutSubtileVar PstVar = new PutSubtileVar();
-				PstVar.nBitPlanes = BitPlanes.BPP5;
+				PstVar.nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3;
 				PstVar.WorkingBuffer = L12SubtileData;
 				PstVar.WorkingImage = bmpL12Tiles;
 				PstVar.WorkingPalette = LPalette;
@@ -282,12 +282,12 @@ namespace Temporal_Flux
 				// Track numbers map straight to the combo. 255 selects the entry after the track
 				// count. Any other value beyond the track list selects the entry at the track
 				// count.
-				if (nMusic < GlobalShared.GetRomValue(RomValue.MusicTrackCount))
+				if (nMusic < GlobalShared.GetRomValue(RomValue.SongCount))
 					MForm.MusicForm.MusicCombo.SelectedIndex = nMusic;
 				else if (nMusic == 255)
-					MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.MusicTrackCount) + 1;
+					MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount) + 1;
 				else
-					MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.MusicTrackCount);
+					MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount);
 
 				MForm.ExForm.LocationFocusEnter(this);
 				MForm.ChestForm.LocationFocusEnter(this);
@@ -347,7 +347,7 @@ namespace Temporal_Flux
 			{
 				//Decompress the graphics
 				GlobalShared.PostStatus("Decompressing graphics");
-				DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.CompressedGfx) + (int)GlobalState.LocPropForm.L3TilesetSpin.Value * 3));
+				DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.LocTilesL12) + (int)GlobalState.LocPropForm.L3TilesetSpin.Value * 3));
 				DecVar.DecompressData();
 				Array.Copy(DecVar.WorkingBuffer, 0, L3SubtileData, 0, 4096);
 			}
@@ -358,7 +358,7 @@ namespace Temporal_Flux
 
 			//Draw the subtile image
 			bmpL3Subtiles = new Bitmap(128, 128, PixelFormat.Format32bppArgb);
-			PstVar.nBitPlanes = BitPlanes.BPP1;
+			PstVar.nBitPlanes = BitPlanes.BitPlane1;
 			PstVar.WorkingBuffer = L3SubtileData;
 			PstVar.WorkingImage = bmpL3Subtiles;
 			PstVar.WorkingPalette = new Color[16];
@@ -401,11 +401,11 @@ namespace Temporal_Flux
 				PalVar.nNumPalettes = 7;
 				PalVar.nPaletteShift = 1;
 				PalVar.nWorkStartIndex = 16;
-				PalVar.nSnesStartIndex = GlobalShared.GetRomAddr(RomAddr.L12Palette) + (uint)GlobalState.LocPropForm.PaletteSpin.Value * 210;
+				PalVar.nSnesStartIndex = GlobalShared.GetRomAddr(RomAddr.LocPal) + (uint)GlobalState.LocPropForm.PaletteSpin.Value * 210;
 				PalVar.GetSnesPalette();
 				#region new code
 				PutSubtileVar PstVar = new PutSubtileVar();
-				PstVar.nBitPlanes = BitPlanes.BPP1;
+				PstVar.nBitPlanes = BitPlanes.BitPlane1;
 				PstVar.WorkingBuffer = L3SubtileData;
 				PstVar.WorkingImage = bmpL3Tiles;
 				PstVar.WorkingPalette = LPalette;
@@ -460,15 +460,15 @@ namespace Temporal_Flux
 		{
 			uint nAddr;
 
-			nAddr = GlobalShared.GetRomAddr(RomAddr.TilePropTable) + (uint)(GlobalState.LocPropForm.LocationCombo.SelectedIndex * 14);
+			nAddr = GlobalShared.GetRomAddr(RomAddr.LocProp) + (uint)(GlobalState.LocPropForm.LocationCombo.SelectedIndex * 14);
 			Array.Copy(MForm.RomData, nAddr, GlobalShared.WorkingData, nAddr, 14);
 			GlobalState.LocPropForm.OnChangeLocation(sender,e);
 
-			if (MForm.MusicForm.MusicCombo.SelectedIndex < GlobalShared.GetRomValue(RomValue.MusicTrackCount))
+			if (MForm.MusicForm.MusicCombo.SelectedIndex < GlobalShared.GetRomValue(RomValue.SongCount))
 			{
 				// Music tracks are 32 bytes each. Entries beyond the track list have no track to
 				// restore.
-				nAddr = GlobalShared.GetRomAddr(RomAddr.MusicTracks) + (uint)(MForm.MusicForm.MusicCombo.SelectedIndex << 5);
+				nAddr = GlobalShared.GetRomAddr(RomAddr.Instruments) + (uint)(MForm.MusicForm.MusicCombo.SelectedIndex << 5);
 				Array.Copy(MForm.RomData, nAddr, GlobalShared.WorkingData, nAddr, 32);
 			}
 			MForm.MusicForm.OnChangeMusic(null,EventArgs.Empty);

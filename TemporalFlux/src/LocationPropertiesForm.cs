@@ -609,23 +609,23 @@ namespace Temporal_Flux
 			// Offsets in the record: 0 music, 1 layer 1-2 tileset, 2 layer 3 tileset, 3 palette, 4
 			// map, 8-9 event index, and 10-13 the left, top, right and bottom scroll limits. For
 			// example, location 3 starts 42 bytes past LocationData.
-			uint src = GlobalShared.GetRomAddr(RomAddr.LocationData) + (uint)(LocationCombo.SelectedIndex * 14);
+			uint src = GlobalShared.GetRomAddr(RomAddr.LocProp) + (uint)(LocationCombo.SelectedIndex * 14);
             // Stops OnChangeMap and the tileset handlers from acting as the spins are filled. The
             // explicit Change calls below do that work in order instead.
             ActiveMap.bNoUpdate = true;
             // Maps the music byte to a combo index. With 10 songs, 4 stays 4, 255 becomes 11, and
             // any other byte from 10 upward becomes 10.
-            if (GlobalShared.WorkingData[src] < GlobalShared.GetRomValue(RomValue.NumberOfMusic))
+            if (GlobalShared.WorkingData[src] < GlobalShared.GetRomValue(RomValue.SongCount))
             {
                 MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.WorkingData[src];
             }
             else if (GlobalShared.WorkingData[src] == 255)
             {
-                MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.NumberOfMusic) + 1;
+                MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount) + 1;
             }
             else
             {
-                MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.NumberOfMusic);
+                MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount);
             }
             ActiveMap.DecVar.SrcBuffer = GlobalShared.WorkingData;
 			PaletteSpin.Value = GlobalShared.WorkingData[src + 3];
@@ -678,7 +678,7 @@ namespace Temporal_Flux
 
 		private void OnChangeEvents(object sender, EventArgs e)
 		{
-            uint src = (uint)GlobalShared.GetRomAddr(RomAddr.LocationData) +
+            uint src = (uint)GlobalShared.GetRomAddr(RomAddr.LocProp) +
                 (uint)(LocationCombo.SelectedIndex * 14);
 			// Stores the event index low byte first, so 0x1A3 becomes 0xA3 then 0x01. No bNoUpdate
 			// check is made here, so filling EventsSpin during a location load writes back the

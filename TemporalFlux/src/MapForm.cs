@@ -126,7 +126,7 @@ namespace Temporal_Flux
 			ExtraInit();
             DecVar.nDecRoutine = CompressionRoutines.LC_LZ2;
             DecVar.WorkingBuffer = new byte[65536];
-			ChunkVar12.nBitPlanes = BitPlanes.FivePlane;
+			ChunkVar12.nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3;
 			// Valid only because ExtraInit has already allocated L12SubtileData at the size for
 			// this map kind.
 			ChunkVar12.WorkingBuffer = L12SubtileData;

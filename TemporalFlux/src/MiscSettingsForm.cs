@@ -718,15 +718,15 @@ namespace Temporal_Flux
 			try
 			{
 				//get settings from rom
-				this.ManagePartyLocSpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.ManagePartyLocation)];
-				this.ManagePartyOWSpin.Value = GlobalShared.WorkingData[(int)GlobalShared.GetRomAddr(RomAddr.ManagePartyOW)];
+				this.ManagePartyLocSpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.MPLoc)];
+				this.ManagePartyOWSpin.Value = GlobalShared.WorkingData[(int)GlobalShared.GetRomAddr(RomAddr.MPOW)];
 				// Read as a 16-bit value with SNES.GetShort, hence the 511 maximum on its spin
 				// instead of 255.
 				this.DactylMapSpin.Value = (int)SNES.GetShort((GlobalShared.WorkingData), GlobalShared.GetRomAddr(RomAddr.DactylMap));
 				// Each stored byte is used directly as the list index, e.g. byte 0x1A selects item
 				// 26; a byte past the end of the list throws, and the catch below then leaves this
 				// and every later control in the block unset.
-				this.PartyMenuNPCCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyMenuNPC)];
+				this.PartyMenuNPCCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyMenuNpc)];
 				this.PartyMenuMusicCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyMenuMusic)];
 				this.GameOverCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.GameOverMusic)];
 				this.DoorSoundCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.DoorSound)];
@@ -735,7 +735,7 @@ namespace Temporal_Flux
 				this.EpochHovercraftCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochHovercraftMusic)];
 				this.EpochUpgradedCombo.SelectedIndex = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochUpgradedMusic)];
                 this.EpochLastVillageSpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage)];
-				this.UncompressedEnemySpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.FirstUncompressedEnemy)];
+				this.UncompressedEnemySpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.UncompressedEnemy)];
 			}
 			catch
 			{
@@ -751,8 +751,8 @@ namespace Temporal_Flux
             {
                 // Read only when nRomType is not 2; otherwise both spins keep their previous
                 // values and stay disabled.
-                this.PartyEquipSpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyEquipScroll)];
-                this.BlackOmenStorySpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.BlackOmenStoryline)];
+                this.PartyEquipSpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyEquip)];
+                this.BlackOmenStorySpin.Value = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.BlackOmenStory)];
             }
 
 			//enable/disable controls
@@ -784,14 +784,14 @@ namespace Temporal_Flux
 			if (!bInit)
 			{
 				// get data
-				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.ManagePartyLocation)] = (byte)this.ManagePartyLocSpin.Value;
+				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.MPLoc)] = (byte)this.ManagePartyLocSpin.Value;
 				// One handler serves every control: each event rewrites all fields from the
 				// current control values, not only the sender's. The Dactyl map goes back as a
 				// 16-bit value through SNES.SetShort.
 				SNES.SetShort((GlobalShared.WorkingData), GlobalShared.GetRomAddr(RomAddr.DactylMap), (ushort)this.DactylMapSpin.Value);
                 GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage)] = (byte)this.EpochLastVillageSpin.Value;
-                GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.FirstUncompressedEnemy)] = (byte)this.UncompressedEnemySpin.Value;
-                GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.ManagePartyOW)] = (byte)this.ManagePartyOWSpin.Value;
+                GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.UncompressedEnemy)] = (byte)this.UncompressedEnemySpin.Value;
+                GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.MPOW)] = (byte)this.ManagePartyOWSpin.Value;
 				// Written as a 16-bit value to the same fixed offset that InitForm reads, when the
 				// patch is applied.
 				if (!MForm.mnuStartupLoc.Enabled)
@@ -799,7 +799,7 @@ namespace Temporal_Flux
 				// Selected indices go back as bytes, so list position n is stored as n, the
 				// reverse of the load in InitForm.
 				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.GameOverMusic)] = (byte)this.GameOverCombo.SelectedIndex;
-				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyMenuNPC)] = (byte)this.PartyMenuNPCCombo.SelectedIndex;
+				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyMenuNpc)] = (byte)this.PartyMenuNPCCombo.SelectedIndex;
 				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyMenuMusic)] = (byte)this.PartyMenuMusicCombo.SelectedIndex;
 				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.DoorSound)] = (byte)this.DoorSoundCombo.SelectedIndex;
 				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.ChestSound)] = (byte)this.ChestSoundCombo.SelectedIndex;
@@ -812,9 +812,9 @@ namespace Temporal_Flux
 				{
                     // The late Last Village byte has no control of its own; it is copied from the
                     // byte written just above, keeping the two equal.
-                    GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillageLate)] = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage)];
-					GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyEquipScroll)] = (byte)this.PartyEquipSpin.Value;
-					GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.BlackOmenStoryline)] = (byte)this.BlackOmenStorySpin.Value;
+                    GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage2)] = GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage)];
+					GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.PartyEquip)] = (byte)this.PartyEquipSpin.Value;
+					GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.BlackOmenStory)] = (byte)this.BlackOmenStorySpin.Value;
 				}
 			}
 		}

@@ -154,7 +154,7 @@ namespace Temporal_Flux
 		public void InitForm()
 		{
 			MusicCombo.Items.Clear();
-			if (GlobalShared.nRomType != RomType.BetaV102Debug)
+			if (GlobalShared.nRomType != (byte)Rom.JPN10)
 			{
 				MusicCombo.Items.AddRange(sSongs);
 				MusicCombo.Items.AddRange(sExtraSongs[GlobalShared.nRomType]);
@@ -172,7 +172,7 @@ namespace Temporal_Flux
 			string sTrack = "";
 			if (MusicCombo.SelectedIndex >= 0 && MusicCombo.SelectedIndex < GlobalShared.GetRomValue(RomValue.SongCount))
 			{
-				uint nAddr = GlobalShared.GetRomAddr(RomAddr.MusicTracks) + (uint)(MusicCombo.SelectedIndex << 5);
+				uint nAddr = GlobalShared.GetRomAddr(RomAddr.Instruments) + (uint)(MusicCombo.SelectedIndex << 5);
 				for (uint i = 0; i < 32; i++)
 					sTrack += SNES.HexStr(GlobalShared.WorkingData[nAddr + i]) + ((i & 7) == 7 ? "\r\n" : " ");
 			}

@@ -2263,17 +2263,17 @@ namespace Temporal_Flux
 							// Song bytes below the ROM's song count select that song; 0xFF selects
 							// the entry one past the count and any other byte the entry at the
 							// count. On write, any entry at or past the count stores 0xFF.
-							if (nCom[3] < GlobalShared.GetRomValue(RomValue.NumSong))	//normal songs
+							if (nCom[3] < GlobalShared.GetRomValue(RomValue.SongCount))	//normal songs
 							{
 								ComCombo[0].SelectedIndex = nCom[3];
 							}
 							else if (nCom[3] == 0xFF)
 							{
-								ComCombo[0].SelectedIndex = GlobalShared.GetRomValue(RomValue.NumSong) + 1;	//no music
+								ComCombo[0].SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount) + 1;	//no music
 							}
 							else	//extra transitions
 							{
-								ComCombo[0].SelectedIndex = (int)GlobalShared.GetRomValue(RomValue.NumSong);
+								ComCombo[0].SelectedIndex = (int)GlobalShared.GetRomValue(RomValue.SongCount);
 							}
 							if (nCommand == 0x3D)
 							{
@@ -3458,7 +3458,7 @@ namespace Temporal_Flux
 					case 0x3D:
 					case 0x4A:
 						// Entries at or past the ROM's song count are written as 0xFF.
-						if (ComCombo[0].SelectedIndex < GlobalShared.GetRomValue(RomValue.NumSong))
+						if (ComCombo[0].SelectedIndex < GlobalShared.GetRomValue(RomValue.SongCount))
 						{
 							nCom[3] = (byte)ComCombo[0].SelectedIndex;
 						}

@@ -270,7 +270,7 @@ namespace Temporal_Flux
         {
             // All non-beta cartridges share this path, using the sExtraSongs row for the current
             // rom type. The beta cartridge has its own flat list.
-            if (GlobalShared.nRomType != FluxShared.RomType.BetaV102Debug)
+            if (GlobalShared.nRomType != (byte)Rom.JPN10)
             {
                 // 255 always takes the last extra name. IDs above MIN_NON_CUSTOM_SONG_ID take the
                 // second to last. Order matters: 255 is tested first, so it never reaches the
@@ -279,7 +279,7 @@ namespace Temporal_Flux
                 {
                     sDisplay += MusicTableForm.sExtraSongs[(int)GlobalShared.nRomType][MusicTableForm.sExtraSongs[(int)GlobalShared.nRomType].Length - 1];
                 }
-                else if (nData[nDataCtr + 1] > GlobalShared.GetRomValue(RomValue.MIN_NON_CUSTOM_SONG_ID))
+                else if (nData[nDataCtr + 1] > GlobalShared.GetRomValue(RomValue.SongCount))
                 {
                     sDisplay += MusicTableForm.sExtraSongs[(int)GlobalShared.nRomType][MusicTableForm.sExtraSongs[(int)GlobalShared.nRomType].Length - 2];
                 }
@@ -299,7 +299,7 @@ namespace Temporal_Flux
                 {
                     sDisplay += MusicTableForm.sBetaSongs[MusicTableForm.sBetaSongs.Length - 1];
                 }
-                else if (nData[nDataCtr + 1] > GlobalShared.GetRomValue(RomValue.MIN_NON_CUSTOM_SONG_ID))
+                else if (nData[nDataCtr + 1] > GlobalShared.GetRomValue(RomValue.SongCount))
                 {
                     sDisplay += MusicTableForm.sBetaSongs[MusicTableForm.sBetaSongs.Length - 2];
                 }
@@ -383,7 +383,7 @@ namespace Temporal_Flux
                 sDisplay += SNES.HexStr(nData[nDataCtr + 1]) + ", " + SNES.HexStr(nData[nDataCtr + 2]) + ", " + SNES.HexStr(nData[nDataCtr + 3]) +
                     ", " + SNES.HexStr(nData[nDataCtr + 4]);
             }
-            else if (nData[nDataCtr + 1] == 0x9B && GlobalShared.nRomType != RomType.BetaV102Debug)
+            else if (nData[nDataCtr + 1] == 0x9B && GlobalShared.nRomType != (byte)Rom.JPN10)
             {
                 sDisplay += "{Massive Portal}";
             }
@@ -391,7 +391,7 @@ namespace Temporal_Flux
             {
                 sDisplay += "{Reset Mem.7E0154, Bits 02}";
             }
-            else if (nData[nDataCtr + 1] == 0x9E && GlobalShared.nRomType != RomType.BetaV102Debug)
+            else if (nData[nDataCtr + 1] == 0x9E && GlobalShared.nRomType != (byte)Rom.JPN10)
             {
                 sDisplay += "{Reality Distortion}";
             }
@@ -683,13 +683,13 @@ namespace Temporal_Flux
         string ItemGetAmount(byte[] nData, ushort nDataCtr)
         {
             // The item name is looked up by its index, and the count is stored into a local slot.
-            return "GetItemAmount(\"" + GlobalShared.GetStrFromGroup(StrRecType.ITEM, nData[nDataCtr + 1]) + "\", " + GlobalShared.KnownAddr(0x7F0200U | (((uint)nData[nDataCtr + 2]) << 1)) + ")";
+            return "GetItemAmount(\"" + GlobalShared.GetStrFromGroup(StrRecType.ItemNames, nData[nDataCtr + 1]) + "\", " + GlobalShared.KnownAddr(0x7F0200U | (((uint)nData[nDataCtr + 2]) << 1)) + ")";
         }
 
         string ItemEquip(byte[] nData, ushort nDataCtr)
         {
             // The character byte is cast to CharArg, and its name is shown as the enum's text.
-            return "Equip(" + ((CharArg)nData[nDataCtr + 1]).ToString() + ", \"" + GlobalShared.GetStrFromGroup(StrRecType.ITEM, nData[nDataCtr + 2]) + "\")";
+            return "Equip(" + ((CharArg)nData[nDataCtr + 1]).ToString() + ", \"" + GlobalShared.GetStrFromGroup(StrRecType.ItemNames, nData[nDataCtr + 2]) + "\")";
         }
 
         string PartyManip(byte[] nData, ushort nDataCtr)
@@ -786,14 +786,14 @@ namespace Temporal_Flux
                 sDisplay += "Sub";
             }
 
-            sDisplay += ", \"" + GlobalShared.GetStrFromGroup(StrRecType.ITEM, nData[nDataCtr + 1]) + "\")";
+            sDisplay += ", \"" + GlobalShared.GetStrFromGroup(StrRecType.ItemNames, nData[nDataCtr + 1]) + "\")";
 
             return sDisplay;
         }
 
         private string ItemCheck(byte[] nData, ushort nDataCtr)
         {
-            return "If(HasItem \"" + GlobalShared.GetStrFromGroup(StrRecType.ITEM, nData[nDataCtr + 1]) + "\")";
+            return "If(HasItem \"" + GlobalShared.GetStrFromGroup(StrRecType.ItemNames, nData[nDataCtr + 1]) + "\")";
         }
 
         string SpecialDlg(byte[] nData, ushort nDataCtr)
@@ -1299,7 +1299,7 @@ namespace Temporal_Flux
 
         private string LoadEnemy(byte[] nData, ushort nDataCtr)
         {
-            string sDisplay = "LoadEnemy({" + SNES.HexStr(nData[nDataCtr + 1]) + "} " + GlobalShared.GetStrFromGroup(StrRecType.ENEMY, nData[nDataCtr + 1]) +
+            string sDisplay = "LoadEnemy({" + SNES.HexStr(nData[nDataCtr + 1]) + "} " + GlobalShared.GetStrFromGroup(StrRecType.Enemies, nData[nDataCtr + 1]) +
                 ", " + SNES.HexStr((byte)(nData[nDataCtr + 2] & 127)) + ", ";
                 
 

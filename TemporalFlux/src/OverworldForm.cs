@@ -81,7 +81,7 @@ namespace Temporal_Flux
 			if (nIndex < 65535)
 			{
 				OverworldPropertiesForm Prop = MForm.OWPropForm;
-				uint e = GlobalShared.GetRomAddr(RomAddr.OWMaps_Data) + nIndex * 23;
+				uint e = GlobalShared.GetRomAddr(RomAddr.OWProp) + nIndex * 23;
 				for (uint i = 0; i < 7; i++)
 					GlobalShared.WorkingData[e + i] = (byte)Prop.TSSpin[i].Value;
 				GlobalShared.WorkingData[e + 0x08] = (byte)Prop.L3TilesetSpin.Value;
@@ -125,9 +125,9 @@ namespace Temporal_Flux
 		/// </summary>
 		private uint[] GetNLZAddr(uint nIndex)
 		{
-			if (GlobalShared.nRomType == RomType.ZS)
+			if (GlobalShared.nRomType == (byte)Rom.JPN10)
 				return null;
-			uint nBase = GlobalShared.GetRomAddr(RomAddr.OWMaps_NLZ) + (nIndex << 1);
+			uint nBase = GlobalShared.GetRomAddr(RomAddr.NLZPatch) + (nIndex << 1);
 			if (MForm.mnuAllNLZ.Enabled)
 			{
 				if (GlobalShared.WorkingData[nBase + 15] == 0xDA)
@@ -152,7 +152,7 @@ namespace Temporal_Flux
 				nTileset[nGraphic] = (byte)MForm.OWPropForm.TSSpin[nGraphic].Value;
 				if (nTileset[nGraphic] < 224)
 				{
-					DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.CompressedGfx) + nTileset[nGraphic] * 3));
+					DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.LocTilesL12) + nTileset[nGraphic] * 3));
 					DecVar.DecompressData();
 					Array.Copy(DecVar.WorkingBuffer, 0, L12SubtileData, (int)(nGraphic << 12), 4096);
 				}
@@ -207,7 +207,7 @@ namespace Temporal_Flux
 				LoadPalette();
 
 				PutSubtileVar PstVar = new PutSubtileVar();
-				PstVar.nBitPlanes = BitPlanes.BPP5;
+				PstVar.nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3;
 				PstVar.WorkingBuffer = L12SubtileData;
 				PstVar.WorkingImage = bmpL12Tiles;
 				PstVar.WorkingPalette = LPalette;
@@ -339,7 +339,7 @@ namespace Temporal_Flux
 			{
 				//Decompress the graphics
 				GlobalShared.PostStatus("Decompressing graphics");
-				DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.CompressedGfx) + (int)MForm.OWPropForm.L3TilesetSpin.Value * 3));
+				DecVar.nSrcOff = GlobalShared.GetFileOffset((int)(GlobalShared.GetRomAddr(RomAddr.LocTilesL12) + (int)MForm.OWPropForm.L3TilesetSpin.Value * 3));
 				DecVar.DecompressData();
 				Array.Copy(DecVar.WorkingBuffer, 0, L3SubtileData, 0, 4096);
 			}
@@ -350,7 +350,7 @@ namespace Temporal_Flux
 
 			//Draw the subtile image
 			bmpL3Subtiles = new Bitmap(128, 128, PixelFormat.Format32bppArgb);
-			PstVar.nBitPlanes = BitPlanes.BPP1;
+			PstVar.nBitPlanes = BitPlanes.BitPlane1;
 			PstVar.WorkingBuffer = L3SubtileData;
 			PstVar.WorkingImage = bmpL3Subtiles;
 			PstVar.WorkingPalette = new Color[16];
@@ -381,7 +381,7 @@ namespace Temporal_Flux
 				LoadPalette();
 
 				PutSubtileVar PstVar = new PutSubtileVar();
-				PstVar.nBitPlanes = BitPlanes.BPP1;
+				PstVar.nBitPlanes = BitPlanes.BitPlane1;
 				PstVar.WorkingBuffer = L3SubtileData;
 				PstVar.WorkingImage = bmpL3Tiles;
 				PstVar.WorkingPalette = LPalette;
@@ -427,7 +427,7 @@ namespace Temporal_Flux
 		protected override void OnRevert(object sender, EventArgs e)
 		{
 			uint nIndex = (uint)MForm.OWPropForm.OverworldCombo.SelectedIndex;
-			uint nAddr = GlobalShared.GetRomAddr(RomAddr.OWMaps_Data) + nIndex * 23;
+			uint nAddr = GlobalShared.GetRomAddr(RomAddr.OWProp) + nIndex * 23;
 			Array.Copy(MForm.RomData, nAddr, GlobalShared.WorkingData, nAddr, 23);
 			uint[] nNLZAddr = GetNLZAddr(nIndex);
 			if (nNLZAddr != null)

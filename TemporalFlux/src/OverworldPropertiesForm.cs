@@ -1128,7 +1128,7 @@ namespace Temporal_Flux
 				return;
 
 			ActiveMap.TabText = "Overworld - " + OverworldCombo.SelectedItem;
-			nDataOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWMaps_Data) + OverworldCombo.SelectedIndex * 23);
+			nDataOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWProp) + OverworldCombo.SelectedIndex * 23);
 			// Keeps guarded handlers from redrawing on every spin write. The explicit
 			// ChangeTileset12 and ChangeMap calls below run only after the values they need are in
 			// place.
@@ -1156,14 +1156,14 @@ namespace Temporal_Flux
 			TilePropSpin.Value = GlobalShared.WorkingData[nDataOffset + 0x12];
 			OceanPalSpin.Value = GlobalShared.WorkingData[nDataOffset + 0x0B];
 
-			if (GlobalShared.nRomType != RomType.ZS)
+			if (GlobalShared.nRomType != (byte)Rom.JPN10)
 			{
 				// With mnuAllNLZ enabled, the table holds a two-byte pointer per overworld; index
 				// 1 reads the pointer at NLZ base + 17.
 				if (MForm.mnuAllNLZ.Enabled)
 				{
 					// Get the pointer to the current map's NLZ coordinates
-					uint nNLZPtrOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWMaps_NLZ) + (OverworldCombo.SelectedIndex << 1) + 15);
+					uint nNLZPtrOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.NLZPatch) + (OverworldCombo.SelectedIndex << 1) + 15);
 
 					// When this byte is 0xDA the NLZ spins keep their old values, and EnableNLZ
 					// applies the same test to disable them.
@@ -1182,7 +1182,7 @@ namespace Temporal_Flux
 				else
 				{
 					// Get the current map's NLZ coordinates
-					nDataOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWMaps_NLZ) + (OverworldCombo.SelectedIndex << 1) + 35);
+					nDataOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.NLZPatch) + (OverworldCombo.SelectedIndex << 1) + 35);
 					NLZTopSpin.Value = GlobalShared.WorkingData[nDataOffset + 0x10];
 					NLZBottomSpin.Value = GlobalShared.WorkingData[nDataOffset + 0x11];
 					NLZLeftSpin.Value = GlobalShared.WorkingData[nDataOffset + 0x00];
@@ -1312,7 +1312,7 @@ namespace Temporal_Flux
 		/// </summary>
 		private void OnChangeEvents(object sender, EventArgs e)
         {
-			uint nMapDataOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWMaps_Data) + OverworldCombo.SelectedIndex * 23);
+			uint nMapDataOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWProp) + OverworldCombo.SelectedIndex * 23);
 
 			GlobalShared.WorkingData[nMapDataOffset + 0x16] = (byte)EventsSpin.Value;
 		}
@@ -1343,9 +1343,9 @@ namespace Temporal_Flux
 		/// </summary>
 		public void EnableNLZ()
 		{
-			if (GlobalShared.nRomType != RomType.ZS)
+			if (GlobalShared.nRomType != (byte)Rom.JPN10)
 			{
-				uint nNLZPtrOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.OWMaps_NLZ) + 15);
+				uint nNLZPtrOffset = (uint)(GlobalShared.GetRomAddr(RomAddr.NLZPatch) + 15);
 				if (MForm.mnuAllNLZ.Enabled)
 				{
 					bool bEnabled = (GlobalShared.WorkingData[nNLZPtrOffset + (OverworldCombo.SelectedIndex << 1)] != 0xDA);

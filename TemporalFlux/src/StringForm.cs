@@ -299,7 +299,7 @@ namespace Temporal_Flux
 			// Each pointer-based group follows the same pattern. It picks pointer records and a
 			// byte size for the release, takes the table address from the first pointer, and
 			// counts two bytes per string.
-			StrSaveRecord StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.AgeNames];
+			StrSaveRecord StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Ages];
 			StrSaveRec.Pointer = new PointerRecord[1];
 			switch(GlobalShared.nRomType)
 			{
@@ -321,7 +321,7 @@ namespace Temporal_Flux
 			// Japanese release gives 9.
 			StrSaveRec.nRecords = (ushort)(StrSaveRec.nOrigSize / 2);
 			StrSaveRec.nAlphaType = AlphaType.MainFont;
-			StrRec[(int)StrRecType.AgeNames] = new StringRecList();
+			StrRec[(int)StrRecType.Ages] = new StringRecList();
 
 			// Battle Enemy Msgs
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.BattleEnemyMsgs];
@@ -375,7 +375,7 @@ namespace Temporal_Flux
 			StrRec[(int)StrRecType.BattlePartyMsgs] = new StringRecList();
 
 			// Chapters
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.StoryChptrNames];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Chapters];
 			StrSaveRec.Pointer = new PointerRecord[1];
 			switch(GlobalShared.nRomType)
 			{
@@ -395,10 +395,10 @@ namespace Temporal_Flux
 			StrSaveRec.nOrigAddr = StrSaveRec.Pointer[0].GetFileOffset();
 			StrSaveRec.nRecords = (ushort)(StrSaveRec.nOrigSize / 2);
 			StrSaveRec.nAlphaType = AlphaType.MainFont;
-			StrRec[(int)StrRecType.StoryChptrNames] = new StringRecList();
+			StrRec[(int)StrRecType.Chapters] = new StringRecList();
 
 			// Credits
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Credits];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.ClosingCredits];
 			// Credits exist only outside the Japanese release. They use the ASCII font and are
 			// placed by two single-argument pointer records instead of the six-argument form used
 			// elsewhere.
@@ -416,20 +416,20 @@ namespace Temporal_Flux
 			else StrSaveRec.nAlphaType = AlphaType.Empty;
 			
 			// Enemy and Item Names
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.EnemyNames];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Enemies];
 			// Fixed-length name tables. Address, count and per-name length all come from
 			// per-release lookups in GlobalShared rather than from a switch here, and no pointer
 			// records are set.
-			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.EnemyNameAddr);
-			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.nEnemiesFL);
+			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.EnemyNames);
+			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.EnemyNameCount);
 			StrSaveRec.nAlphaType = AlphaType.ItemFont;
-			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.nEnemyNameLen);
+			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.EnemyTechNameLength);
 
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.ItemNames];
-			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.ItemNameAddr);
-			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.nItems);
+			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.ItemNames);
+			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.ItemCount);
 			StrSaveRec.nAlphaType = AlphaType.ItemFont;
-			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.nItemNameLen);
+			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.ItemNameLength);
 
 			// The chest form's item combo shares this item-name table and displays its Value
 			// column. Its bNoUpdate flag stays raised until the table is filled below, or the
@@ -464,7 +464,7 @@ namespace Temporal_Flux
 			StrRec[(int)StrRecType.ItemDesc] = new StringRecList();
 
 			// Locations
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.LocationNames];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Locations];
 			StrSaveRec.Pointer = new PointerRecord[1];
 			switch(GlobalShared.nRomType)
 			{
@@ -482,8 +482,8 @@ namespace Temporal_Flux
 			StrSaveRec.nRecords = (ushort)(StrSaveRec.nOrigSize / 2);
 			// The font type comes from a release-dependent value cast through byte to AlphaType,
 			// so that value must follow the enum's numbering.
-			StrSaveRec.nAlphaType = (AlphaType)(byte)GlobalShared.GetRomValue(RomValue.StrCompress);
-			StrRec[(int)StrRecType.LocationNames] = new StringRecList();
+			StrSaveRec.nAlphaType = (AlphaType)(byte)GlobalShared.GetRomValue(RomValue.LocationNameType);
+			StrRec[(int)StrRecType.Locations] = new StringRecList();
 
 			// The overworld-exit form's name combo binds to this same table, displaying Value and
 			// using Index as the selected value. Like the chest form's, its bNoUpdate flag stays
@@ -494,7 +494,7 @@ namespace Temporal_Flux
 			MForm.OWExForm.NameCombo.ValueMember = "Index";
 
 			// Menu Text
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.MenuText];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Menu];
 			// The Japanese release has no menu text group. Its record is marked Empty and its
 			// StrRec slot is nulled, so the grid stays blank for it and every loop below skips it.
 			if(GlobalShared.nRomType != (byte)Rom.JPN10)
@@ -522,16 +522,16 @@ namespace Temporal_Flux
 				}
 				StrSaveRec.nOrigAddr = StrSaveRec.Pointer[0].GetFileOffset();
 				StrSaveRec.nAlphaType = AlphaType.MainFont;
-				StrRec[(int)StrRecType.MenuText] = new StringRecList();
+				StrRec[(int)StrRecType.Menu] = new StringRecList();
 			}
 			else 
 			{
 				StrSaveRec.nAlphaType = AlphaType.Empty;
-				StrRec[(int)StrRecType.MenuText] = null;
+				StrRec[(int)StrRecType.Menu] = null;
 			}
 
 			// Settings
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.SettingText];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Settings];
 			// Two pointer records on every release. 100 bytes gives 50 strings on the US releases,
 			// and 50 bytes gives 25 on the Japanese release.
 			StrSaveRec.Pointer = new PointerRecord[2];
@@ -556,16 +556,16 @@ namespace Temporal_Flux
 			StrSaveRec.nOrigAddr = StrSaveRec.Pointer[0].GetFileOffset();
 			StrSaveRec.nRecords = (ushort)(StrSaveRec.nOrigSize / 2);
 			StrSaveRec.nAlphaType = AlphaType.MainFont;
-			StrRec[(int)StrRecType.SettingText] = new StringRecList();
+			StrRec[(int)StrRecType.Settings] = new StringRecList();
 
 			// Tech Names
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.TechNames];
 			// Tech names are a fixed-length table like enemy and item names, with the per-name
 			// length taken from nEnemyNameLen.
-			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.TechNameAddr);
-			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.nTechs);
+			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.TechNames);
+			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.TechNameCount);
 			StrSaveRec.nAlphaType = AlphaType.ItemFont;
-			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.nEnemyNameLen);
+			StrSaveRec.nRecSize = GlobalShared.GetRomValue(RomValue.EnemyTechNameLength);
 
 			// Tech Descriptions
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.TechDesc];
@@ -596,7 +596,7 @@ namespace Temporal_Flux
 			StrRec[(int)StrRecType.TechDesc] = new StringRecList();
 
 			// Treasure Text
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.TreasureText];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Treasure];
 			StrSaveRec.Pointer = new PointerRecord[1];
 			switch(GlobalShared.nRomType)
 			{
@@ -613,10 +613,10 @@ namespace Temporal_Flux
 			StrSaveRec.nOrigSize = 10;
 			StrSaveRec.nRecords = (ushort)(StrSaveRec.nOrigSize / 2);
 			StrSaveRec.nAlphaType = AlphaType.MainFont;
-			StrRec[(int)StrRecType.TreasureText] = new StringRecList();
+			StrRec[(int)StrRecType.Treasure] = new StringRecList();
 
 			// Years
-			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.YearLvlNames];
+			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.Years];
 			StrSaveRec.Pointer = new PointerRecord[1];
 			switch(GlobalShared.nRomType)
 			{
@@ -635,8 +635,8 @@ namespace Temporal_Flux
 			// The count is set directly to 9 rather than computed from nOrigSize.
 			StrSaveRec.nRecords = 9;
 			// As with Locations, the font type follows a release-dependent value.
-			StrSaveRec.nAlphaType = (AlphaType)(byte)GlobalShared.GetRomValue(RomValue.StrCompress);
-			StrRec[(int)StrRecType.YearLvlNames] = new StringRecList();
+			StrSaveRec.nAlphaType = (AlphaType)(byte)GlobalShared.GetRomValue(RomValue.LocationNameType);
+			StrRec[(int)StrRecType.Years] = new StringRecList();
 
 			// Read every string group; the Japanese ROM has no credits or menu text groups
 			for(i = 0;i < 15;i++)
@@ -645,8 +645,8 @@ namespace Temporal_Flux
 				// pointers above.
 				if(GlobalShared.nRomType == (byte)Rom.JPN10)
 				{
-					if(i == (ushort)StrRecType.Credits) continue;
-					else if(i == (ushort)StrRecType.MenuText) continue;
+					if(i == (ushort)StrRecType.ClosingCredits) continue;
+					else if(i == (ushort)StrRecType.Menu) continue;
 				}
 
 				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)i];
@@ -674,8 +674,8 @@ namespace Temporal_Flux
 			{
 				if(GlobalShared.nRomType == (byte)Rom.JPN10)
 				{
-					if(i == (ushort)StrRecType.Credits) continue;
-					else if(i == (ushort)StrRecType.MenuText) continue;
+					if(i == (ushort)StrRecType.ClosingCredits) continue;
+					else if(i == (ushort)StrRecType.Menu) continue;
 				}
 				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)i];
 				StrSaveRec.InitTranslation();
@@ -696,8 +696,8 @@ namespace Temporal_Flux
 			{
 				if(GlobalShared.nRomType == (byte)Rom.JPN10)
 				{
-					if(i == (ushort)StrRecType.Credits) continue;
-					else if(i == (ushort)StrRecType.MenuText) continue;
+					if(i == (ushort)StrRecType.ClosingCredits) continue;
+					else if(i == (ushort)StrRecType.Menu) continue;
 				}
 
 				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)i];

@@ -128,7 +128,7 @@ namespace Temporal_Flux {
                     Data.SrcBuffer = MapData;
                     Data.WorkingBuffer = MapTileProp;
                     Data.nSrcOff = MapTilePropOff;
-                    Data.nDecRoutine = PSVRender.CompressionRoutines.DataGrouping;
+                    Data.nDecRoutine = PSVRender.CompressionRoutines.Rle;
                     Data.nWorkOff = 0;
                     Data.DecompressData();
                 }
@@ -347,7 +347,7 @@ namespace Temporal_Flux {
 
             for (i = 0; i < 2; i++) {
                 PSubVar[i] = new PSVRender.PutSubtileVar();
-                PSubVar[i].nBitPlanes = PSVRender.BitPlanes.Five;
+                PSubVar[i].nBitPlanes = PSVRender.BitPlanes.BitPlane1 | PSVRender.BitPlanes.BitPlane3;
                 PSubVar[i].WorkingBuffer = LocForm.L12SubtileData;
                 PSubVar[i].WorkingImage = bmpMap;
                 PSubVar[i].WorkingPalette = LocForm.LPalette;
@@ -357,7 +357,7 @@ namespace Temporal_Flux {
 
             if (nType == 0) {
                 PSubVar[2] = new PSVRender.PutSubtileVar();
-                PSubVar[2].nBitPlanes = PSVRender.BitPlanes.One;
+                PSubVar[2].nBitPlanes = PSVRender.BitPlanes.BitPlane1;
                 PSubVar[2].WorkingBuffer = LocForm.L3SubtileData;
                 PSubVar[2].WorkingImage = bmpMap;
                 PSubVar[2].WorkingPalette = LocForm.LPalette;
@@ -1080,7 +1080,7 @@ namespace Temporal_Flux {
             }
 
             if (MForm.mnuAllNLZ.Enabled) {
-                uint nNLZValueAddr = (uint)((FluxShared.GlobalShared.GetRomAddr(FluxShared.RomAddr.NLZValues)) + (MForm.OWPropForm.OverworldCombo.SelectedIndex << 1) + 0xF);
+                uint nNLZValueAddr = (uint)((FluxShared.GlobalShared.GetRomAddr(FluxShared.RomAddr.NLZPatch)) + (MForm.OWPropForm.OverworldCombo.SelectedIndex << 1) + 0xF);
                 if (FluxShared.GlobalShared.WorkingData[nNLZValueAddr] == 0xDA) {
                     return;
                 }

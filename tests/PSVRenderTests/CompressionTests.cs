@@ -91,7 +91,7 @@ namespace PSVRenderTests
 		public void DataGroupingDecodesPlanes()
 		{
 			// planes: 11 x4, 22 x4, then 01 02 03 04 as literals; trailing bytes are not read
-			var Dec = new CompressionDataVar { nDecRoutine = CompressionRoutines.DataGrouping, SrcBuffer = Hex("99 8111 8122 0301020304 7777"),
+			var Dec = new CompressionDataVar { nDecRoutine = CompressionRoutines.Rle, SrcBuffer = Hex("99 8111 8122 0301020304 7777"),
 				nSrcOff = 1, nDecompressedSize = 12, WorkingBuffer = new byte[14] };
 			Dec.DecompressData();
 			Assert.Equal(Hex("112201 112202 112203 112204 0000"), Dec.WorkingBuffer);
@@ -115,7 +115,7 @@ namespace PSVRenderTests
 			long nMax = nKind == 1 ? props.Length + props.Length / 128 + 1 : props.Length / 10;
 			Assert.True(Comp.nCompressedSize <= nMax, "size " + Comp.nCompressedSize);
 
-			var Dec = new CompressionDataVar { nDecRoutine = CompressionRoutines.DataGrouping, SrcBuffer = Comp.WorkingBuffer,
+			var Dec = new CompressionDataVar { nDecRoutine = CompressionRoutines.Rle, SrcBuffer = Comp.WorkingBuffer,
 				nSrcOff = 100, nDecompressedSize = (uint)props.Length, WorkingBuffer = new byte[12288] };
 			Dec.DecompressData();
 			Assert.Equal(props, Dec.WorkingBuffer.Take(props.Length).ToArray());

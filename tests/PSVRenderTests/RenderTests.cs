@@ -17,11 +17,11 @@ namespace PSVRenderTests
 
 		// Pixels (x, y, palette index) expected in a 16x16 image, tile at (8, 8); pixel 0 stays marked
 		[Theory]
-		[InlineData(BitPlanes.BPP5, 0, "8,8,17 9,8,18 10,8,20 11,8,24 15,15,17")]
-		[InlineData(BitPlanes.BPP5, 1, "15,8,17 14,8,18 13,8,20 12,8,24 8,15,17")]
-		[InlineData(BitPlanes.BPP5, 2, "8,15,17 9,15,18 10,15,20 11,15,24 15,8,17")]
-		[InlineData(BitPlanes.BPP5, 3, "15,15,17 14,15,18 13,15,20 12,15,24 8,8,17")]
-		[InlineData(BitPlanes.BPP1, 0, "8,8,5 9,8,6 15,15,5")]		// 2bpp: palette x4, planes 2/3 not read
+		[InlineData(BitPlanes.BitPlane1 | BitPlanes.BitPlane3, 0, "8,8,17 9,8,18 10,8,20 11,8,24 15,15,17")]
+		[InlineData(BitPlanes.BitPlane1 | BitPlanes.BitPlane3, 1, "15,8,17 14,8,18 13,8,20 12,8,24 8,15,17")]
+		[InlineData(BitPlanes.BitPlane1 | BitPlanes.BitPlane3, 2, "8,15,17 9,15,18 10,15,20 11,15,24 15,8,17")]
+		[InlineData(BitPlanes.BitPlane1 | BitPlanes.BitPlane3, 3, "15,15,17 14,15,18 13,15,20 12,15,24 8,8,17")]
+		[InlineData(BitPlanes.BitPlane1, 0, "8,8,5 9,8,6 15,15,5")]		// 2bpp: palette x4, planes 2/3 not read
 		public void PutSubtileDrawsPlanarTile(BitPlanes nPlanes, byte nFlip, string sPixels)
 		{
 			// row 0: pixel 0 = 1, 1 = 2, 2 = 4, 3 = 8; row 7: pixel 7 = 1
@@ -64,7 +64,7 @@ namespace PSVRenderTests
 			sub[0] = ((uint)nSubAlpha << 24) | (100u << 16) | (50u << 8) | 200u;
 			fixed (uint* p = img, s = sub)
 			{
-				var Put = new PutSubtileVar { nBitPlanes = BitPlanes.Five, WorkingBuffer = tile, WorkingImage = new Bitmap(8, 8),
+				var Put = new PutSubtileVar { nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3, WorkingBuffer = tile, WorkingImage = new Bitmap(8, 8),
 					WorkingPalette = new[] { Color.Black, Color.FromArgb(200, 10, 100) }, nWorkingImage = (byte*)p, nSubImage = (byte*)s,
 					PRMode = Mode, bHalfColorRender = bHalf };
 				Put.PutSubtile();
@@ -83,7 +83,7 @@ namespace PSVRenderTests
 			var Pal = new Color[0];
 			PSV.GetGreyPalette(ref Pal, 16);
 			var bmp = new Bitmap(16, 16, PixelFormat.Format32bppArgb);
-			var Put = new PutSubtileVar { nBitPlanes = BitPlanes.BPP1, WorkingBuffer = buf, WorkingImage = bmp, WorkingPalette = Pal };
+			var Put = new PutSubtileVar { nBitPlanes = BitPlanes.BitPlane1, WorkingBuffer = buf, WorkingImage = bmp, WorkingPalette = Pal };
 			Put.ProcessSpriteData();
 			Assert.Equal(Color.FromArgb(17, 17, 17).ToArgb(), bmp.GetPixel(0, 0).ToArgb());
 			Assert.Equal(Color.FromArgb(34, 34, 34).ToArgb(), bmp.GetPixel(8, 0).ToArgb());

@@ -76,7 +76,7 @@ public class LocationTests
 		}
 		if (p == 0 || (t & 7) == 0)
 			return Color.FromArgb(0);
-		uint nAddr = GlobalShared.GetRomAddr(RomAddr.L12Palette) + (uint)((((t & 7) - 1) * 15 + p - 1) * 2);
+		uint nAddr = GlobalShared.GetRomAddr(RomAddr.LocPal) + (uint)((((t & 7) - 1) * 15 + p - 1) * 2);
 		int w = GlobalShared.WorkingData[nAddr] | GlobalShared.WorkingData[nAddr + 1] << 8;
 		Func<int, int> Expand = x => (x << 3) | (x >> 2);
 		return Color.FromArgb(255, Expand(w & 0x1F), Expand((w >> 5) & 0x1F), Expand((w >> 10) & 0x1F));
@@ -432,7 +432,7 @@ public class LocationTests
 			LocationForm Loc = OpenLoc(MForm, 0, 1);
 			Assert.Equal(2, MForm.MusicForm.MusicCombo.SelectedIndex);
 			Assert.Equal(5, GlobalState.LocPropForm.EventsSpin.Value);
-			uint nRec = GlobalShared.GetRomAddr(RomAddr.LocationData) + 14, nTrack = GlobalShared.GetRomAddr(RomAddr.MusicTracks) + 2 * 32;
+			uint nRec = GlobalShared.GetRomAddr(RomAddr.LocProp) + 14, nTrack = GlobalShared.GetRomAddr(RomAddr.Instruments) + 2 * 32;
 			GlobalState.LocPropForm.BottomSpin.Value = 9;
 			MapMenu(Loc, "Write To Memory").PerformClick();
 			Assert.Equal(9, GlobalShared.WorkingData[nRec + 13]);

@@ -33,7 +33,7 @@ public class MiscSettingsTests
 			Assert.Equal(9, MForm.MSForm.DoorSoundCombo.SelectedIndex);
 			Assert.Equal(4, MForm.MSForm.PartyMenuNPCCombo.SelectedIndex);
 			// The late Last Village byte follows the one the spin sets.
-			Assert.Equal(7, GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillageLate)]);
+			Assert.Equal(7, GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochLastVillage2)]);
 			Assert.Equal(0x5A, GlobalShared.WorkingData[0xF2FD]);
 
 			// A type 2 image with party-menu music past the 72 songs shows the load error.

@@ -231,7 +231,7 @@ public class OverworldTests
 		{
 			OverworldForm F = OpenOW(MForm, 0);
 			OverworldPropertiesForm Prop = MForm.OWPropForm;
-			uint nRec = GlobalShared.GetRomAddr(RomAddr.OWMaps_Data);
+			uint nRec = GlobalShared.GetRomAddr(RomAddr.OWProp);
 			Prop.TSSpin[1].Value = 0x12;
 			Prop.L3TilesetSpin.Value = 2;
 			Prop.Sprite3Spin.Value = 0x33;

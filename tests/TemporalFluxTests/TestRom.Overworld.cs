@@ -31,7 +31,7 @@ partial class TestRom
 
 		if (nType != 2)
 		{
-			uint nNLZ = Addr(RomAddr.OWMaps_NLZ) + 15;
+			uint nNLZ = Addr(RomAddr.NLZPatch) + 15;
 			SNES.SetShort(Data, nNLZ, NLZBlock & 0xFFFF);
 			Data[nNLZ + 2] = 0xDA;
 			// top, bottom, left, right at 1, 2, 4, 5 (8-pixel units)

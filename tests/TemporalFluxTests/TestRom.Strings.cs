@@ -45,9 +45,9 @@ partial class TestRom
 			SNES.SetShort(Data, nStrPtr[nType][t * 3], nSnes);
 			Data[nStrPtr[nType][t * 3 + 1]] = (byte)(nSnes >> 16);
 		}
-		StrNames(RomAddr.EnemyNames, 5, Val(RomValue.nEnemiesFL), Val(RomValue.nEnemyNameLen));
-		StrNames(RomAddr.ItemNames, 6, Val(RomValue.nItems), Val(RomValue.nItemNameLen));
-		StrNames(RomAddr.TechNames, 11, Val(RomValue.nTechs), Val(RomValue.nEnemyNameLen));
+		StrNames(RomAddr.EnemyNames, 5, Val(RomValue.EnemyNameCount), Val(RomValue.EnemyTechNameLength));
+		StrNames(RomAddr.ItemNames, 6, Val(RomValue.ItemCount), Val(RomValue.ItemNameLength));
+		StrNames(RomAddr.TechNames, 11, Val(RomValue.TechNameCount), Val(RomValue.EnemyTechNameLength));
 		if (nType == 2)
 			return;
 		// Credits: ASCII strings, then an empty one
@@ -70,8 +70,8 @@ partial class TestRom
 	public int StrCount(int g)
 	{
 		int t = Array.IndexOf(nTableGroups, g);
-		return t >= 0 ? (int)nStrPtr[nType][t * 3 + 2] : g == 5 ? Val(RomValue.nEnemiesFL) : g == 6 ? Val(RomValue.nItems)
-			: g == 11 ? Val(RomValue.nTechs) : nType == 2 ? 0 : 5;
+		return t >= 0 ? (int)nStrPtr[nType][t * 3 + 2] : g == 5 ? Val(RomValue.EnemyNameCount) : g == 6 ? Val(RomValue.ItemCount)
+			: g == 11 ? Val(RomValue.TechNameCount) : nType == 2 ? 0 : 5;
 	}
 
 	public static string StrText(byte nType, int g, int i)

@@ -34,7 +34,7 @@ partial class TestRom
 		byte[] nGfx = new byte[4096];
 		for (int i = 0; i < nGfx.Length; i++)
 			nGfx[i] = (byte)(i * 7 + (i >> 5));
-		Table(RomAddr.CompressedGfx, 224, new byte[4096], 0, nGfx);
+		Table(RomAddr.LocTilesL12, 224, new byte[4096], 0, nGfx);
 
 		// Map 0: 16x16 layers 1 and 2 (main screen), layer 3 off, then the tile properties.
 		byte[] nMap = new byte[6 + 512];
