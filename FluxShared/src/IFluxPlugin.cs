@@ -17,7 +17,7 @@ namespace FluxShared
 
         MenuItem PlugMenu { get; set; }
         /// <summary>
-        /// Maps a record name to an index, which the shown code does not tie to RecList.
+        /// Maps a record name to an index.
         /// </summary>
         Dictionary<string, int> RecDict { get; set; }
 
