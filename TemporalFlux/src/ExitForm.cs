@@ -1,6 +1,6 @@
 /*
  * Edits the exits of the location selected in the location properties panel, which are stored as
- * 7-byte records in GlobalState.SaveRec[9][0].LocalRec[location].nData, with the exit count kept
+ * 7-byte records in GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[location].nData, with the exit count kept
  * as nDataSize / 7. LocationFocusEnter loads the count and the first exit. OnChangeExit unpacks
  * the selected record into the controls while bNoUpdate is set, so the change handlers do not
  * write those values back. Each handler packs its own field into the record and sets bModified,
@@ -545,7 +545,7 @@ namespace Temporal_Flux {
 			// A 21-byte block gives 3 exits. OnChangeTotal stores nDataSize back as a multiple of 7
 			// and bounds ExitSpin; it is called explicitly too, as ValueChanged does not fire when
 			// the count is unchanged.
-			this.TotalExitsSpin.Value = GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize / 7;
+			this.TotalExitsSpin.Value = GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize / 7;
 			OnChangeTotal(null, EventArgs.Empty);
 			this.ExitSpin.Value = 0;
 			// ValueChanged does not fire if ExitSpin was already 0, so the record is reloaded by
@@ -555,7 +555,7 @@ namespace Temporal_Flux {
 		}
 		private void OnChangeExit(object sender, System.EventArgs e) {
 			bNoUpdate = true;
-			byte[] MapData = GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
+			byte[] MapData = GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
 			// The record layout is: byte 0 source X, byte 1 source Y, byte 2 width-1 in bits 0-6
 			// with the vertical flag in bit 7, bytes 3-4 destination, byte 5 destination X, byte 6
 			// destination Y.
@@ -579,29 +579,29 @@ namespace Temporal_Flux {
 		}
 		private void OnChangeTotal(object sender, System.EventArgs e) {
 			if(!bNoUpdate) {
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize = (ushort)(TotalExitsSpin.Value * 7);
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize = (ushort)(TotalExitsSpin.Value * 7);
 				// With zero exits the maximum stays 0, so ExitSpin can only show index 0.
 				if(TotalExitsSpin.Value == 0)
 					ExitSpin.Maximum = 0;
 				else
 					ExitSpin.Maximum = TotalExitsSpin.Value - 1;
 				if(!bLocChange) {
-					GlobalState.SaveRec[9][0].bModified = true;
+					GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 					((LocationForm)this.MForm.ActiveMdiChild).TileMap.RestoreMap();
 				}
 			}
 		}
 		private void OnChangeSrcX(object sender, System.EventArgs e) {
 			if(!bNoUpdate) {
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7] = (byte)SrcXSpin.Value;
-				GlobalState.SaveRec[9][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7] = (byte)SrcXSpin.Value;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 				((LocationForm)this.MForm.ActiveMdiChild).TileMap.RestoreMap();
 			}
 		}
 		private void OnChangeSrcY(object sender, System.EventArgs e) {
 			if(!bNoUpdate) {
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 1] = (byte)SrcYSpin.Value;
-				GlobalState.SaveRec[9][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 1] = (byte)SrcYSpin.Value;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 				((LocationForm)this.MForm.ActiveMdiChild).TileMap.RestoreMap();
 			}
 		}
@@ -609,18 +609,18 @@ namespace Temporal_Flux {
 			if(!bNoUpdate) {
 				// VerticalCombo shares this handler because both values live in byte 2. Width 4
 				// with vertical True packs as 3 | 0x80 = 0x83.
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 2] = (byte)(((byte)(WidthSpin.Value - 1)) | (VerticalCombo.SelectedIndex << 7));
-				GlobalState.SaveRec[9][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 2] = (byte)(((byte)(WidthSpin.Value - 1)) | (VerticalCombo.SelectedIndex << 7));
+				GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 				((LocationForm)this.MForm.ActiveMdiChild).TileMap.RestoreMap();
 			}
 		}
 		private void OnChangeDest(object sender, System.EventArgs e) {
 			if(!bNoUpdate) {
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 3] = (byte)(DestCombo.SelectedIndex & 0xFF);
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 3] = (byte)(DestCombo.SelectedIndex & 0xFF);
 				// Rewrites all of byte 4 from four controls. Destination 261, facing Left (2) and
 				// half left True give 1 | 4 | 8 = 0x0D.
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 4] = (byte)((DestCombo.SelectedIndex & 0x100) >> 8 | FacingCombo.SelectedIndex << 1 | HalfUpCombo.SelectedIndex << 4 | HalfLeftCombo.SelectedIndex << 3);
-				GlobalState.SaveRec[9][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 4] = (byte)((DestCombo.SelectedIndex & 0x100) >> 8 | FacingCombo.SelectedIndex << 1 | HalfUpCombo.SelectedIndex << 4 | HalfLeftCombo.SelectedIndex << 3);
+				GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 			}
 		}
 		/// <summary>
@@ -628,14 +628,14 @@ namespace Temporal_Flux {
 		/// </summary>
 		private void OnChangeDestX(object sender, System.EventArgs e) {
 			if(!bNoUpdate) {
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 5] = (byte)DestXSpin.Value;
-				GlobalState.SaveRec[9][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 5] = (byte)DestXSpin.Value;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 			}
 		}
 		private void OnChangeDestY(object sender, System.EventArgs e) {
 			if(!bNoUpdate) {
-				GlobalState.SaveRec[9][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 6] = (byte)DestYSpin.Value;
-				GlobalState.SaveRec[9][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(int)ExitSpin.Value * 7 + 6] = (byte)DestYSpin.Value;
+				GlobalState.SaveRec[(int)RecType.LocExits][0].bModified = true;
 			}
 		}
 		private void OnFocusEnter(object sender, EventArgs e) {

@@ -99,86 +99,75 @@ namespace Temporal_Flux
 
             // Every row holds three addresses, one for each ROM type, in the same column order as
             // the nLECSize rows.
-            nRomAddr[0] = new uint[3] { 0x360000, 0x360000, 0x360000 }; //Map pointers
-            nRomAddr[1] = new uint[3] { 0x361C00, 0x361C00, 0x361C00 }; //Exit pointers
-            nRomAddr[2] = new uint[3] { 0x362220, 0x362220, 0x362220 }; //58..A7 Overworld Event pointers
-            nRomAddr[3] = new uint[3] { 0x3624C0, 0x3624C0, 0x3624C0 }; //00..57 Overworld Event pointers
-            // Rows without a comment are read by index elsewhere. Keep their index numbers
-            // unchanged.
-            nRomAddr[4] = new uint[3] { 0x70E0B, 0x70E11, 0x75989 };
-            nRomAddr[5] = new uint[3] { 0x6E7AB, 0x6E7AB, 0x0 };
-            nRomAddr[6] = new uint[3] { 0x24E61, 0x24E61, 0x24E61 };
-            nRomAddr[7] = new uint[3] { 0x361E00, 0x361E00, 0x361E00 }; //Exit sets (252 sets, pointers don't appear to be stored anywhere)
-            nRomAddr[8] = new uint[3] { 0x362100, 0x362100, 0x362100 }; //Graphical assembly (Layers 1 & 2) pointers for Overworld
-            nRomAddr[9] = new uint[3] { 0x3621C0, 0x3621C0, 0x3621C0 }; //Graphical assembly (Layer 3) pointers for Overworld
-            nRomAddr[10] = new uint[3] { 0xA69E, 0xA69E, 0x9FB7 }; //2 bytes - tile properties pointer table
-            nRomAddr[11] = new uint[3] { 0x6FEA0, 0x6FEA0, 0x6FEA0 }; //Graphical assembly (Layers 1 & 2) pointers for location
-            nRomAddr[12] = new uint[3] { 0x6FF20, 0x6FF20, 0x6FF20 }; //Graphical assembly (Layer 3) pointers for location
-            nRomAddr[13] = new uint[3] { 0x6FF00, 0x6FF00, 0x6FF00 }; //Location map pointers
-            nRomAddr[14] = new uint[3] { 0x6FF40, 0x6FF40, 0x6FF40 }; //Location map maximum decompressed record sizes
-            nRomAddr[15] = new uint[3] { 0x6FFC0, 0x6FFC0, 0x6FFC0 }; //Overworld map maximum decompressed record sizes
-            nRomAddr[16] = new uint[3] { 0x36A000, 0x3CF9F0, 0x372000 }; //Command processors
-            nRomAddr[17] = new uint[3] { 0x6FF80, 0x6FF80, 0x6FF80 }; //Graphical assembly sequences (Layers 1 & 2) maximum decompressed record sizes for location
-            nRomAddr[18] = new uint[3] { 0x6FD10, 0x6FD10, 0x6FD10 }; //Overworld exit sequences
-            nRomAddr[19] = new uint[3] { 0x6FFE0, 0x6FFE0, 0x6FFE0 }; //Graphical assembly sequences (Layer 3) maximum decompressed record sizes for location
-            nRomAddr[20] = new uint[3] { 0x6FFA0, 0x6FFA0, 0x6FFA0 }; //Graphical assembly sequences (Layers 1 & 2) maximum decompressed record sizes for overworld
-            nRomAddr[21] = new uint[3] { 0x1994, 0x1994, 0x1B96 }; //LUT for <cPointer> usages in command processing
+            nRomAddr[(int)RomAddr.LocProp] = new uint[3] { 0x360000, 0x360000, 0x360000 };
+            nRomAddr[(int)RomAddr.LocTileset] = new uint[3] { 0x361C00, 0x361C00, 0x361C00 };
+            nRomAddr[(int)RomAddr.LocTilesL12] = new uint[3] { 0x362220, 0x362220, 0x362220 };
+            nRomAddr[(int)RomAddr.LocPal] = new uint[3] { 0x3624C0, 0x3624C0, 0x3624C0 };
+            nRomAddr[(int)RomAddr.Instruments] = new uint[3] { 0x70E0B, 0x70E11, 0x75989 };
+            nRomAddr[(int)RomAddr.NLZPatch] = new uint[3] { 0x6E7AB, 0x6E7AB, 0x0 };
+            nRomAddr[(int)RomAddr.DactylPatch] = new uint[3] { 0x24E61, 0x24E61, 0x24E61 };
+            nRomAddr[(int)RomAddr.LocMap] = new uint[3] { 0x361E00, 0x361E00, 0x361E00 };
+            nRomAddr[(int)RomAddr.LocTileAsmL12] = new uint[3] { 0x362100, 0x362100, 0x362100 };
+            nRomAddr[(int)RomAddr.LocTileAsmL3] = new uint[3] { 0x3621C0, 0x3621C0, 0x3621C0 };
+            nRomAddr[(int)RomAddr.LocExit] = new uint[3] { 0xA69E, 0xA69E, 0x9FB7 };
+            nRomAddr[(int)RomAddr.OWPal] = new uint[3] { 0x6FEA0, 0x6FEA0, 0x6FEA0 };
+            nRomAddr[(int)RomAddr.OWMap] = new uint[3] { 0x6FF20, 0x6FF20, 0x6FF20 };
+            nRomAddr[(int)RomAddr.OWTileAsmL12] = new uint[3] { 0x6FF00, 0x6FF00, 0x6FF00 };
+            nRomAddr[(int)RomAddr.OWTileAsmL3] = new uint[3] { 0x6FF40, 0x6FF40, 0x6FF40 };
+            nRomAddr[(int)RomAddr.OWExit] = new uint[3] { 0x6FFC0, 0x6FFC0, 0x6FFC0 };
+            nRomAddr[(int)RomAddr.LocEvent] = new uint[3] { 0x36A000, 0x3CF9F0, 0x372000 };
+            nRomAddr[(int)RomAddr.OWTileProps] = new uint[3] { 0x6FF80, 0x6FF80, 0x6FF80 };
+            nRomAddr[(int)RomAddr.OWProp] = new uint[3] { 0x6FD10, 0x6FD10, 0x6FD10 };
+            nRomAddr[(int)RomAddr.OWEvent] = new uint[3] { 0x6FFE0, 0x6FFE0, 0x6FFE0 };
+            nRomAddr[(int)RomAddr.OWMTD] = new uint[3] { 0x6FFA0, 0x6FFA0, 0x6FFA0 };
+            nRomAddr[(int)RomAddr.MPLoc] = new uint[3] { 0x1994, 0x1994, 0x1B96 };
             
-            nRomAddr[22] = new uint[3] { 0x2360C, 0x2360C, 0x2349D }; //LUT for ??? usages in command processing
-            nRomAddr[23] = new uint[3] { 0x6FE20, 0x6FE20, 0x6FE20 }; //Graphical Assembly default maximum decompressed record size (unused?)
-            nRomAddr[24] = new uint[3] { 0x258E7, 0x258DE, 0x2598B }; //LUT for #16 and #17 (substrings) command processing
+            nRomAddr[(int)RomAddr.MPOW] = new uint[3] { 0x2360C, 0x2360C, 0x2349D };
+            nRomAddr[(int)RomAddr.OWTiles] = new uint[3] { 0x6FE20, 0x6FE20, 0x6FE20 };
+            nRomAddr[(int)RomAddr.Substring0] = new uint[3] { 0x258E7, 0x258DE, 0x2598B };
 
-            nRomAddr[25] = new uint[3] { 0x3FF051, 0x3FF81D, 0x3FF051 }; //Location Tile Properties
+            nRomAddr[(int)RomAddr.PartyEquip] = new uint[3] { 0x3FF051, 0x3FF81D, 0x3FF051 };
             
-            nRomAddr[26] = new uint[3] { 0xC6700, 0xC6500, 0xC6700 }; //Overworld group definition pointers for L12, overworld uses these instead of regular assembly pointers (addresses used for pasting)
-            nRomAddr[27] = new uint[3] { 0xA73D, 0xA73D, 0xA056 }; //Location palette pointers
-            nRomAddr[28] = new uint[3] { 0xC0B5E, 0xC0B5E, 0xC0AFC }; //Overworld palette pointers
-            nRomAddr[29] = new uint[3] { 0xC13E0, 0xC15CF, 0xC1300 }; //Overworld group definition pointers for L3,
+            nRomAddr[(int)RomAddr.EnemyNames] = new uint[3] { 0xC6700, 0xC6500, 0xC6700 };
+            nRomAddr[(int)RomAddr.Treasure] = new uint[3] { 0xA73D, 0xA73D, 0xA056 };
+            nRomAddr[(int)RomAddr.ItemNames] = new uint[3] { 0xC0B5E, 0xC0B5E, 0xC0AFC };
+            nRomAddr[(int)RomAddr.TechNames] = new uint[3] { 0xC13E0, 0xC15CF, 0xC1300 };
 
-            //Location event data pointers are complex because they are in 2 parts, byte group indices and a word lookup based on those indices
-            nRomAddr[30] = new uint[3] { 0x0, 0x260E6, 0x0 };
+            nRomAddr[(int)RomAddr.SymbolSpacing] = new uint[3] { 0x0, 0x260E6, 0x0 };
 
-            //Overworld event block #3 andle last Pointer LUT
-            nRomAddr[31] = new uint[3] { 0x23164, 0x23164, 0x23013 };
-            //Overworld event block #3 EventOffsetLUT
-            nRomAddr[32] = new uint[3] { 0x22D96, 0x22D96, 0x0 };
+            nRomAddr[(int)RomAddr.DactylMap] = new uint[3] { 0x23164, 0x23164, 0x23013 };
+            nRomAddr[(int)RomAddr.BlackOmenStory] = new uint[3] { 0x22D96, 0x22D96, 0x0 };
 
-            //Overworld event block #1, GroupIndexLUT & EventOffsetLUT
-            nRomAddr[33] = new uint[3] { 0x273B8, 0x27464, 0x27758 };
-            //Overworld event block #1, BaseOffsetLUT
-            nRomAddr[45] = new uint[3] { 0x36A610, 0x1EFA00, 0x3CFF00 };
+            nRomAddr[(int)RomAddr.EpochLastVillage] = new uint[3] { 0x273B8, 0x27464, 0x27758 };
+            nRomAddr[(int)RomAddr.Substring0OrigAddr] = new uint[3] { 0x36A610, 0x1EFA00, 0x3CFF00 };
 
-            //Location event block #1, GroupIndexLUT & EventOffsetLUT
-            nRomAddr[34] = new uint[3] { 0x273D8, 0x27484, 0x0 };
-            //Location event block #1, BaseOffsetLUT
-            nRomAddr[44] = new uint[3] { 0x25A6F, 0x25A66, 0x261EC };
+            nRomAddr[(int)RomAddr.EpochLastVillage2] = new uint[3] { 0x273D8, 0x27484, 0x0 };
+            nRomAddr[(int)RomAddr.Substring12] = new uint[3] { 0x25A6F, 0x25A66, 0x261EC };
 
-            nRomAddr[35] = new uint[3] { 0x1CAE, 0x1CAE, 0x1EB8 };
+            nRomAddr[(int)RomAddr.GameOverMusic] = new uint[3] { 0x1CAE, 0x1CAE, 0x1EB8 };
             
-            //30..5F location groups
-            nRomAddr[36] = new uint[3] { 0x2CB64, 0x2CAA4, 0x2C8EE };
-            //60..8F location groups
-            nRomAddr[37] = new uint[3] { 0x2CC6D, 0x2CBD4, 0x2C9EF };
+            nRomAddr[(int)RomAddr.PartyMenuNpc] = new uint[3] { 0x2CB64, 0x2CAA4, 0x2C8EE };
+            nRomAddr[(int)RomAddr.PartyMenuMusic] = new uint[3] { 0x2CC6D, 0x2CBD4, 0x2C9EF };
 
-            nRomAddr[38] = new uint[3] { 0x477B, 0x477B, 0x3B15 };
-            nRomAddr[39] = new uint[3] { 0x0C51, 0x0C51, 0x0D42 };
-            nRomAddr[40] = new uint[3] { 0x0C55, 0x0C55, 0x0D4A };
-            nRomAddr[41] = new uint[3] { 0x0C59, 0x0C59, 0x0D4E };
-            nRomAddr[42] = new uint[3] { 0x24A44, 0x24A44, 0x247EB };
-            nRomAddr[43] = new uint[3] { 0x24A48, 0x24A48, 0x247EF };
+            nRomAddr[(int)RomAddr.UncompressedEnemy] = new uint[3] { 0x477B, 0x477B, 0x3B15 };
+            nRomAddr[(int)RomAddr.DoorSound] = new uint[3] { 0x0C51, 0x0C51, 0x0D42 };
+            nRomAddr[(int)RomAddr.ChestSound] = new uint[3] { 0x0C55, 0x0C55, 0x0D4A };
+            nRomAddr[(int)RomAddr.BattleMusic] = new uint[3] { 0x0C59, 0x0C59, 0x0D4E };
+            nRomAddr[(int)RomAddr.EpochHovercraftMusic] = new uint[3] { 0x24A44, 0x24A44, 0x247EB };
+            nRomAddr[(int)RomAddr.EpochUpgradedMusic] = new uint[3] { 0x24A48, 0x24A48, 0x247EF };
 
-            // nRomValue also uses one column per ROM type. Index 9 is set out of order, and
-            // indices 5 and 8 are not set here.
-            nRomValue[0] = new ushort[3] {0x0051, 0x0053, 0x0046};
-            nRomValue[1] = new ushort[3] {0x001F, 0x007F, 0x0020};
-            nRomValue[9] = new ushort[3] { 0x0021, 0x0021, 0x0020 };
-            nRomValue[2] = new ushort[3] { 0x00F2, 0x00F2, 0x00E4 };
-            nRomValue[3] = new ushort[3] { 0x0008, 0x000B, 0x0008 };
-            nRomValue[4] = new ushort[3] { 0x0009, 0x000B, 0x0009 };
-            nRomValue[6] = new ushort[3] { 0x0075, 0x0074, 0x006D };
-            nRomValue[7] = new ushort[3] { 0x0003, 0x0000, 0x0003 };
-            nRomValue[10] = new ushort[3] { 0x0100, 0x00FB, 0x0100 };
-            nRomValue[11] = new ushort[3] { 0x00B8, 0x0000, 0x0000 };
+            // nRomValue also uses one column per ROM type. TechNameLength and YearStrType are not
+            // set here.
+            nRomValue[(int)RomValue.SongCount] = new ushort[3] {0x0051, 0x0053, 0x0046};
+            nRomValue[(int)RomValue.Substring0Count] = new ushort[3] {0x001F, 0x007F, 0x0020};
+            nRomValue[(int)RomValue.SubstringStart] = new ushort[3] { 0x0021, 0x0021, 0x0020 };
+            nRomValue[(int)RomValue.ItemCount] = new ushort[3] { 0x00F2, 0x00F2, 0x00E4 };
+            nRomValue[(int)RomValue.EnemyTechNameLength] = new ushort[3] { 0x0008, 0x000B, 0x0008 };
+            nRomValue[(int)RomValue.ItemNameLength] = new ushort[3] { 0x0009, 0x000B, 0x0009 };
+            nRomValue[(int)RomValue.TechNameCount] = new ushort[3] { 0x0075, 0x0074, 0x006D };
+            nRomValue[(int)RomValue.LocationNameType] = new ushort[3] { 0x0003, 0x0000, 0x0003 };
+            nRomValue[(int)RomValue.EnemyNameCount] = new ushort[3] { 0x0100, 0x00FB, 0x0100 };
+            nRomValue[(int)RomValue.Substring12Count] = new ushort[3] { 0x00B8, 0x0000, 0x0000 };
 
             // One command-size entry for each command byte from 0x00 to 0xFF, read through
             // GetLECSize. Entries with the high bit set are left as they stand.

@@ -19,7 +19,7 @@ namespace Temporal_Flux
         public void DecodeEvents(ushort nEventPacket, LocationForm ActiveMap)
         {
             this.EventIndex = nEventPacket;
-            this.Rec = (LESaveRecord)GlobalState.SaveRec[12][this.EventIndex];
+            this.Rec = (LESaveRecord)GlobalState.SaveRec[(int)RecType.LocEvent][this.EventIndex];
             this.nRomType = GlobalShared.nRomType;
             this.TabText = this.TabText + " - " + SNES.HexStr(this.EventIndex, 3);
             this.StrRec.StringArr = this.Rec.StrRec.DeepClone();

@@ -85,7 +85,7 @@ namespace Temporal_Flux
                     TidyModify = (ushort)4;
                 }
 
-                LESaveRecord LEInfo = (LESaveRecord)GlobalState.SaveRec[12][nSize];
+                LESaveRecord LEInfo = (LESaveRecord)GlobalState.SaveRec[(int)RecType.LocEvent][nSize];
                 byte[] LEData = LEInfo.nData;
 
                 ushort[][] StartAddr = new ushort[LEData[nSpecial]][];

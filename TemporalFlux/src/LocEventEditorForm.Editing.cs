@@ -21,12 +21,6 @@ namespace Temporal_Flux
 {
 	internal partial class LocEventEditorForm : DockContent
 	{
-		/// <summary>
-		/// InitLocCom fills the command names under this name and OnChangeCategory reads them as
-		/// commandNames: one array.
-		/// </summary>
-		private string[][] sLocCom { get { return commandNames; } }
-
 		// Textbox opcodes by type (text, decimal) and position (auto, top, bottom)
 		private static readonly byte[] nTextOps = { 0xBB, 0xC1, 0xC2, 0xC0, 0xC3, 0xC4 };
 		// EC sub-commands of the sound modes 0..10; mode 11 is opcode EB

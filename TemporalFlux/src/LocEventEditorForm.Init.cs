@@ -12,7 +12,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using SE = SnesEnums;
 using GGRLib;
 
 namespace Temporal_Flux {

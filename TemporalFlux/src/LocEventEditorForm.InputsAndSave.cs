@@ -29,7 +29,7 @@ namespace Temporal_Flux
                 if (nData[1] != p)
                 {
                     this.CommandCombo.Items.Clear();
-                    this.CommandCombo.Items.AddRange(commandNames[p]);
+                    this.CommandCombo.Items.AddRange(sLocCom[p]);
                     this.VariantCombo.Items.Clear();
                     this.VariantCombo.Items.AddRange(sLocVar[p][0]);
                     this.VariantCombo.SelectedIndex = 0;

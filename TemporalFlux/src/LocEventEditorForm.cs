@@ -128,9 +128,9 @@ namespace Temporal_Flux
         /// </summary>
         private LocComCat[][] nComType = new LocComCat[3][];
         /// <summary>
-        /// commandNames and sLocVar have 34 slots each, so both are indexed the same way.
+        /// sLocCom and sLocVar have 34 slots each, so both are indexed the same way.
         /// </summary>
-        private string[][] commandNames = new string[34][];
+        private string[][] sLocCom = new string[34][];
         private string[][][] sLocVar = new string[34][][];
         private cTileMap TileMap;
         /// <summary>

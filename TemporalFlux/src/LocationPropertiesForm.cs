@@ -781,14 +781,14 @@ namespace Temporal_Flux
                     // Group 5 of SaveRec holds layer 1-2 tilesets and group 7 holds layer 3
                     // tilesets, indexed by tileset number. Setting the flag marks the tileset for
                     // saving.
-                    GlobalState.SaveRec[5][(byte)this.L12TilesetSpin.Value].bModified = true;
+                    GlobalState.SaveRec[(int)RecType.LocTileAsmL12][(byte)this.L12TilesetSpin.Value].bModified = true;
                 }
                 else
                 {
                     ActiveMap.L3TileAsm[offset] = (byte)(subtile & 0xFF);
                     ActiveMap.L3TileAsm[offset + 1] = (byte)(subtile >> 8);
                     GlobalState.L3TilesForm.DrawSelectedTile((byte)this.QuadCombo.SelectedIndex);
-                    GlobalState.SaveRec[7][(byte)this.L3TilesetSpin.Value].bModified = true;
+                    GlobalState.SaveRec[(int)RecType.LocTileAsmL3][(byte)this.L3TilesetSpin.Value].bModified = true;
                 }
             
                 // Reads the word back so the controls show exactly what was stored.

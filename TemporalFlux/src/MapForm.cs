@@ -907,7 +907,7 @@ namespace Temporal_Flux
 			for(ushort i=0; i<512; i++)
 			{
 				//get a local copy of the data
-				SaveRecord[] sRec = GlobalState.SaveRec[13][0].LocalRec; //c7df80
+				SaveRecord[] sRec = GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec; //c7df80
 				//get a local copy of the chest data
 				byte[] rData = sRec[i].nData;
 				//loop for each chest in the room
@@ -953,7 +953,7 @@ namespace Temporal_Flux
 						//add in type
 						temp += "Item  ";
 						//add in value
-						temp += ((StrSaveRecord)GlobalState.SaveRec[11][6]).GetStr(rData[k+2]).PadRight(20);
+						temp += ((StrSaveRecord)GlobalState.SaveRec[(int)RecType.Strings][(int)StrRecType.ItemNames]).GetStr(rData[k+2]).PadRight(20);
 					}
 					//location name
 					temp += GlobalShared.sLocation[i] + "\r\n";

@@ -1,5 +1,5 @@
 /*
- * Edits one overworld event script from GlobalState.SaveRec[2] as a list of tree nodes, one per
+ * Edits one overworld event script from GlobalState.SaveRec[(int)RecType.OWEvent] as a list of tree nodes, one per
  * command, and writes that list back as bytes. DecodeEvents walks the bytecode using nCmdSize and
  * a few per-opcode size overrides. It stores each command's raw bytes behind a two-byte header in
  * the node's TreeNodeExt.nData and starts each node's text with its address label, while
@@ -7,7 +7,7 @@
  * variant combos and a pool of reused inputs through OnEditCommand and OnChangeCommand, and
  * OnUpdateCommand turns those inputs back into an opcode and operand bytes. OnWriteMem lays the
  * nodes out in two passes, first collecting label addresses and then patching jump operands, and
- * finally relocates the pointers in the matching SaveRec[3] block; OnDecodeAll dumps eight scripts
+ * finally relocates the pointers in the matching SaveRec[(int)RecType.OWExit] block; OnDecodeAll dumps eight scripts
  * and every opcode's uses to text files.
  */
 using System;
@@ -97,8 +97,8 @@ namespace Temporal_Flux
 		/// </summary>
 		private Dictionary<String,ushort> LabelHash = new Dictionary<String,ushort>();	//shared between labels and addresses
 		/// <summary>
-		/// Index of the script being edited in GlobalState.SaveRec[2], also used for its event
-		/// block in SaveRec[3]; set by DecodeEvents.
+		/// Index of the script being edited in GlobalState.SaveRec[(int)RecType.OWEvent], also used for its event
+		/// block in SaveRec[(int)RecType.OWExit]; set by DecodeEvents.
 		/// </summary>
 		private ushort nID;
 		/// <summary>
@@ -820,7 +820,7 @@ namespace Temporal_Flux
 			// Builds nodes for script nEventPacket, appending to whatever the tree already holds.
 			// Every command also appends a label "[address]" to the shared
 			// GlobalState.sEventLabels list that the label combos offer.
-			byte[] nData = GlobalState.SaveRec[2][nEventPacket].nData;
+			byte[] nData = GlobalState.SaveRec[(int)RecType.OWEvent][nEventPacket].nData;
 			nID = nEventPacket;
 			nRomType = GlobalShared.nRomType;
 			// The tab title gets the script index appended.
@@ -831,11 +831,11 @@ namespace Temporal_Flux
 			// Index into the script's CommentAddrList and CommentsList. It only moves forward, so
 			// those lists must be in ascending address order, as OnWriteMem writes them.
 			byte CommentCtr = 0;
-			while (nIP < GlobalState.SaveRec[2][nEventPacket].nDataSize)
+			while (nIP < GlobalState.SaveRec[(int)RecType.OWEvent][nEventPacket].nDataSize)
 			{
 				ComNode = new TreeNode();
 				ComNode.Tag = new TreeNodeExt();
-				OESaveRecord SaveRec = (OESaveRecord)GlobalState.SaveRec[2][nID];
+				OESaveRecord SaveRec = (OESaveRecord)GlobalState.SaveRec[(int)RecType.OWEvent][nID];
 				if (CommentCtr < SaveRec.CommentAddrList.Count)
 				{
 					// Every comment recorded at the current address becomes a comment node before
@@ -914,7 +914,7 @@ namespace Temporal_Flux
 				// Decoding stops after a command whose text contains "Undocumented".
 				if (ComNode.Text.IndexOf("Undocumented", 0) > -1)	//assumes undocumented commands are at the end of the event
 				{
-					nIP = (ushort)GlobalState.SaveRec[2][nEventPacket].nDataSize;	//terminate
+					nIP = (ushort)GlobalState.SaveRec[(int)RecType.OWEvent][nEventPacket].nDataSize;	//terminate
 				}
 
 				// DecodeCommand ends End, Return, Goto and Direct Page Jump with a newline; the
@@ -3676,7 +3676,7 @@ namespace Temporal_Flux
 			this.Cursor = Cursors.WaitCursor;
 			// Rewrites SaveRec.nData in place from offset 0; LabelHash and the comment lists are
 			// rebuilt from the tree.
-			OESaveRecord SaveRec = (OESaveRecord)GlobalState.SaveRec[2][nID];
+			OESaveRecord SaveRec = (OESaveRecord)GlobalState.SaveRec[(int)RecType.OWEvent][nID];
 			SaveRec.bModified = true;
 			LabelHash.Clear();	//remove labels
 			if (SaveRec.CommentAddrList != null)
@@ -3717,13 +3717,13 @@ namespace Temporal_Flux
 			}
 
 			//update event block with session offsets
-			GlobalState.SaveRec[3][nID].bModified = true;
+			GlobalState.SaveRec[(int)RecType.OWExit][nID].bModified = true;
 			// Event block layout used here: a count at byte 2560 and that many two-byte pointers
 			// from 2561. Each nonzero pointer is 1024 above a script offset; it is mapped through
 			// the old label "[offset]" to the command's new address and written back with 4 added
 			// to the high byte. Example: pointer 0x0430 looks up "[0030]"; if that command now
 			// starts at 0x0034 the pointer becomes 0x0434.
-			byte[] nEBlock = GlobalState.SaveRec[3][nID].nData;
+			byte[] nEBlock = GlobalState.SaveRec[(int)RecType.OWExit][nID].nData;
 			for (ushort nSessionPtr = 0; nSessionPtr < nEBlock[2560]; nSessionPtr++)
 			{
 				try
@@ -3755,7 +3755,7 @@ namespace Temporal_Flux
 			// A comment records the address of the next command and its text, then adds no bytes.
 			if (nCom[2] == 83)	//comments
 			{
-				OESaveRecord SaveRec = (OESaveRecord)GlobalState.SaveRec[2][nID];
+				OESaveRecord SaveRec = (OESaveRecord)GlobalState.SaveRec[(int)RecType.OWEvent][nID];
 				SaveRec.CommentAddrList.Add(nCurAddr);
 				SaveRec.CommentsList.Add(ComNode.Text);
 				return;	//skip actual command
@@ -3909,9 +3909,9 @@ namespace Temporal_Flux
 					break;
 				}
 				fOutFile = new StreamWriter(fFile, Encoding.Unicode);
-				byte[] nEvent = GlobalState.SaveRec[2][nFirstEvent].nData;
+				byte[] nEvent = GlobalState.SaveRec[(int)RecType.OWEvent][nFirstEvent].nData;
 				ushort nJump = 0x00;
-				while (nJump < GlobalState.SaveRec[2][nFirstEvent].nDataSize)
+				while (nJump < GlobalState.SaveRec[(int)RecType.OWEvent][nFirstEvent].nDataSize)
 				{
 					xBuf = "";
 					byte nCmd = nEvent[nJump];
@@ -3972,7 +3972,7 @@ namespace Temporal_Flux
 
 					if (xBuf.IndexOf("Undocumented", 0) > -1)
 					{
-						nJump = (ushort)GlobalState.SaveRec[2][nFirstEvent].nDataSize;
+						nJump = (ushort)GlobalState.SaveRec[(int)RecType.OWEvent][nFirstEvent].nDataSize;
 					}
 					//output generated command span
 					fOutFile.Write(xBuf);

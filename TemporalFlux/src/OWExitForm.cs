@@ -1,6 +1,6 @@
 /*
  * Shows and edits the exit data of the overworld selected in MForm.OWPropForm.OverworldCombo,
- * which is held in GlobalState.SaveRec[3][index].nData. OnChangeExit reads the selected exit,
+ * which is held in GlobalState.SaveRec[(int)RecType.OWExit][index].nData. OnChangeExit reads the selected exit,
  * event exit and code pointer into the controls while bNoUpdate is set. Each control's change
  * handler then packs its value back into the same bytes and sets bModified. The record holds an
  * exit count at 0x000 followed by 7-byte exits, an event count at 0x800 followed by 3-byte
@@ -867,11 +867,11 @@ namespace Temporal_Flux
 		{
 			// Setting the totals and resetting the indices to 0 starts the panel on the first
 			// exit, event exit and pointer of the newly focused overworld.
-			TotalExitsSpin.Value  = (decimal) GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x0000];
+			TotalExitsSpin.Value  = (decimal) GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x0000];
 			ExitSpin.Value        = 0;
-			EventTotalSpin.Value  = GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x0800];
+			EventTotalSpin.Value  = GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x0800];
 			EventExitSpin.Value   = 0;
-			PointerTotalSpin.Value = GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x0a00];
+			PointerTotalSpin.Value = GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x0a00];
 			PointerSpin.Value     = 0;
 			// Called explicitly because ValueChanged does not fire when ExitSpin was already 0, so
 			// the fields would otherwise keep the previous overworld's data.
@@ -887,36 +887,36 @@ namespace Temporal_Flux
 			// bytes are source X, source Y, name, destination low byte, destination flags,
 			// destination X and destination Y.
 			wOffset                    = (ushort) ((ExitSpin.Value * 0x07) + 0x1);
-			SrcXSpin.Value             = (decimal) (GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset] & 0x7f);
+			SrcXSpin.Value             = (decimal) (GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset] & 0x7f);
 			// Bit 7 of the source X byte is the availability flag, while the low seven bits are
 			// the coordinate.
-			AvailableCombo.SelectedIndex = (GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset] & 0x80) >> 7;
-			SrcYSpin.Value             = (decimal) (GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1] & 0x3f);
+			AvailableCombo.SelectedIndex = (GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset] & 0x80) >> 7;
+			SrcYSpin.Value             = (decimal) (GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1] & 0x3f);
 			// The destination is nine bits: the low byte at +3 plus bit 0 of +4, e.g. 0x34 with
 			// 0x01 gives 0x134.
-			DestCombo.SelectedIndex    = GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x3] | ((GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x1) << 8);
-			DestXSpin.Value            = (decimal) GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x5];
-			DestYSpin.Value            = (decimal) GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x6];
+			DestCombo.SelectedIndex    = GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x3] | ((GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x1) << 8);
+			DestXSpin.Value            = (decimal) GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x5];
+			DestYSpin.Value            = (decimal) GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x6];
 			// The +4 byte also holds the facing in bits 1 and 2, half tile left in bit 3 and half
 			// tile up in bit 4.
-			FacingCombo.SelectedIndex  = (GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x6) >> 1;
-			HalfLeftCombo.SelectedIndex = (GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x8) >> 3;
-			HalfUpCombo.SelectedIndex  = (GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x10) >> 4;
+			FacingCombo.SelectedIndex  = (GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x6) >> 1;
+			HalfLeftCombo.SelectedIndex = (GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x8) >> 3;
+			HalfUpCombo.SelectedIndex  = (GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x4] & 0x10) >> 4;
 			// The name byte is matched through the combo's value as a hex string, so the combo's
 			// values must use the same format as SNES.HexStr.
-			NameCombo.SelectedValue    = PSVRender.SNES.HexStr(GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x2]);
+			NameCombo.SelectedValue    = PSVRender.SNES.HexStr(GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x2]);
 
 			// events
 			wOffset                    = (ushort) ((EventExitSpin.Value * 0x03) + 0x801);
 			// Event exit n starts at n*3+0x801 and holds X, Y and a code index.
-			EventXSpin.Value           = (decimal) GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset];
-			EventYSpin.Value           = (decimal) GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1];
-			EventCodeIndexSpin.Value   = (decimal) GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x2];
+			EventXSpin.Value           = (decimal) GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset];
+			EventYSpin.Value           = (decimal) GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1];
+			EventCodeIndexSpin.Value   = (decimal) GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x2];
 
 			// event pointers
 			wOffset                    = (ushort) ((PointerSpin.Value * 0x02) + 0xa01);
 			// Code pointer n starts at n*2+0xA01.
-			ushort wValue                 = SNES.GetShort(GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData, wOffset);
+			ushort wValue                 = SNES.GetShort(GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData, wOffset);
 			// A stored zero stays zero; any other value is shown with 0x400 removed, e.g. 0x0520
 			// shows as 0x120.
 			if(wValue != 0)
@@ -937,8 +937,8 @@ namespace Temporal_Flux
 					return;
 				}
 				// The exit count lives in byte 0 of the record.
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0] = (byte) TotalExitsSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0] = (byte) TotalExitsSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 				if(TotalExitsSpin.Value > 0)
 				{
 					// Keeps ExitSpin within the existing exits, e.g. a total of 5 allows 0 to 4; a
@@ -959,8 +959,8 @@ namespace Temporal_Flux
 				// Repacks X and availability into one byte, e.g. X 0x25 marked available gives
 				// 0xA5. AvailableCombo also uses this handler, so both parts are always written
 				// together.
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x1] = (byte) ((byte) SrcXSpin.Value | (AvailableCombo.SelectedIndex << 7));
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x1] = (byte) ((byte) SrcXSpin.Value | (AvailableCombo.SelectedIndex << 7));
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 				MForm.OWPropForm.ActiveMap.TileMap.RestoreMap();
 			}		
 		}
@@ -968,8 +968,8 @@ namespace Temporal_Flux
 		{
 			if(!bNoUpdate)
 			{
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x2] = (byte) SrcYSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x2] = (byte) SrcYSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 				MForm.OWPropForm.ActiveMap.TileMap.RestoreMap();
 			}		
 		}
@@ -980,25 +980,25 @@ namespace Temporal_Flux
 				// Both destination bytes are rebuilt from all four combos. For example,
 				// destination 0x134, facing Left (index 2), half left True and half up False give
 				// 0x34 and 1|4|8 = 0x0D. Destination edits do not redraw the map.
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x4] = (byte) (DestCombo.SelectedIndex & 0x00ff);
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x5] = (byte) (((DestCombo.SelectedIndex & 0x0100) >> 8) | (FacingCombo.SelectedIndex << 1) | (HalfUpCombo.SelectedIndex << 4) | (HalfLeftCombo.SelectedIndex << 3));
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x4] = (byte) (DestCombo.SelectedIndex & 0x00ff);
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x5] = (byte) (((DestCombo.SelectedIndex & 0x0100) >> 8) | (FacingCombo.SelectedIndex << 1) | (HalfUpCombo.SelectedIndex << 4) | (HalfLeftCombo.SelectedIndex << 3));
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 			}		
 		}
 		private void OnChangeDestX(object sender, System.EventArgs e)
 		{
 			if(!bNoUpdate)
 			{
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x6] = (byte) DestXSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x6] = (byte) DestXSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 			}		
 		}
 		private void OnChangeDestY(object sender, System.EventArgs e)
 		{
 			if(!bNoUpdate)
 			{
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x7] = (byte) DestYSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x7] = (byte) DestYSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 			}		
 		}
 		
@@ -1007,8 +1007,8 @@ namespace Temporal_Flux
 			if(!bNoUpdate)
 			{
 				// Parses the selected hex-string value back into the name byte.
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x3] = System.Convert.ToByte((string) NameCombo.SelectedValue, 16);
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[(((byte) ExitSpin.Value) * 0x07) + 0x3] = System.Convert.ToByte((string) NameCombo.SelectedValue, 16);
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 			}
 		}
 
@@ -1018,8 +1018,8 @@ namespace Temporal_Flux
 			{
 				// The event exit count lives at 0x800, and EventExitSpin is capped in the same way
 				// as ExitSpin.
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x800] = (byte) EventTotalSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0x800] = (byte) EventTotalSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 				if(EventTotalSpin.Value > 0)
 				{
 					EventExitSpin.Maximum = EventTotalSpin.Value - 1;
@@ -1036,10 +1036,10 @@ namespace Temporal_Flux
 			{
 				// Uses the same 3-byte layout that OnChangeExit reads.
 				ushort wOffset = (ushort) ((EventExitSpin.Value * 0x03) + 0x801);
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset        ] = (byte) EventXSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1    ] = (byte) EventYSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x2    ] = (byte) EventCodeIndexSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset        ] = (byte) EventXSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1    ] = (byte) EventYSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x2    ] = (byte) EventCodeIndexSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 			}		
 		}
 
@@ -1049,8 +1049,8 @@ namespace Temporal_Flux
 			{
 				// The code pointer count lives at 0xA00, and PointerSpin is capped in the same way
 				// as ExitSpin.
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0xA00] = (byte) PointerTotalSpin.Value;
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[0xA00] = (byte) PointerTotalSpin.Value;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 				if(PointerTotalSpin.Value > 0)
 				{
 					PointerSpin.Maximum = PointerTotalSpin.Value - 1;
@@ -1073,9 +1073,9 @@ namespace Temporal_Flux
 					// first as 0x20 then 0x05. Zero is stored as zero.
 					wValue += 0x0400;
 				}
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset        ] = (byte) (wValue & 0xff);
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1    ] = (byte) (wValue >> 8);
-				GlobalState.SaveRec[3][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset        ] = (byte) (wValue & 0xff);
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].nData[wOffset + 0x1    ] = (byte) (wValue >> 8);
+				GlobalState.SaveRec[(int)RecType.OWExit][MForm.OWPropForm.OverworldCombo.SelectedIndex].bModified = true;
 			}		
 		}
 

@@ -1,6 +1,6 @@
 /*
  * Docked panel for an overworld solidity word, the 16-bit entry of the tile-property table
- * (SaveRec[10]) that the map's layer 2 tile number picks. Each nibble is one 8x8 quarter of the
+ * (SaveRec[(int)RecType.OWTileProps]) that the map's layer 2 tile number picks. Each nibble is one 8x8 quarter of the
  * tile, as cOWMap.DrawSolidity draws it: the low byte is the top row and the high byte the bottom
  * row, the high nibble of each the left quarter. The quarter combos build nTilePropSwatch, which
  * painting with the Solidity overlay on and a 1x1 copy selection writes into the table;

@@ -1,5 +1,5 @@
 /*
- * One string group of the Strings window (GlobalState.SaveRec[11][group]). StringForm.InitForm
+ * One string group of the Strings window (GlobalState.SaveRec[(int)RecType.Strings][group]). StringForm.InitForm
  * sets where the group lies and in which font, and StringsGet reads it into StringTable: through
  * a table of nRecords 16-bit pointers in the table's own bank, as nRecords fixed-length records
  * of nRecSize bytes (no Pointer), or, with neither, as a run of strings that ends with an empty

@@ -1,6 +1,6 @@
 /*
  * Edits the treasure chest table of the selected location, held in
- * GlobalState.SaveRec[13][0].LocalRec, as 4-byte records: X, Y, then a 16-bit value whose low byte
+ * GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec, as 4-byte records: X, Y, then a 16-bit value whose low byte
  * is at +2 and high byte at +3. LocationFocusEnter loads the chest count and shows chest 0.
  * OnChangeTreasure then decodes the selected record into the controls while bNoUpdate is set. The
  * change handlers encode the edited field back into nData and set bModified, and the count and
@@ -410,7 +410,7 @@ namespace Temporal_Flux
 		{
 			// nDataSize counts bytes at four per chest, so 0x18 gives 6 chests; when the value
 			// changes, OnChangeTotal fires, rewrites the same size and sets ChestSpin's maximum.
-			TotalChestsSpin.Value = (decimal)(GlobalState.SaveRec[13][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize >> 2);
+			TotalChestsSpin.Value = (decimal)(GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize >> 2);
 			ChestSpin.Value = 0;
 			// Called directly because setting ChestSpin to 0 raises ValueChanged only when it was
 			// not already 0.
@@ -424,7 +424,7 @@ namespace Temporal_Flux
 
 			bNoUpdate = true;
 
-			tdata = GlobalState.SaveRec[13][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
+			tdata = GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
 			// Byte offset of the record: chest 5 starts at byte 20.
 			chest = ((int)ChestSpin.Value) << 2;
 
@@ -477,8 +477,8 @@ namespace Temporal_Flux
 			if(!bNoUpdate)
 			{
 				// Stores the count back as bytes, e.g. 6 chests become 24.
-				GlobalState.SaveRec[13][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize = (ushort)(((ushort)TotalChestsSpin.Value) << 2);
-				GlobalState.SaveRec[13][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize = (ushort)(((ushort)TotalChestsSpin.Value) << 2);
+				GlobalState.SaveRec[(int)RecType.Treasure][0].bModified = true;
 				if(TotalChestsSpin.Value == 0)
 				{
 					ChestSpin.Maximum = 0;
@@ -496,8 +496,8 @@ namespace Temporal_Flux
 			if(!bNoUpdate)
 			{
 				// Byte 0 of the record is X.
-				GlobalState.SaveRec[13][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[((int)ChestSpin.Value) << 2] = (byte)XSpin.Value;
-				GlobalState.SaveRec[13][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[((int)ChestSpin.Value) << 2] = (byte)XSpin.Value;
+				GlobalState.SaveRec[(int)RecType.Treasure][0].bModified = true;
 				((LocationForm)MForm.ActiveMdiChild).TileMap.RestoreMap();
 			}
 		}
@@ -507,8 +507,8 @@ namespace Temporal_Flux
 			if(!bNoUpdate)
 			{
 				// Byte 1 of the record is Y.
-				GlobalState.SaveRec[13][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(((int)ChestSpin.Value) << 2) + 1] = (byte)YSpin.Value;
-				GlobalState.SaveRec[13][0].bModified = true;
+				GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData[(((int)ChestSpin.Value) << 2) + 1] = (byte)YSpin.Value;
+				GlobalState.SaveRec[(int)RecType.Treasure][0].bModified = true;
 				((LocationForm)MForm.ActiveMdiChild).TileMap.RestoreMap();
 			}
 		}
@@ -535,7 +535,7 @@ namespace Temporal_Flux
 						break;
 					case 2:	// Empty
 						SaveRecord srec;
-						srec = GlobalState.SaveRec[13][0];
+						srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 						// Bit 14 alone marks the chest empty.
 						SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (long)((((int)ChestSpin.Value) << 2) + 2), (uint)0x4000);
 						srec.bModified = true;
@@ -560,7 +560,7 @@ namespace Temporal_Flux
 				byte[] tdata;
 				int chest;
 
-				srec = GlobalState.SaveRec[13][0];
+				srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 				tdata = srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
 				chest = ((int)ChestSpin.Value) << 2;
 				// Clearing byte 3 removes the gold and empty flags, so the record decodes as an
@@ -581,7 +581,7 @@ namespace Temporal_Flux
 				// The amount is stored halved, matching GoldSpin's step of 2: 100 becomes 50 and
 				// is written as 0x8032.
 				gvalue = (ushort)((int)GoldSpin.Value >> 1);
-				srec = GlobalState.SaveRec[13][0];
+				srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 				SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (long)((((int)ChestSpin.Value) << 2) + 2), (uint)((ushort)(0x8000 | gvalue)));
 				srec.bModified = true;
 			}
@@ -595,7 +595,7 @@ namespace Temporal_Flux
 				SaveRecord srec;
 
 				loc = (ushort)LocationSpin.Value;
-				srec = GlobalState.SaveRec[13][0];
+				srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 				// Locations run to 511, so bits 14 and 15 stay clear and the value never decodes
 				// as gold or empty.
 				SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (long)((((int)ChestSpin.Value) << 2) + 2), (uint)(loc));

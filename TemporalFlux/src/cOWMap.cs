@@ -32,7 +32,7 @@ namespace Temporal_Flux
 				// overwrite existing exit
 				g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
 
-				SaveRecord ExitRec = GlobalState.SaveRec[3][(int)MForm.OWPropForm.ExitSpin.Value];
+				SaveRecord ExitRec = GlobalState.SaveRec[(int)RecType.OWExit][(int)MForm.OWPropForm.ExitSpin.Value];
 
 				for (byte n = 0; n < ExitRec.nData[0]; n++)
 				{
@@ -72,7 +72,7 @@ namespace Temporal_Flux
             SolidityColoring[4] = new SolidBrush(Color.FromArgb(160, 255, 255, 0)); // yellow - c0
             SolidityColoring[5] = new SolidBrush(Color.FromArgb(160, 255, 0, 255)); // pink - other?
 
-            byte[] SolidityData = GlobalState.SaveRec[10][(int)MForm.OWPropForm.TilePropSpin.Value].nData;
+            byte[] SolidityData = GlobalState.SaveRec[(int)RecType.OWTileProps][(int)MForm.OWPropForm.TilePropSpin.Value].nData;
 
             // data fields, table values
             byte nDataSolidity1;

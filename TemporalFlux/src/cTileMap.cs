@@ -577,7 +577,7 @@ namespace Temporal_Flux {
                 GlobalState.RecentMap = this;
             } else {
                 if (LocForm.mnuSolidity.Checked) {
-                    byte[] nTileDataRec = GlobalState.SaveRec[10][(byte)MForm.OWPropForm.TilePropSpin.Value].nData;
+                    byte[] nTileDataRec = GlobalState.SaveRec[(int)RecType.OWTileProps][(byte)MForm.OWPropForm.TilePropSpin.Value].nData;
                     MForm.OWTPropForm.DecodeTileProp(PSVRender.SNES.GetShort(nTileDataRec, MapData[(nCopyAreaSelectY * nMaxWidth) + nCopyAreaSelectX + 0x1800] << 1));
                 } else if (LocForm.mnuMusicTransition.Checked) {
                     byte nTransX = (byte)(((mea.X + 8) & 0xFFF0) >> 4);
@@ -587,7 +587,7 @@ namespace Temporal_Flux {
                     }
                     // Music transition data has 4 bits per tile, two tiles per byte. The even
                     // column uses the high nibble.
-                    byte nbgSelect = GlobalState.SaveRec[4][(int)MForm.OWPropForm.MusicTransitionSpin.Value].nData[(nTransY * nMaxWidth) + nTransX >> 1];
+                    byte nbgSelect = GlobalState.SaveRec[(int)RecType.OWMTD][(int)MForm.OWPropForm.MusicTransitionSpin.Value].nData[(nTransY * nMaxWidth) + nTransX >> 1];
                     if ((nTransX & 1) == 1) {
                         nbgSelect &= 0x07;
                     } else {
@@ -634,7 +634,7 @@ namespace Temporal_Flux {
                             AreaSelected[2][nxx][nyy] = MapData[nLOffset[2] + ((nyy + nCopyAreaSelectY) * nLWidth[2]) + nxx + nCopyAreaSelectX];
                         } else {
                             if (nType == 1) {
-                                byte nbgSelect = GlobalState.SaveRec[4][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData[((nyy + nCopyAreaSelectY) * nMaxWidth) + nxx + nCopyAreaSelectX >> 1];
+                                byte nbgSelect = GlobalState.SaveRec[(int)RecType.OWMTD][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData[((nyy + nCopyAreaSelectY) * nMaxWidth) + nxx + nCopyAreaSelectX >> 1];
                                 if (((nxx + nCopyAreaSelectX) & 1) == 1) {
                                     nbgSelect &= 0x07;
                                 } else {
@@ -806,8 +806,8 @@ namespace Temporal_Flux {
                     if (nType == 1) {
                         if (LocForm.mnuSolidity.Checked) {
                             if (LocH == 1 && LocW == 1) {
-                                byte[] nTileDataRec = GlobalState.SaveRec[10][(byte)MForm.OWPropForm.TilePropSpin.Value].nData;
-                                GlobalState.SaveRec[10][(byte)MForm.OWPropForm.TilePropSpin.Value].bModified = true;
+                                byte[] nTileDataRec = GlobalState.SaveRec[(int)RecType.OWTileProps][(byte)MForm.OWPropForm.TilePropSpin.Value].nData;
+                                GlobalState.SaveRec[(int)RecType.OWTileProps][(byte)MForm.OWPropForm.TilePropSpin.Value].bModified = true;
                                 PSVRender.SNES.SetShort(nTileDataRec, ((uint)MapData[(y * nMaxWidth) + x + 0x1800]) << 1, MForm.OWTPropForm.nTilePropSwatch);
                             }
                             return;
@@ -819,8 +819,8 @@ namespace Temporal_Flux {
                                 } else {
                                     BGSelected = LocTileProp[dx][dy][0];
                                 }
-                                GlobalState.SaveRec[4][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].bModified = true;
-                                byte[] MusicTransData = GlobalState.SaveRec[4][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData;
+                                GlobalState.SaveRec[(int)RecType.OWMTD][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].bModified = true;
+                                byte[] MusicTransData = GlobalState.SaveRec[(int)RecType.OWMTD][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData;
                                 var DataPos = (y * nMaxWidth) + x >> 1;
                                 if ((x & 1) == 1) {
                                     // The odd column writes the low nibble and keeps bits 4 to 6
@@ -885,8 +885,8 @@ namespace Temporal_Flux {
                             } else {
                                 BGSelected = LocTileProp[dx][dy][0];
                             }
-                            GlobalState.SaveRec[4][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].bModified = true;
-                            byte[] MusicTransData = GlobalState.SaveRec[4][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData;
+                            GlobalState.SaveRec[(int)RecType.OWMTD][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].bModified = true;
+                            byte[] MusicTransData = GlobalState.SaveRec[(int)RecType.OWMTD][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData;
                             var DataPos = (y * nMaxWidth) + x >> 1;
                             if ((x & 1) == 1) {
                                 MusicTransData[DataPos] = (byte)(BGSelected | (MusicTransData[DataPos] & 0x70));
@@ -1050,7 +1050,7 @@ namespace Temporal_Flux {
                 BGBrush[i] = new SolidBrush(Color.FromArgb(176, 128 | ((i & 4) << 4), 128 | ((i & 2) << 5), 128 | ((i & 1) << 6)));
             }
 
-            byte[] BGData = GlobalState.SaveRec[4][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData;
+            byte[] BGData = GlobalState.SaveRec[(int)RecType.OWMTD][(byte)MForm.OWPropForm.MusicTransitionSpin.Value].nData;
 
             for (byte iy = 0; iy < nMaxHeight; iy++) {
                 // Each byte covers two columns. The shading is shifted 8 pixels left, and the half
@@ -1137,7 +1137,7 @@ namespace Temporal_Flux {
             uint nSelectedLoc = (uint)GlobalState.LocPropForm.LocationCombo.SelectedIndex;
             Graphics g = Graphics.FromImage(LocForm.imgMap.Image);
             g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            FluxShared.SaveRecord sr = GlobalState.SaveRec[13][0].LocalRec[nSelectedLoc];
+            FluxShared.SaveRecord sr = GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[nSelectedLoc];
 
             // Treasure records are 4 bytes each. The low 6 bits of the first two bytes are the
             // tile X and Y, and the rectangle is inset by 1 pixel. Entries at tile 0 on either

@@ -1,4 +1,0 @@
-// The namespace that LocEventEditorForm.2.cs aliases as SE; nothing is read through it.
-namespace SnesEnums
-{
-}
