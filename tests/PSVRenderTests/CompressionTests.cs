@@ -88,7 +88,7 @@ namespace PSVRenderTests
 		}
 
 		[Fact]
-		public void DataGroupingDecodesPlanes()
+		public void RleDecodesPlanes()
 		{
 			// planes: 11 x4, 22 x4, then 01 02 03 04 as literals; trailing bytes are not read
 			var Dec = new CompressionDataVar { nDecRoutine = CompressionRoutines.Rle, SrcBuffer = Hex("99 8111 8122 0301020304 7777"),
