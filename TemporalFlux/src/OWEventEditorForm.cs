@@ -863,7 +863,7 @@ namespace Temporal_Flux
 						break;
 					case 59:
 					case 60:
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							nDataSize = (ushort)(nCmdSize[nCmd] & 63);
 						}
@@ -873,7 +873,7 @@ namespace Temporal_Flux
 						}
 						break;
 					case 75:
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							nDataSize = (ushort)(nCmdSize[nCmd] & 63);
 						}
@@ -1254,7 +1254,7 @@ namespace Temporal_Flux
 				case 0x3C:
 					// 0x3B/0x3C name the sound through GlobalShared.sSoundEffect except on ROM
 					// type 2, where they are 7 bytes long and printed raw.
-					if (GlobalShared.nRomType != 2)
+					if (GlobalShared.nRomType != (byte)Rom.JPN10)
 					{
 						sLBuf += "PlayPositionalSound(" + GlobalShared.sSoundEffect[nData[nDataCtr + 1]] + ", " + nData[nDataCtr + 2].ToString("X").PadLeft(2, '0') + ")";
 					}
@@ -1313,7 +1313,7 @@ namespace Temporal_Flux
 					sLBuf += "Command4B(" + nData[nDataCtr + 1].ToString("X").PadLeft(2, '0') + ", " + nData[nDataCtr + 2].ToString("X").PadLeft(2, '0');
 					// Only ROM types other than 2 have the last two bytes, matching the 5-byte and
 					// 3-byte sizes used in DecodeEvents.
-					if (GlobalShared.nRomType != 2)
+					if (GlobalShared.nRomType != (byte)Rom.JPN10)
 					{
 						sLBuf += ", " + nData[nDataCtr + 3].ToString("X").PadLeft(2, '0') + ", " + nData[nDataCtr + 4].ToString("X").PadLeft(2, '0');
 					}
@@ -2237,7 +2237,7 @@ namespace Temporal_Flux
 					{
 						// ROM type 2 uses its own song list; other types append the extra entries
 						// for the current ROM type after the normal songs.
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							ComCombo[0].Items.AddRange(MusicTableForm.sSongs);	//songs
 							ComCombo[0].Items.AddRange(MusicTableForm.sExtraSongs[GlobalShared.nRomType]);	//extra songs
@@ -2286,7 +2286,7 @@ namespace Temporal_Flux
 						// On ROM types other than 2 the sound is a name from
 						// GlobalShared.sSoundEffect plus a position byte; Type 0 is 0x3B and Type
 						// 1 is 0x3C.
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							ComCombo[0].Items.AddRange(GlobalShared.sSoundEffect);	//sounds
 							ComCombo[0].SelectedIndex = 0;
@@ -3096,7 +3096,7 @@ namespace Temporal_Flux
 					case "Play Sound":
 						// Type 0 is 0x3B, Type 1 is 0x3C, on every ROM type; the Type spin is 6 on
 						// ROM type 2.
-						if (ComSpin[GlobalShared.nRomType != 2 ? 2 : 6].Value == 0)
+						if (ComSpin[GlobalShared.nRomType != (byte)Rom.JPN10 ? 2 : 6].Value == 0)
 						{
 							nCmdNum = 0x3B;
 						}
@@ -3192,7 +3192,7 @@ namespace Temporal_Flux
 						break;
 					case 0x3B:
 					case 0x3C:
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							nSize = (ushort)(nCmdSize[nCmdNum] & 63);
 						}
@@ -3202,7 +3202,7 @@ namespace Temporal_Flux
 						}
 						break;
 					case 0x4B:
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							nSize = (ushort)(nCmdSize[nCmdNum] & 63);
 						}
@@ -3441,7 +3441,7 @@ namespace Temporal_Flux
 						break;
 					case 0x3B:
 					case 0x3C:
-						if (GlobalShared.nRomType != 2)
+						if (GlobalShared.nRomType != (byte)Rom.JPN10)
 						{
 							nCom[3] = (byte)ComCombo[0].SelectedIndex;
 							nCom[4] = (byte)ComSpin[1].Value;
@@ -3539,7 +3539,7 @@ namespace Temporal_Flux
 						break;
 				}
 
-				if (nCom[1] != 12)	//update text description unless comment
+				if (nCom[1] != (byte)OWComCat.Project)	//update text description unless comment
 				{
 					string nExtraStr;
 					//label at beginning does not update: prepare to strip out
@@ -3787,13 +3787,13 @@ namespace Temporal_Flux
 			ushort nComSize = (ushort)(nCom.Length - 2);
 			ushort LabAddress = 0;
 			// Comments add no bytes here either, keeping both passes at the same addresses.
-			if (nCom[1] == 12)	//comment - nothing to process
+			if (nCom[1] == (byte)OWComCat.Project)	//comment - nothing to process
 			{
 				return;
 			}
 			// Opcodes 0x08, 0x1A and 0x36 and categories 4 and 9 carry a label, read from the last
 			// "[...]" of the node's text.
-			if (nCom[2] == 8 || nCom[2] == 26 || nCom[2] == 54 || nCom[1] == 4 || nCom[1] == 9)	//PC Sub, Goto, Subroutine, comparisons, objects
+			if (nCom[2] == 8 || nCom[2] == 26 || nCom[2] == 54 || nCom[1] == (byte)OWComCat.Comparison || nCom[1] == (byte)OWComCat.Objects)	//PC Sub, Goto, Subroutine, comparisons, objects
 			{
 				string LabelStr = ComNode.Text.Substring(ComNode.Text.LastIndexOf('['), ComNode.Text.LastIndexOf(']') - ComNode.Text.LastIndexOf('[') + 1);
 				try
@@ -3924,7 +3924,7 @@ namespace Temporal_Flux
 					{
 						case 0x3B:
 						case 0x3C:
-							if (GlobalShared.nRomType != 2)
+							if (GlobalShared.nRomType != (byte)Rom.JPN10)
 							{
 								nSize = (ushort)(nCmdSize[nCmd] & 63);
 							}
@@ -3934,7 +3934,7 @@ namespace Temporal_Flux
 							}
 							break;
 						case 0x4B:
-							if (GlobalShared.nRomType != 2)
+							if (GlobalShared.nRomType != (byte)Rom.JPN10)
 							{
 								nSize = (ushort)(nCmdSize[nCmd] & 63);
 							}
