@@ -1201,7 +1201,7 @@ namespace Temporal_Flux
 				case 0x38:
 					// The byte counts 64ths of a second: 0x40 prints 1.000, and the largest byte
 					// 0xFF gives 3.984, the Pause spin's maximum.
-					sLBuf += "Pause(" + ((float)(nData[nDataCtr + 1] * .015625f)).ToString("F03") + ", ";
+					sLBuf += "Pause(" + (nData[nDataCtr + 1] * .015625f).ToString("F03") + ", ";
 					switch (MyCmd)
 					{
 						case 0x31:
@@ -1485,11 +1485,11 @@ namespace Temporal_Flux
 								case 0x16:
 									ComCombo[0].SelectedIndex = 2;
 									ComSpin[1].Value = nCom[3];
-									ComSpin[2].Value = (int)(0x7E0000 | SNES.GetShort(nCom, 4));
+									ComSpin[2].Value = (0x7E0000 | SNES.GetShort(nCom, 4));
 									break;
 								case 0x17:
 									ComCombo[0].SelectedIndex = 1;
-									ComSpin[1].Value = (int)(0x7E0000 | SNES.GetShort(nCom, 4));
+									ComSpin[1].Value = (0x7E0000 | SNES.GetShort(nCom, 4));
 									ComSpin[2].Value = nCom[3];
 									break;
 								case 0x18:
@@ -1500,8 +1500,8 @@ namespace Temporal_Flux
 								case 0x19:
 									// 0x19 stores the destination first and the source second, so
 									// the source spin reads nCom[5..6].
-									ComSpin[1].Value = (int)(0x7E0000 | SNES.GetShort(nCom, 5));
-									ComSpin[2].Value = (int)(0x7E0000 | SNES.GetShort(nCom, 3));
+									ComSpin[1].Value = (0x7E0000 | SNES.GetShort(nCom, 5));
+									ComSpin[2].Value = (0x7E0000 | SNES.GetShort(nCom, 3));
 									break;
 							}
 						}
@@ -2273,7 +2273,7 @@ namespace Temporal_Flux
 							}
 							else	//extra transitions
 							{
-								ComCombo[0].SelectedIndex = (int)GlobalShared.GetRomValue(RomValue.SongCount);
+								ComCombo[0].SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount);
 							}
 							if (nCommand == 0x3D)
 							{
@@ -3977,7 +3977,7 @@ namespace Temporal_Flux
 					//output generated command span
 					fOutFile.Write(xBuf);
 					// The same line goes to that opcode's file, prefixed with the block number.
-					fOut[nCmd].Write(SNES.HexStr((int)i, 3) + " " + xBuf);
+					fOut[nCmd].Write(SNES.HexStr(i, 3) + " " + xBuf);
 					nJump += nSize;
 				}
 				//finish processing event
