@@ -763,18 +763,18 @@ namespace Temporal_Flux
 				// Finds the command in this category whose variant list contains the node's opcode
 				// as hex text. Example: opcode 0x1F in category 4 is the fourth string of
 				// Comparison's list, so CommandCombo gets 0 and VariantCombo gets 3.
-				for (byte nindx1 = 0; nindx1 < sOWCom[nCom[1]].Length; nindx1++)
+				for (byte nComIndx = 0; nComIndx < sOWCom[nCom[1]].Length; nComIndx++)
 				{
-					for (byte nindx2 = 0; nindx2 < sLocVar[nCom[1]][nindx1].Length; nindx2++)
+					for (byte nVarIndx = 0; nVarIndx < sLocVar[nCom[1]][nComIndx].Length; nVarIndx++)
 					{
 						// The match needs SNES.HexStr to give exactly the text used in sLocVar for
 						// the opcode.
-						if (sLocVar[nCom[1]][nindx1][nindx2] == SNES.HexStr(nCom[2]))
+						if (sLocVar[nCom[1]][nComIndx][nVarIndx] == SNES.HexStr(nCom[2]))
 						{
 							VariantCombo.Items.Clear();
-							VariantCombo.Items.AddRange(sLocVar[nCom[1]][nindx1]);
-							VariantCombo.SelectedIndex = nindx2;
-							CommandCombo.SelectedIndex = nindx1;
+							VariantCombo.Items.AddRange(sLocVar[nCom[1]][nComIndx]);
+							VariantCombo.SelectedIndex = nVarIndx;
+							CommandCombo.SelectedIndex = nComIndx;
 							// A null sender lets OnChangeCommand run despite bNoUpdate and keeps
 							// it from refilling VariantCombo.
 							OnChangeCommand(null, EventArgs.Empty);
@@ -942,7 +942,7 @@ namespace Temporal_Flux
 			// or a node's nData with offset 2 from OnUpdateCommand, in which case relative targets
 			// are computed from 2 rather than the command's script address.
 			string sLBuf = "";
-			uint nTmpAddr = 0;
+			uint nTableAddr = 0;
 
 			byte MyCmd = nData[nDataCtr];
 
@@ -970,9 +970,9 @@ namespace Temporal_Flux
 				case 0x05:
 					// A 16-bit word: the low 9 bits are the location number and the top 7 bits an
 					// unlabelled field. Example: word 0x0705 gives Loc105 and 03.
-					ushort nInp = SNES.GetShort(nData, nDataCtr + 1);
-					uint nLocation = (uint)(nInp & 511);
-					uint nUnknown = (uint)((nInp & 65024) >> 9);
+					ushort nLocWord = SNES.GetShort(nData, nDataCtr + 1);
+					uint nLocation = (uint)(nLocWord & 511);
+					uint nUnknown = (uint)((nLocWord & 65024) >> 9);
 					sLBuf += "ChangeLocation(Loc" + nLocation.ToString("X").PadLeft(3, '0') + ", x" + nData[nDataCtr + 3].ToString("X").PadLeft(2, '0') + ", y" + nData[nDataCtr + 4].ToString("X").PadLeft(2, '0') + ", " + nUnknown.ToString("X").PadLeft(2, '0') + ")";
 					break;
 				case 0x06:
@@ -1039,19 +1039,19 @@ namespace Temporal_Flux
 						// 1 and 2 give an address of 3 bytes per index from a fixed base. Example:
 						// selector 1, index 2 gives 0x7E0000 + 0x8300 + 6 = 0x7E8306. The value
 						// column always prints 80.
-						nTmpAddr = 0x7E0000;
+						nTableAddr = 0x7E0000;
 						switch (nData[nDataCtr + 1])
 						{
 							case 0x00:
 								sLBuf += "Exit" + SNES.HexStr(nData[nDataCtr + 2]);
 								break;
 							case 0x01:
-								nTmpAddr += (0x8300u + (3u * nData[nDataCtr + 2]));
-								sLBuf += GlobalShared.KnownAddr(nTmpAddr);
+								nTableAddr += (0x8300u + (3u * nData[nDataCtr + 2]));
+								sLBuf += GlobalShared.KnownAddr(nTableAddr);
 								break;
 							case 0x02:
-								nTmpAddr += (0x8180u + (3u * nData[nDataCtr + 2]));
-								sLBuf += GlobalShared.KnownAddr(nTmpAddr);
+								nTableAddr += (0x8180u + (3u * nData[nDataCtr + 2]));
+								sLBuf += GlobalShared.KnownAddr(nTableAddr);
 								break;
 						}
 						sLBuf += ", 80, ";
@@ -1371,24 +1371,24 @@ namespace Temporal_Flux
 			// PromptForm collects the label name; blank or whitespace-only input changes nothing.
 			PromptForm PromptForm = new PromptForm();
 			PromptForm.ShowDialog();
-			String g = PromptForm.PromptText.Text.Trim();
+			String sLabel = PromptForm.PromptText.Text.Trim();
 			PromptForm.Dispose();
-			if (g != "")
+			if (sLabel != "")
 			{
 				// The new label joins GlobalState.sEventLabels so the label combos offer it, and
 				// replaces the node's leading "[...]" if it has one. Example: "[0012] End" named
 				// loop becomes "[loop] End".
-				GlobalState.sEventLabels.Add("[" + g + "]");
-				String s = OWEventTree.SelectedNode.Text;
-				if (s[0] == '[')
+				GlobalState.sEventLabels.Add("[" + sLabel + "]");
+				String sText = OWEventTree.SelectedNode.Text;
+				if (sText[0] == '[')
 				{
-					OWEventTree.SelectedNode.Text = GlobalState.sEventLabels[GlobalState.sEventLabels.Count - 1] + s.Remove(0, s.IndexOf(']', 0) + 1);
+					OWEventTree.SelectedNode.Text = GlobalState.sEventLabels[GlobalState.sEventLabels.Count - 1] + sText.Remove(0, sText.IndexOf(']', 0) + 1);
 				}
 				else
 				{
 					// A node without a leading label, such as a comment, gets the label prepended
 					// with no space.
-					OWEventTree.SelectedNode.Text = GlobalState.sEventLabels[GlobalState.sEventLabels.Count - 1] + s;
+					OWEventTree.SelectedNode.Text = GlobalState.sEventLabels[GlobalState.sEventLabels.Count - 1] + sText;
 				}
 			}
 		}
@@ -1746,11 +1746,11 @@ namespace Temporal_Flux
 						{
 							// Splits the word as DecodeCommand does: low 9 bits select the
 							// location, top 7 bits fill the extra field.
-							ushort wr = SNES.GetShort(nCom, 3);
-							ComCombo[0].SelectedIndex = wr & 511;
+							ushort nLocWord = SNES.GetShort(nCom, 3);
+							ComCombo[0].SelectedIndex = nLocWord & 511;
 							ComSpin[1].Value = nCom[5];
 							ComSpin[2].Value = nCom[6];
-							ComSpin[3].Value = (wr & 65024) >> 9;
+							ComSpin[3].Value = (nLocWord & 65024) >> 9;
 						}
 					}
 					else if ((String)CommandCombo.SelectedItem == "Comparison")
@@ -2059,7 +2059,7 @@ namespace Temporal_Flux
 						if (nCom[2] == Convert.ToByte((String)VariantCombo.SelectedItem, 16))
 						{
 							// Add Type 0 stands for opcode 0x09, 1 for 0x43.
-							byte nAddType = nCom[2];
+							byte nCommand = nCom[2];
 							for (i = 0; i < GlobalState.sEventLabels.Count; i++)
 							{
 								if (String.Compare(OWEventTree.SelectedNode.Text, OWEventTree.SelectedNode.Text.LastIndexOf("["), GlobalState.sEventLabels[i], 0, GlobalState.sEventLabels[i].Length, false) == 0)
@@ -2068,7 +2068,7 @@ namespace Temporal_Flux
 									break;
 								}
 							}
-							if (nAddType == 9)
+							if (nCommand == 9)
 							{
 								ComSpin[1].Value = 0;
 							}
@@ -3734,12 +3734,12 @@ namespace Temporal_Flux
 						continue;
 					}
 					nPtrBuf -= 1024;
-					string s1 = "[" + SNES.HexStr(nPtrBuf) + "]";	//make sure label exists!
+					string sLabel = "[" + SNES.HexStr(nPtrBuf) + "]";	//make sure label exists!
 					// A pointer whose label no longer exists throws, is skipped by the catch and
 					// keeps its old value.
-					ushort Offset = LabelHash[s1];
-					nEBlock[2561 + (nSessionPtr << 1)] = (byte)(Offset & 0x00FF);
-					nEBlock[2562 + (nSessionPtr << 1)] = (byte)((Offset >> 8) + 4);
+					ushort nNewAddr = LabelHash[sLabel];
+					nEBlock[2561 + (nSessionPtr << 1)] = (byte)(nNewAddr & 0x00FF);
+					nEBlock[2562 + (nSessionPtr << 1)] = (byte)((nNewAddr >> 8) + 4);
 				}
 				catch { }
 			}
