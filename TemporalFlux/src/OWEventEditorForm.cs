@@ -2780,9 +2780,8 @@ namespace Temporal_Flux
 			{
 				ushort nSize;
 				// Stays -1 for commands without a label operand.
-				short PanelRef = -1;	//determines which combo to update label with
-				string nStr1 = (String)CommandCombo.SelectedItem;
-				switch (nStr1)
+				short nLabelCombo = -1;	//determines which combo to update label with
+				switch ((String)CommandCombo.SelectedItem)
 				{
 					case "Init Memory":
 						nCmdNum = 0x00;
@@ -3240,39 +3239,39 @@ namespace Temporal_Flux
 					case 0x13:
 						// Only the low 16 bits of an address spin are kept, low byte first; the
 						// 0x7E0000 bank is implied. Example: 0x7E1234 writes 34 12.
-						ushort AddrVar = (ushort)((int)ComSpin[2].Value & 0xFFFF);
-						nCom[3] = (byte)(AddrVar & 0x00FF);
-						nCom[4] = (byte)(AddrVar >> 8);
+						ushort nValueAddr = (ushort)((int)ComSpin[2].Value & 0xFFFF);
+						nCom[3] = (byte)(nValueAddr & 0x00FF);
+						nCom[4] = (byte)(nValueAddr >> 8);
 						if (nCmdNum == 0x13)
 						{
 							nCom[5] = (byte)ComSpin[1].Value;
 						}
 						break;
 					case 0x16:
-						ushort ObjAddrVar = (ushort)((int)ComSpin[2].Value & 0xFFFF);
+						ushort nStoreAddr = (ushort)((int)ComSpin[2].Value & 0xFFFF);
 						nCom[3] = (byte)ComSpin[1].Value;
-						nCom[4] = (byte)(ObjAddrVar & 0x00FF);
-						nCom[5] = (byte)(ObjAddrVar >> 8);
+						nCom[4] = (byte)(nStoreAddr & 0x00FF);
+						nCom[5] = (byte)(nStoreAddr >> 8);
 						break;
 					case 0x17:
-						ushort AddrVar2 = (ushort)((int)ComSpin[1].Value & 0xFFFF);
+						ushort nLoadAddr = (ushort)((int)ComSpin[1].Value & 0xFFFF);
 						nCom[3] = (byte)ComSpin[2].Value;
-						nCom[4] = (byte)(AddrVar2 & 0x00FF);
-						nCom[5] = (byte)(AddrVar2 >> 8);
+						nCom[4] = (byte)(nLoadAddr & 0x00FF);
+						nCom[5] = (byte)(nLoadAddr >> 8);
 						break;
 					case 0x18:
 						nCom[3] = (byte)ComSpin[2].Value;
 						nCom[4] = (byte)ComSpin[1].Value;
 						break;
 					case 0x19:
-						ushort mvo1 = (ushort)((int)ComSpin[1].Value & 0xFFFF);
-						ushort mvo2 = (ushort)((int)ComSpin[2].Value & 0xFFFF);
+						ushort nSrcAddr = (ushort)((int)ComSpin[1].Value & 0xFFFF);
+						ushort nDestAddr = (ushort)((int)ComSpin[2].Value & 0xFFFF);
 						// 0x19 writes the destination then the source, the reverse of the spin
 						// order.
-						nCom[3] = (byte)(mvo2 & 0x00FF);
-						nCom[4] = (byte)(mvo2 >> 8);
-						nCom[5] = (byte)(mvo1 & 0x00FF);
-						nCom[6] = (byte)(mvo1 >> 8);
+						nCom[3] = (byte)(nDestAddr & 0x00FF);
+						nCom[4] = (byte)(nDestAddr >> 8);
+						nCom[5] = (byte)(nSrcAddr & 0x00FF);
+						nCom[6] = (byte)(nSrcAddr >> 8);
 						break;
 					case 0x0E:
 					case 0x0F:
@@ -3281,9 +3280,9 @@ namespace Temporal_Flux
 						break;
 					case 0x14:
 					case 0x15:
-						ushort bmm1 = (ushort)((int)ComSpin[2].Value & 0xFFFF);
-						nCom[3] = (byte)(bmm1 & 0x00FF);
-						nCom[4] = (byte)(bmm1 >> 8);
+						ushort nBitAddr = (ushort)((int)ComSpin[2].Value & 0xFFFF);
+						nCom[3] = (byte)(nBitAddr & 0x00FF);
+						nCom[4] = (byte)(nBitAddr >> 8);
 						nCom[5] = (byte)ComSpin[1].Value;
 						break;
 					case 0x44:
@@ -3313,9 +3312,9 @@ namespace Temporal_Flux
 						break;
 					case 0x11:
 					case 0x12:
-						ushort vma161 = (ushort)((int)ComSpin[2].Value & 0xFFFF);
-						nCom[3] = (byte)(vma161 & 0x00FF);
-						nCom[4] = (byte)(vma161 >> 8);
+						ushort nIncDecAddr = (ushort)((int)ComSpin[2].Value & 0xFFFF);
+						nCom[3] = (byte)(nIncDecAddr & 0x00FF);
+						nCom[4] = (byte)(nIncDecAddr >> 8);
 						break;
 					case 0x46:
 					case 0x47:
@@ -3324,31 +3323,31 @@ namespace Temporal_Flux
 						break;
 					case 0x48:
 					case 0x49:
-						ushort vml1 = (ushort)((int)ComSpin[2].Value & 0xFFFF);
-						nCom[3] = (byte)(vml1 & 0x00FF);
-						nCom[4] = (byte)(vml1 >> 8);
+						ushort nAddSubAddr = (ushort)((int)ComSpin[2].Value & 0xFFFF);
+						nCom[3] = (byte)(nAddSubAddr & 0x00FF);
+						nCom[4] = (byte)(nAddSubAddr >> 8);
 						nCom[5] = (byte)ComSpin[1].Value;
 						break;
 					case 0x05:
-						byte nLocation = (byte)ComSpin[3].Value;
-						ushort nSceneData = (ushort)ComCombo[0].SelectedIndex;
-						nCom[3] = (byte)(nSceneData & 0x00FF);
+						byte nUnknown = (byte)ComSpin[3].Value;
+						ushort nLocation = (ushort)ComCombo[0].SelectedIndex;
+						nCom[3] = (byte)(nLocation & 0x00FF);
 						// The location's low byte goes in nCom[3]; its ninth bit and the 7-bit
 						// field share nCom[4]. Example: location 0x105 with field 3 writes 05 07.
-						nCom[4] = (byte)((nSceneData >> 8) | (nLocation << 1));
+						nCom[4] = (byte)((nLocation >> 8) | (nUnknown << 1));
 						nCom[5] = (byte)ComSpin[1].Value;
 						nCom[6] = (byte)ComSpin[2].Value;
 						break;
 					case 0x1B:		//decrement until zero
 						nCom[3] = (byte)ComSpin[0].Value;
-						// PanelRef names the combo holding the target label for the text step
+						// nLabelCombo names the combo holding the target label for the text step
 						// below; ProcessLabels fills the operand bytes for it during OnWriteMem.
-						PanelRef = 1;
+						nLabelCombo = 1;
 						break;
 					case 0x1C:
 					case 0x1D:
 						nCom[3] = (byte)ComSpin[1].Value;
-						PanelRef = 4;
+						nLabelCombo = 4;
 						break;
 					case 0x1E:
 					case 0x1F:
@@ -3356,14 +3355,14 @@ namespace Temporal_Flux
 					case 0x21:
 						nCom[3] = (byte)ComSpin[1].Value;
 						nCom[4] = (byte)ComSpin[2].Value;
-						PanelRef = 4;
+						nLabelCombo = 4;
 						break;
 					case 0x22:
 					case 0x23:
-						ushort cw1 = (ushort)((int)ComSpin[1].Value & 0xFFFF);
-						nCom[3] = (byte)(cw1 & 0x00FF);
-						nCom[4] = (byte)(cw1 >> 8);
-						PanelRef = 4;
+						ushort nZeroCmpAddr = (ushort)((int)ComSpin[1].Value & 0xFFFF);
+						nCom[3] = (byte)(nZeroCmpAddr & 0x00FF);
+						nCom[4] = (byte)(nZeroCmpAddr >> 8);
+						nLabelCombo = 4;
 						break;
 					case 0x24:
 					case 0x25:
@@ -3371,14 +3370,14 @@ namespace Temporal_Flux
 					case 0x27:
 					case 0x4C:
 					case 0x4D:
-						ushort cw2 = (ushort)((int)ComSpin[1].Value & 0xFFFF);
-						nCom[3] = (byte)(cw2 & 0x00FF);
-						nCom[4] = (byte)(cw2 >> 8);
+						ushort nCmpAddr = (ushort)((int)ComSpin[1].Value & 0xFFFF);
+						nCom[3] = (byte)(nCmpAddr & 0x00FF);
+						nCom[4] = (byte)(nCmpAddr >> 8);
 						nCom[5] = (byte)ComSpin[2].Value;
-						PanelRef = 4;
+						nLabelCombo = 4;
 						break;
 					case 0x08:
-						PanelRef = 0;
+						nLabelCombo = 0;
 						// PCSub keeps the PC index at nCom[5]; its address bytes are filled by
 						// ProcessLabels.
 						nCom[5] = (byte)ComCombo[1].SelectedIndex;
@@ -3389,7 +3388,7 @@ namespace Temporal_Flux
 						nCom[4] = (byte)((int)ComSpin[0].Value >> 8);
 						break;
 					case 0x36:
-						PanelRef = 0;
+						nLabelCombo = 0;
 						break;
 					case 0x4E:
 						nCom[3] = (byte)((int)ComSpin[0].Value & 0xFF);
@@ -3397,7 +3396,7 @@ namespace Temporal_Flux
 						nCom[5] = (byte)((int)ComSpin[0].Value >> 16);
 						break;
 					case 0x1A:
-						PanelRef = 0;
+						nLabelCombo = 0;
 						break;
 					case 0x2C:
 						nCom[3] = (byte)(((ushort)ComSpin[0].Value) & 0x00FF);
@@ -3407,7 +3406,7 @@ namespace Temporal_Flux
 						break;
 					case 0x09:
 					case 0x43:
-						PanelRef = 0;
+						nLabelCombo = 0;
 						break;
 					case 0x01:
 						// Palette 5 is written as 0x0A.
@@ -3541,16 +3540,16 @@ namespace Temporal_Flux
 
 				if (nCom[1] != (byte)OWComCat.Project)	//update text description unless comment
 				{
-					string nExtraStr;
+					string sNodeText;
 					//label at beginning does not update: prepare to strip out
-					nExtraStr = OWEventTree.SelectedNode.Text;
+					sNodeText = OWEventTree.SelectedNode.Text;
 
-					if (nExtraStr != "" && nExtraStr[0] == '[')
+					if (sNodeText != "" && sNodeText[0] == '[')
 					{
 						// Keeps the label and the space after it. Example: "[0012] Goto [0030]"
 						// keeps "[0012] " and the new description is appended.
-						int nLabelStrip = nExtraStr.IndexOf(']') + 2;	//` `
-						OWEventTree.SelectedNode.Text = nExtraStr.Remove(nLabelStrip, nExtraStr.Length - nLabelStrip);
+						int nLabelEnd = sNodeText.IndexOf(']') + 2;	//` `
+						OWEventTree.SelectedNode.Text = sNodeText.Remove(nLabelEnd, sNodeText.Length - nLabelEnd);
 					}
 					else
 					{
@@ -3562,50 +3561,50 @@ namespace Temporal_Flux
 				}
 				// Puts the chosen label into the text in place of the numeric target, because
 				// ProcessLabels reads the last "[...]" of the text to find it.
-				if (PanelRef != -1)
+				if (nLabelCombo != -1)
 				{
 					switch (nCmdNum)
 					{
 						case 0x08:
 							// Skips past "PCSub(" and replaces the six-character "[xxxx]" with the
 							// label.
-							int nLabelPos3 = OWEventTree.SelectedNode.Text.IndexOf("PCSub") + 6;
-							string nT3 = OWEventTree.SelectedNode.Text;
-							nT3 = nT3.Remove(nLabelPos3, 6);
-							OWEventTree.SelectedNode.Text = nT3.Insert(nLabelPos3, (string)ComCombo[PanelRef].SelectedItem);
+							int nPCSubLabelPos = OWEventTree.SelectedNode.Text.IndexOf("PCSub") + 6;
+							string sPCSubText = OWEventTree.SelectedNode.Text;
+							sPCSubText = sPCSubText.Remove(nPCSubLabelPos, 6);
+							OWEventTree.SelectedNode.Text = sPCSubText.Insert(nPCSubLabelPos, (string)ComCombo[nLabelCombo].SelectedItem);
 							break;
 						case 0x09:
 						case 0x43:
 							// Replaces everything between "(" and the trailing ", t0)" or ", t1)"
 							// with the label.
-							int nLabelPos5 = OWEventTree.SelectedNode.Text.IndexOf("(") + 1;
-							string nT6 = OWEventTree.SelectedNode.Text;
-							OWEventTree.SelectedNode.Text = nT6.Remove(nLabelPos5, nT6.Length - nLabelPos5 - 5);
-							OWEventTree.SelectedNode.Text = OWEventTree.SelectedNode.Text.Insert(nLabelPos5, (string)ComCombo[PanelRef].SelectedItem);
+							int nObjLabelPos = OWEventTree.SelectedNode.Text.IndexOf("(") + 1;
+							string sObjText = OWEventTree.SelectedNode.Text;
+							OWEventTree.SelectedNode.Text = sObjText.Remove(nObjLabelPos, sObjText.Length - nObjLabelPos - 5);
+							OWEventTree.SelectedNode.Text = OWEventTree.SelectedNode.Text.Insert(nObjLabelPos, (string)ComCombo[nLabelCombo].SelectedItem);
 							break;
 						case 0x1B:
 							// Cuts after the first ", " and rebuilds as label plus ")".
-							int nLPos2 = OWEventTree.SelectedNode.Text.IndexOf(",")+2;
-							string nT2 = OWEventTree.SelectedNode.Text;
-							nT2 = nT2.Remove(nLPos2, nT2.Length - nLPos2);
-							OWEventTree.SelectedNode.Text = nT2.Insert(nLPos2, (string)ComCombo[PanelRef].SelectedItem) + ")";
+							int nDecLabelPos = OWEventTree.SelectedNode.Text.IndexOf(",")+2;
+							string sDecText = OWEventTree.SelectedNode.Text;
+							sDecText = sDecText.Remove(nDecLabelPos, sDecText.Length - nDecLabelPos);
+							OWEventTree.SelectedNode.Text = sDecText.Insert(nDecLabelPos, (string)ComCombo[nLabelCombo].SelectedItem) + ")";
 							break;
 						case 0x36:
 							// Keeps text through "GoSub " and appends the label.
-							int nLabelPos4 = OWEventTree.SelectedNode.Text.IndexOf("GoSub");
-							string nT4 = OWEventTree.SelectedNode.Text;
-							nT4 = nT4.Remove(nLabelPos4+6, nT4.Length - (nLabelPos4+6));
-							OWEventTree.SelectedNode.Text = nT4;
-							OWEventTree.SelectedNode.Text += (string)ComCombo[PanelRef].SelectedItem;
+							int nGoSubPos = OWEventTree.SelectedNode.Text.IndexOf("GoSub");
+							string sGoSubText = OWEventTree.SelectedNode.Text;
+							sGoSubText = sGoSubText.Remove(nGoSubPos+6, sGoSubText.Length - (nGoSubPos+6));
+							OWEventTree.SelectedNode.Text = sGoSubText;
+							OWEventTree.SelectedNode.Text += (string)ComCombo[nLabelCombo].SelectedItem;
 							break;
 						default:
 							// Goto and all comparisons land here: the text is kept through "Goto "
 							// and the label plus a newline is appended.
-							int nLabelPos2 = OWEventTree.SelectedNode.Text.IndexOf("Goto");
-							string nT5 = OWEventTree.SelectedNode.Text;
-							nT5 = nT5.Remove(nLabelPos2 + 5, nT5.Length - (nLabelPos2 + 5));
-							OWEventTree.SelectedNode.Text = nT5;
-							OWEventTree.SelectedNode.Text += (string)ComCombo[PanelRef].SelectedItem + "\n";
+							int nGotoPos = OWEventTree.SelectedNode.Text.IndexOf("Goto");
+							string sGotoText = OWEventTree.SelectedNode.Text;
+							sGotoText = sGotoText.Remove(nGotoPos + 5, sGotoText.Length - (nGotoPos + 5));
+							OWEventTree.SelectedNode.Text = sGotoText;
+							OWEventTree.SelectedNode.Text += (string)ComCombo[nLabelCombo].SelectedItem + "\n";
 							break;
 					}
 				}
