@@ -136,9 +136,9 @@ namespace Temporal_Flux
 		private List<int> FindStrIndex()
 		{
 			List<int> StrOps = new List<int>();
-			int nCount = GlobalShared.nRomType == 2 ? 2 : 0, nSize;
-			if (nDataSize <= nCount) return StrOps;
-			for (int nPos = (nData[nCount] << 5) + (nCount == 2 ? 4 : 1); nPos < nDataSize; nPos += nSize)
+			int nCountPos = GlobalShared.nRomType == 2 ? 2 : 0, nSize;
+			if (nDataSize <= nCountPos) return StrOps;
+			for (int nPos = (nData[nCountPos] << 5) + (nCountPos == 2 ? 4 : 1); nPos < nDataSize; nPos += nSize)
 			{
 				if (nData[nPos] == 0xB8) StrOps.Add(nPos);
 				if ((nSize = LocEventEditorForm.ComSize(nData, nPos)) == 0) break;

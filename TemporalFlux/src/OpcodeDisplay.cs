@@ -317,10 +317,10 @@ namespace Temporal_Flux
         {
             // 0x2F writes 0x7E0166. Any other opcode routed here, such as 0x46 in the second
             // table, writes 0x7E0167.
-            byte nScn = nData[nDataCtr];
+            byte nCmd = nData[nDataCtr];
             
             string sDisplay = "Mem.7E016";
-            if (nScn == 0x2F)
+            if (nCmd == 0x2F)
             {
                 sDisplay += "6 = ";
             }
@@ -654,11 +654,11 @@ namespace Temporal_Flux
 
         string ChangeLoc(byte[] nData, ushort nDataCtr)
         {
-            ushort sLoc = SNES.GetShort(nData, nDataCtr + 1);
+            ushort nLoc = SNES.GetShort(nData, nDataCtr + 1);
             // The word holds the map number in its low 9 bits and a separate 7-bit value above
             // them. 0x0A05 gives map 0x005 and value 0x05.
-            uint nMap = sLoc & 0b1_1111_1111U;
-            byte nLayer1Prop = (byte)((sLoc & 0b1111_1110_0000_0000U) >> 9);
+            uint nMap = nLoc & 0b1_1111_1111U;
+            byte nLayer1Prop = (byte)((nLoc & 0b1111_1110_0000_0000U) >> 9);
             
             return "ChangeLocation(Loc "+SNES.HexStr(nMap, 3)+", x" + SNES.HexStr(nData[nDataCtr + 3]) + ", y" + SNES.HexStr(nData[nDataCtr + 4]) + ", " + SNES.HexStr(nLayer1Prop) + ")";
         }
@@ -2256,7 +2256,7 @@ namespace Temporal_Flux
             // low nibble and a second value in its high nibble. 0x0C and 0x31 give object 06,
             // function 1 and value 3.
             byte nID = (byte)(nData[nDataCtr + 1] >> 1);
-            byte nFnNeed = (byte)(nData[nDataCtr + 2] & 0b1111);
+            byte nFunc = (byte)(nData[nDataCtr + 2] & 0b1111);
             byte nLocalMem = (byte)((nData[nDataCtr + 2] & 0b1111_0000) >> 4);
 
             string sDisplay = "CallObjFunc(";
@@ -2268,7 +2268,7 @@ namespace Temporal_Flux
             {
                 sDisplay += "PC";
             }
-            sDisplay += SNES.HexStr(nID) + ", " + GlobalState.sObjFunc[nFnNeed] + ", " + SNES.HexStr(nLocalMem) + ", ";
+            sDisplay += SNES.HexStr(nID) + ", " + GlobalState.sObjFunc[nFunc] + ", " + SNES.HexStr(nLocalMem) + ", ";
 
             // The opcode sets both the target kind (0x02..0x04 object, 0x05..0x07 PC) and the wait
             // mode, which cycles cont/sync/halt within each group of three.
