@@ -414,13 +414,11 @@ namespace Temporal_Flux
 
         string DrawGeo(byte[] nData, ushort nDataCtr)
         {
-            string sDisplay = "DrawGeometry(" + SNES.HexStr(nData[nDataCtr + 1]) + ", x" + SNES.HexStr(nData[nDataCtr + 2]) + ", x" + SNES.HexStr(nData[nDataCtr + 3]) +
+            return "DrawGeometry(" + SNES.HexStr(nData[nDataCtr + 1]) + ", x" + SNES.HexStr(nData[nDataCtr + 2]) + ", x" + SNES.HexStr(nData[nDataCtr + 3]) +
                 ", y" + SNES.HexStr(nData[nDataCtr + 4]) + ", y" + SNES.HexStr(nData[nDataCtr + 5]) + ", x" + SNES.HexStr(nData[nDataCtr + 6]) + ", x" + SNES.HexStr(nData[nDataCtr + 7]) +
                 ", y" + SNES.HexStr(nData[nDataCtr + 8]) + ", y" + SNES.HexStr(nData[nDataCtr + 9]) + ", x" + SNES.HexStr(nData[nDataCtr + 10]) + ", x" + SNES.HexStr(nData[nDataCtr + 11]) +
                 ", y" + SNES.HexStr(nData[nDataCtr + 12]) + ", y" + SNES.HexStr(nData[nDataCtr + 13]) + ", x" + SNES.HexStr(nData[nDataCtr + 14]) + ", x" + SNES.HexStr(nData[nDataCtr + 15]) +
                 ", y" + SNES.HexStr(nData[nDataCtr + 16]) + ", y" + SNES.HexStr(nData[nDataCtr + 17]) + ")";
-
-            return sDisplay;
         }
 
         string Status(byte[] nData, ushort nDataCtr)
@@ -479,7 +477,7 @@ namespace Temporal_Flux
                 // value. Operand 0xA5 gives colour 5 and value 05.
                 sOutput += "ColorAddition(" + GlobalShared.sColorMathColors[(nData[nDataCtr + 1] & 224) >> 5] + ", " +
                     SNES.HexStr((byte)(nData[nDataCtr + 1] & 31)) + ", " +
-                    ((double)((nData[nDataCtr + 2] & 127) * 0.0625)).ToString("F03") + ", ";
+                    ((nData[nDataCtr + 2] & 127) * 0.0625).ToString("F03") + ", ";
 
                 // The second byte holds a 7-bit amount in sixteenths plus a sign in bit 7. 0x88
                 // shows 0.500 followed by "-".
@@ -1423,7 +1421,7 @@ namespace Temporal_Flux
                 // 0x83 with second operand 0x10 gives 0x7F0110. The shift on the next line uses
                 // the same operand, and C# masks int shift counts to 5 bits, so 0x83 gives 1 << 3
                 // = 0x08.
-                nDest = 0x7F0000U | (((uint)nData[nDataCtr + 2])) | (uint)(((nData[nDataCtr + 1] & 0b1000_0000U) << 1));
+                nDest = 0x7F0000U | (((uint)nData[nDataCtr + 2])) | ((nData[nDataCtr + 1] & 0b1000_0000U) << 1);
                 nBit = (byte)(1 << (nData[nDataCtr + 1]));
             }
             else
@@ -1431,7 +1429,7 @@ namespace Temporal_Flux
                 nDest = 0x7F0200U | (((uint)nData[nDataCtr + 2]) << 1);
                 // For 0x67, 0x69 and 0x6B the operand is used as the mask itself, not as a bit
                 // number.
-                nBit = (byte)nData[nDataCtr + 1];
+                nBit = nData[nDataCtr + 1];
             }
 
             string sDisplay = "BitMath(" + GlobalShared.KnownAddr(nDest) + ", " + SNES.HexStr(nBit) + ", ";
@@ -1737,9 +1735,7 @@ namespace Temporal_Flux
 
         string ScrollLayers2F(byte[] nData, ushort nDataCtr)
         {
-            string sDisplay = "ScrollLayers2F(" + SNES.HexStr(nData[nDataCtr + 1]) + ", " + SNES.HexStr(nData[nDataCtr + 2]) + ")";
-
-            return sDisplay;
+            return "ScrollLayers2F(" + SNES.HexStr(nData[nDataCtr + 1]) + ", " + SNES.HexStr(nData[nDataCtr + 2]) + ")";
         }
 
         string ColorMath(byte[] nData, ushort nDataCtr)
@@ -2047,13 +2043,13 @@ namespace Temporal_Flux
                 // For 0x16, bit 7 of the operator byte at +3 also supplies address bit 8, and its
                 // low three bits pick the operator below. Operand 0x40 with +3 = 0x82 gives
                 // 0x7F0140 and operator index 2.
-                nMem = 0x7F0000U | nData[nDataCtr + 1] | (uint)(((nData[nDataCtr + 3] & 0b1000_0000U) << 1));
+                nMem = 0x7F0000U | nData[nDataCtr + 1] | ((nData[nDataCtr + 3] & 0b1000_0000U) << 1);
                 nVal = nData[nDataCtr + 2];
             }
             else if (nCmd == 0x17)
             {
                 // The 0x17 form has a two-byte value, so the operator/high-bit byte moves to +4.
-                nMem = 0x7F0000U | nData[nDataCtr + 1] | (uint)(((nData[nDataCtr + 4] & 0b1000_0000U) << 1));
+                nMem = 0x7F0000U | nData[nDataCtr + 1] | ((nData[nDataCtr + 4] & 0b1000_0000U) << 1);
                 nVal = SNES.GetShort(nData, nDataCtr + 2);
             }
 
