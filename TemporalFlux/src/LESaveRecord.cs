@@ -136,7 +136,7 @@ namespace Temporal_Flux
 		private List<int> FindStrIndex()
 		{
 			List<int> StrOps = new List<int>();
-			int nCountPos = GlobalShared.nRomType == 2 ? 2 : 0, nSize;
+			int nCountPos = GlobalShared.nRomType == (byte)Rom.JPN10 ? 2 : 0, nSize;
 			if (nDataSize <= nCountPos) return StrOps;
 			for (int nPos = (nData[nCountPos] << 5) + (nCountPos == 2 ? 4 : 1); nPos < nDataSize; nPos += nSize)
 			{

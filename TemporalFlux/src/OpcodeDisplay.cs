@@ -145,11 +145,11 @@ namespace Temporal_Flux
             Cmmn[0xFE] = DrawGeo;
             Cmmn[0xFF] = Mode7;
 
-            Display[0] = Cmmn;
+            Display[(int)Rom.US10] = Cmmn;
 
             // Display[1] refers to the same array object as Display[0]. Writing a slot through
             // either index changes both versions.
-            Display[1] = Display[0];
+            Display[(int)Rom.US11] = Display[(int)Rom.US10];
 
             // The second table reuses most handlers, but the opcode numbers differ from the first
             // table. The handlers compare opcode values, so any opcode added here must also be
@@ -259,7 +259,7 @@ namespace Temporal_Flux
             Pseed[0xF8] = Pseed[0xF9] = Pseed[0xFA] = Status;
             Pseed[0xFF] = Mode7;
 
-            Display[2] = Pseed;
+            Display[(int)Rom.JPN10] = Pseed;
         }
 
         /// <summary>
