@@ -38,7 +38,7 @@ namespace Temporal_Flux
 
             // Several opcodes end a script. Return shows which one.
             Cmmn[0x00] = Cmmn[0xB1] = Cmmn[0xB2] = Return;
-            // These opcodes share a placeholder display.
+            // These opcodes all show the same fixed text.
             Cmmn[0x01] = Cmmn[0x3A] = Cmmn[0x3D] = Cmmn[0x3E] = Cmmn[0x45] = Cmmn[0x46] =
                 Cmmn[0x6E] = Cmmn[0x70] = Cmmn[0x74] = Cmmn[0x78] = Cmmn[0x79] = Cmmn[0x85] =
                 Cmmn[0x86] = Cmmn[0x93] = Cmmn[0x9B] = Cmmn[0xA2] = Cmmn[0xA3] = Cmmn[0xA4] =
