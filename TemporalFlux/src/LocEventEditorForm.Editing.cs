@@ -850,7 +850,7 @@ namespace Temporal_Flux
 				}
 				for (i = 0; i < ComSpin.Length; i++)
 				{
-					ComSpin[i].ValueChanged -= OnChangeMode2;
+					ComSpin[i].ValueChanged -= OnChangeMultiMode88;
 					ComSpin[i].ValueChanged -= OnChangeStringIndex;
 					ComSpin[i].ValueChanged -= OnChangeCoordinates;
 					ComSpin[i].Enabled = true;
@@ -1000,7 +1000,7 @@ namespace Temporal_Flux
 						AddSpin(3, "Param 3", 0, 0xFF, 1);
 						AddRow(4, "Data", null);
 						AddText(0, 5, 45);
-						ComSpin[0].ValueChanged += OnChangeMode2;
+						ComSpin[0].ValueChanged += OnChangeMultiMode88;
 						if (nFill != null)
 						{
 							// 20/30: two bytes, 4x/5x: three, 8x: a count, a byte and the data
@@ -1015,7 +1015,7 @@ namespace Temporal_Flux
 								for (i = 1; i < 4; i++) ComSpin[i].Value = nFill[i + 3];
 							}
 						}
-						OnChangeMode2(null, EventArgs.Empty);
+						OnChangeMultiMode88(null, EventArgs.Empty);
 						break;
 					case "Mode7 (and special purpose)":
 						AddCombo(0, "Type", new object[] { "Scene", "Special" });
@@ -1113,7 +1113,7 @@ namespace Temporal_Flux
 			ComNode.ForeColor = ComExt.DefForeColor = Color.FromKnownColor(KnownColor.WindowText);
 			if (sCom == "Comments")
 			{
-				ComExt.nData = new byte[] { 0x00, 0x18, 0xFD };
+				ComExt.nData = new byte[] { 0x00, (byte)LocComCat.Project, 0xFD };
 				ComNode.ForeColor = ComExt.DefForeColor = Color.FromArgb(Color.FromKnownColor(KnownColor.Window).ToArgb() ^ 0xFF66CC);
 				ComNode.Text = ComText[0].Text;
 				return;

@@ -23,15 +23,15 @@ namespace Temporal_Flux
                 // Commands carrying the non-edit tag bits keep their category, and no combos are
                 // rebuilt for them.
                 if ((nData[0] & nNonEditTag[0]) == nNonEditTag[0]) return;
-                byte p = (byte)CategoryCombo.SelectedIndex;
+                byte nCat = (byte)CategoryCombo.SelectedIndex;
                 // Only a real category change resets the command and variant lists. Reselecting
                 // the same category just reloads the current command.
-                if (nData[1] != p)
+                if (nData[1] != nCat)
                 {
                     this.CommandCombo.Items.Clear();
-                    this.CommandCombo.Items.AddRange(sLocCom[p]);
+                    this.CommandCombo.Items.AddRange(sLocCom[nCat]);
                     this.VariantCombo.Items.Clear();
-                    this.VariantCombo.Items.AddRange(sLocVar[p][0]);
+                    this.VariantCombo.Items.AddRange(sLocVar[nCat][0]);
                     this.VariantCombo.SelectedIndex = 0;
                     this.CommandCombo.SelectedIndex = 0;
                     OnChangeCommand(null, EventArgs.Empty);
@@ -63,25 +63,25 @@ namespace Temporal_Flux
         {
             // Selection 2 switches between the two groups of inputs: spins 7-9 and the text box
             // replace combo 1 and spins 2-6.
-            bool p = !(ComCombo[0].SelectedIndex == 2);
+            bool bAddSub = !(ComCombo[0].SelectedIndex == 2);
             byte i = 0;
-            ComCombo[1].Enabled = p;
-            for (i = 2; i < 7; i++) ComSpin[i].Enabled = p;
-            for (i = 7; i < 10; i++) ComSpin[i].Enabled = !p;
-            ComText[0].Enabled = !p;
+            ComCombo[1].Enabled = bAddSub;
+            for (i = 2; i < 7; i++) ComSpin[i].Enabled = bAddSub;
+            for (i = 7; i < 10; i++) ComSpin[i].Enabled = !bAddSub;
+            ComText[0].Enabled = !bAddSub;
         }
 
 
-        private void OnChangeMode2(object sender, EventArgs e)
+        private void OnChangeMultiMode88(object sender, EventArgs e)
         {
             // Only the top 3 bits of the first value pick the mode. 0x00 uses no extra fields,
             // 0x20 uses two, 0x40 uses three, and every other mode uses spin 1 and the text box.
-            byte p = (byte)(((byte)ComSpin[0].Value) & 0xE0);
+            byte nMode = (byte)(((byte)ComSpin[0].Value) & 0xE0);
             ComSpin[1].Enabled = false;
             ComSpin[2].Enabled = false;
             ComSpin[3].Enabled = false;
             ComText[0].Enabled = false;
-            switch (p)
+            switch (nMode)
             {
                 case (0x00):
                     break;
@@ -271,9 +271,9 @@ namespace Temporal_Flux
                 case "Copy Tiles":
                     // Spin values are tile units. Shifting by 4 gives pixels, 16 per tile.
                     // Example: tile 3 becomes pixel 48.
-                    int nLeft = (int)((byte)ComSpin[0].Value << 4), nTop = (int)((byte)ComSpin[1].Value << 4);
-                    int nLeft2 = (int)((byte)ComSpin[2].Value << 4), nTop2 = (int)((byte)ComSpin[3].Value << 4);
-                    int nLeftD = (int)((byte)ComSpin[4].Value << 4), nTopD = (int)((byte)ComSpin[5].Value << 4);
+                    int nLeft = (byte)ComSpin[0].Value << 4, nTop = (byte)ComSpin[1].Value << 4;
+                    int nLeft2 = (byte)ComSpin[2].Value << 4, nTop2 = (byte)ComSpin[3].Value << 4;
+                    int nLeftD = (byte)ComSpin[4].Value << 4, nTopD = (byte)ComSpin[5].Value << 4;
                     // The right and bottom tiles are inclusive, hence the extra 16. Example: tiles
                     // 2 to 4 give 64+16-32 = 48 pixels, which is 3 tiles. The destination
                     // rectangle reuses the source size.
@@ -329,7 +329,7 @@ namespace Temporal_Flux
             // nAddrStart is where the pointer table begins. The stored pointers are relative to
             // it, so the same table reads correctly under both header layouts.
             ushort nPtr = 0, nAddrStart = 1;
-            byte nBankMove = 0;
+            byte nCountOffset = 0;
 
             LabelHash.Clear();
             if (Rec.CommentAddrList != null) { Rec.CommentAddrList.Clear(); Rec.CommentsList.Clear(); }
@@ -337,7 +337,7 @@ namespace Temporal_Flux
 
             // Each object has 16 two-byte function pointers, so the header is 32 bytes per object.
             // Example: 3 objects give a table of 0x60 bytes, and command data starts at 0x61.
-            if (GlobalShared.nRomType != 2)
+            if (GlobalShared.nRomType != (byte)Rom.JPN10)
             {
                 nData[0] = (byte)(this.nObjectCtr - this.nObjRemoved);
                 nPtr = (ushort)((nData[0] << 5) + 1);
@@ -345,17 +345,17 @@ namespace Temporal_Flux
             else
             {
                 // Type 2 puts CR LF and a zero byte around the object count. This moves the count
-                // to byte 2 and the table to byte 4, which is why nBankMove indexes the count from
-                // here on.
+                // to byte 2 and the table to byte 4, which is why nCountOffset indexes the count
+                // from here on.
                 nData[0] = 0x0D; nData[1] = 0x0A;             //CR LF
                 nData[2] = (byte)(this.nObjectCtr - this.nObjRemoved);
                 nData[3] = 0x00;
                 nPtr = (ushort)((nData[2] << 5) + 4);
                 nAddrStart = 4;
-                nBankMove = 2;
+                nCountOffset = 2;
             }
 
-            ushort n_EOPtr = 0;
+            ushort nPrevStart = 0;
 
             // A moved string base forces the renumbering below even if no string text changed.
             if (this.nBaseStrPtr != this.Rec.nBaseStringPointer) this.Rec.bStringsModified = true;
@@ -369,7 +369,7 @@ namespace Temporal_Flux
                 byte nNewStrTotal = 0;
                 //prepare method re-adjusts the indices, and discards any unused refs
                 foreach (StringRec sr in StrRec.StringArr.Values) sr.nNewIndex = -1;
-                for (byte p = 0; p < nData[nBankMove]; p++)
+                for (byte p = 0; p < nData[nCountOffset]; p++)
                     for (byte i = 0; i < 16; i++)
                         for (ushort j = 0; j < LocEventTree.Nodes[p].Nodes[i].Nodes.Count; j++)
                             PrepareDialogue(LocEventTree.Nodes[p].Nodes[i].Nodes[j], ref nNewStrTotal);
@@ -379,7 +379,7 @@ namespace Temporal_Flux
                 this.StrRec = newStrRec;
                 //adjust command references
                 nNewStrTotal = 0;
-                for (byte p = 0; p < nData[nBankMove]; p++)
+                for (byte p = 0; p < nData[nCountOffset]; p++)
                     for (byte i = 0; i < 16; i++)
                         for (ushort j = 0; j < LocEventTree.Nodes[p].Nodes[i].Nodes.Count; j++)
                             SetDialogue(LocEventTree.Nodes[p].Nodes[i].Nodes[j], ref nNewStrTotal);
@@ -393,23 +393,23 @@ namespace Temporal_Flux
                 OnChangeCommand(null, EventArgs.Empty);
             }
 
-            for (byte i = 0; i < nData[nBankMove]; i++)
+            for (byte i = 0; i < nData[nCountOffset]; i++)
             {
                 for (byte j = 0; j < 16; j++)
                 {
                     // Function 0 always gets its own pointer. A later function that is empty or
-                    // starts with a Link gets the previous real start, n_EOPtr, instead of a new
+                    // starts with a Link gets the previous real start, nPrevStart, instead of a new
                     // address, so it takes no space of its own.
                     if ((j != 0) && ((LocEventTree.Nodes[i].Nodes[j].Nodes.Count == 0) || (LocEventTree.Nodes[i].Nodes[j].Nodes[0].Text.Substring(0, 4) == "Link")))
                     {
-                        nData[(i << 5) + (j << 1) + nAddrStart] = (byte)((n_EOPtr - nAddrStart) & 0xFF);
-                        nData[(i << 5) + (j << 1) + nAddrStart + 1] = (byte)((n_EOPtr - nAddrStart) >> 8);
+                        nData[(i << 5) + (j << 1) + nAddrStart] = (byte)((nPrevStart - nAddrStart) & 0xFF);
+                        nData[(i << 5) + (j << 1) + nAddrStart + 1] = (byte)((nPrevStart - nAddrStart) >> 8);
                     }
                     else
                     {
                         nData[(i << 5) + (j << 1) + nAddrStart] = (byte)((nPtr - nAddrStart) & 0xFF);
                         nData[(i << 5) + (j << 1) + nAddrStart + 1] = (byte)((nPtr - nAddrStart) >> 8);
-                        n_EOPtr = nPtr;
+                        nPrevStart = nPtr;
                     }
 
                     // This pass only lays out bytes and records label addresses. Jumps cannot be
@@ -433,8 +433,8 @@ namespace Temporal_Flux
             // The label pass walks the commands again from the same start as the layout pass. Each
             // command must advance nNewDataPtr exactly as GetNodeData advanced nPtr, or the goto
             // offsets drift.
-            ushort nNewDataPtr = (ushort)((nData[nBankMove] << 5) + nAddrStart);
-            for (byte i = 0; i < nData[nBankMove]; i++)
+            ushort nNewDataPtr = (ushort)((nData[nCountOffset] << 5) + nAddrStart);
+            for (byte i = 0; i < nData[nCountOffset]; i++)
             {
                 for (byte j = 0; j < 16; j++)
                 {
@@ -454,10 +454,10 @@ namespace Temporal_Flux
         {
             byte[] nComArr = ((TreeNodeExt)ComNode.Tag).nData;
             ushort nNumArg = (ushort)(nComArr.Length - 2);
-            ushort nSrcPtr = 0;
+            ushort nArgStart = 0;
 
             //comment
-            if ((nComArr[1] == 0x18) && (nComArr[2] == 0xFD))
+            if ((nComArr[1] == (byte)LocComCat.Project) && (nComArr[2] == 0xFD))
             {
                 // Comments take no bytes. Their text is stored with the address they sat at, so
                 // they can be placed again on reload.
@@ -476,7 +476,7 @@ namespace Temporal_Flux
             // Commands with no argument bytes emit nothing and advance nothing.
             if (nNumArg == 0) return;   //enough with the redundant command references
 
-            nSrcPtr = nCurAddr;
+            nArgStart = nCurAddr;
             Array.Copy(nComArr, 2, nData, nCurAddr, nNumArg);
             nCurAddr += nNumArg;
 
@@ -487,8 +487,8 @@ namespace Temporal_Flux
             if ((nComArr[0] & 0x04) == 0x04)
             {
                 for (int i = 0; i < ComNode.Nodes.Count; i++) GetNodeData(ComNode.Nodes[i], ref nData, ref nCurAddr);
-                byte nSubSize = (byte)(nCurAddr - nSrcPtr - nNumArg + 1);
-                nData[nSrcPtr + nNumArg - 1] = nSubSize;
+                byte nSubSize = (byte)(nCurAddr - nArgStart - nNumArg + 1);
+                nData[nArgStart + nNumArg - 1] = nSubSize;
             }
         }
 
@@ -503,7 +503,7 @@ namespace Temporal_Flux
             ushort nDst = 0;
 
             //comment
-            if (nComArr[1] == 0x18) return;
+            if (nComArr[1] == (byte)LocComCat.Project) return;
 
             // Flag 0x08 marks a link. Commands 0x10 and 0x11 are gotos. The target is the last
             // "[...]" in the node text.
@@ -516,7 +516,7 @@ namespace Temporal_Flux
                     // A link writes the label's 16-bit address into this function's pointer slot
                     // in the header, not into the command's bytes; the header and its pointers
                     // count from byte 1, or from byte 4 on ROM type 2.
-                    int nStart = GlobalShared.nRomType == 2 ? 4 : 1;
+                    int nStart = GlobalShared.nRomType == (byte)Rom.JPN10 ? 4 : 1;
                     if ((nComArr[0] & 0x08) == 0x08) SNES.SetShort(nData, nAddr + nStart, (uint)(nDst + 1 - nStart));
                     else
                     {
