@@ -29,12 +29,12 @@ namespace Temporal_Flux
                 this.TileMap = ActiveMap.TileMap;
             }
             int nCountOffset = 0;
-            if (GlobalShared.nRomType == 2)
+            if (GlobalShared.nRomType == (byte)Rom.JPN10)
             {
                 nCountOffset = 2;
             }
             int nHeaderOffset = 1;
-            if (GlobalShared.nRomType == 2)
+            if (GlobalShared.nRomType == (byte)Rom.JPN10)
             {
                 nHeaderOffset = 4;
             }
@@ -43,7 +43,7 @@ namespace Temporal_Flux
             ushort[][] nScriptPtrs = new ushort[this.Rec.nData[nCountOffset]][];
             // More than 0x40 objects, or a file that opens with CR LF on non-type-2 ROMs, suggests
             // the packet is not event data. The user may still go on.
-            if ((this.Rec.nData[nCountOffset] > 0x40) || ((GlobalShared.nRomType != 2) && ((this.Rec.nData[0] == 13) && (this.Rec.nData[1] == 10))))
+            if ((this.Rec.nData[nCountOffset] > 0x40) || ((GlobalShared.nRomType != (byte)Rom.JPN10) && ((this.Rec.nData[0] == 13) && (this.Rec.nData[1] == 10))))
             {
                 if (DialogResult.No == MessageBox.Show("Packet appears to be corrupt or incorrect version.\r\nDecode anyway?", "Decode Error", MessageBoxButtons.YesNo))
                 {
@@ -173,11 +173,8 @@ namespace Temporal_Flux
                             // refuses to label.
                             while ((nCommentCtr < this.Rec.CommentAddrList.Count) && (nDataCtr == this.Rec.CommentAddrList[nCommentCtr]))
                             {
-                                List<string> commentsList = this.Rec.CommentsList;
-                                ushort nCommentIdx = nCommentCtr;
-                                nCommentCtr = (ushort) (nCommentIdx + 1);
-                                comNode.Text = commentsList[nCommentIdx];
-                                comExt.nData = new byte[] { 0, 0x18, 0xfd };
+                                comNode.Text = this.Rec.CommentsList[nCommentCtr++];
+                                comExt.nData = new byte[] { 0, (byte)LocComCat.Project, 0xfd };
                                 comNode.ForeColor = Color.FromArgb(Color.FromKnownColor(KnownColor.Window).ToArgb() ^ 0xff66cc);
                                 comExt.DefForeColor = comNode.ForeColor;
                                 parentNode.Nodes.Add(comNode);
@@ -255,7 +252,7 @@ namespace Temporal_Flux
                             {
                                 nComSize = (ushort) (nScriptEnd - nDataCtr);
                             }
-                            (comExt = (TreeNodeExt) comNode.Tag).nData = new byte[nComSize + 2];
+                            comExt.nData = new byte[nComSize + 2];
                             Array.Copy(this.Rec.nData, nDataCtr, comExt.nData, 2, nComSize);
                             LocComCat nCat = this.nComType[GlobalShared.nRomType][nOpcode];
                             comExt.nData[1] = (byte) nCat;
@@ -283,7 +280,7 @@ namespace Temporal_Flux
                                 // Every open block whose end equals the new position closes here,
                                 // so nested blocks that end together all pop parentNode back up in
                                 // one step.
-                                if (nDataCtr == Convert.ToUInt16(ifEndList[nIfIdx]))
+                                if (nDataCtr == ifEndList[nIfIdx])
                                 {
                                     parentNode = parentNode.Parent;
                                     ifEndList.RemoveAt(nIfIdx);
@@ -333,15 +330,15 @@ namespace Temporal_Flux
         private void OnLabel(object sender, EventArgs e)
         {
             // Comment nodes (category 0x18) cannot be labelled.
-            if ((this.LocEventTree.SelectedNode != null) && (((TreeNodeExt) this.LocEventTree.SelectedNode.Tag).nData[1] != 0x18))
+            if ((this.LocEventTree.SelectedNode != null) && (((TreeNodeExt) this.LocEventTree.SelectedNode.Tag).nData[1] != (byte)LocComCat.Project))
             {
                 PromptForm form = new PromptForm();
                 form.ShowDialog();
-                string text = form.PromptText.Text.Trim();
+                string sLabel = form.PromptText.Text.Trim();
                 form.Dispose();
-                if (text != "")
+                if (sLabel != "")
                 {
-                    GlobalState.sEventLabels.Add("[" + text + "]");
+                    GlobalState.sEventLabels.Add("[" + sLabel + "]");
                     string sNodeText = this.LocEventTree.SelectedNode.Text;
                     // A node that already starts with a bracketed address or label has that prefix
                     // replaced; any other node gets the label added in front.
@@ -366,10 +363,10 @@ namespace Temporal_Flux
                 // its former parent, one level up.
                 if (this.NodeLevel(selectedNode) > 2)
                 {
-                    int index = selectedNode.Parent.Index;
+                    int nParentIdx = selectedNode.Parent.Index;
                     TreeNode parent = selectedNode.Parent.Parent;
                     selectedNode.Remove();
-                    parent.Nodes.Insert(index + 1, selectedNode);
+                    parent.Nodes.Insert(nParentIdx + 1, selectedNode);
                 }
             }
         }
@@ -385,12 +382,12 @@ namespace Temporal_Flux
                 SelectLabelForm form = new SelectLabelForm();
                 form.ShowDialog();
                 // The selected item can be null if nothing was picked in the dialog.
-                string text = (string) form.LabelCombo.SelectedItem;
+                string sLabel = (string) form.LabelCombo.SelectedItem;
                 form.Dispose();
                 TreeNode parent = this.LocEventTree.SelectedNode;
                 if (parent != null)
                 {
-                    TreeNode linkNode = new TreeNode("Link to " + text);
+                    TreeNode linkNode = new TreeNode("Link to " + sLabel);
                     linkNode.Tag = new TreeNodeExt();
                     ((TreeNodeExt) linkNode.Tag).nData = new byte[2];
                     ((TreeNodeExt) linkNode.Tag).nData[0] = this.nLinkToTag[0];
