@@ -30,12 +30,12 @@ namespace Temporal_Flux
             // All 256 per-command writers stay open for the whole run, so lines can be appended as
             // commands are met in any event. They are only flushed and closed at the end.
             FileStream[] ComFile = new FileStream[256];
-            int Ctr = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
+            int nDirEnd = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
             string CFile = "";
             StreamWriter[] ComWriter = new StreamWriter[256];
             for (ushort x = 0; x < 256; ++x)
             {
-                CFile = SaveFileDlg.FileName.Remove(Ctr, SaveFileDlg.FileName.Length - Ctr)
+                CFile = SaveFileDlg.FileName.Remove(nDirEnd, SaveFileDlg.FileName.Length - nDirEnd)
                     + "\\EventCommand" + SNES.HexStr((byte)x) + ".txt";
                 ComFile[x] = File.Open(CFile,
                     FileMode.Create, FileAccess.Write, FileShare.Read);
@@ -49,17 +49,17 @@ namespace Temporal_Flux
                 // 0x360000 + 0x10*0xE = 0x3600E0. The word 8 bytes in selects the event record
                 // that is dumped.
                 uint nPos = 0x360000 + ((uint)x * 0xE);                  // Pos of this entry
-                ushort nSize = SNES.GetShort(GlobalShared.WorkingData, nPos + 8);
+                ushort nEvent = SNES.GetShort(GlobalShared.WorkingData, nPos + 8);
                 // EventIndex is changed on every pass and only restored once the whole loop
                 // finishes.
-                EventIndex = nSize;
+                EventIndex = nEvent;
                 string sNew = "";
 
                 FileStream outStream = null;
                 try
                 {
-                    Ctr = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
-                    CFile = SaveFileDlg.FileName.Remove(Ctr, SaveFileDlg.FileName.Length - Ctr) + "\\LocEvents" +
+                    nDirEnd = SaveFileDlg.FileName.LastIndexOf(Path.DirectorySeparatorChar);
+                    CFile = SaveFileDlg.FileName.Remove(nDirEnd, SaveFileDlg.FileName.Length - nDirEnd) + "\\LocEvents" +
                         SNES.HexStr(x, 3) + ".txt";
                     outStream = File.Open(CFile,
                         FileMode.Create, FileAccess.Write, FileShare.Read);
@@ -74,29 +74,29 @@ namespace Temporal_Flux
                 StreamWriter outFile = new StreamWriter(outStream,
                     System.Text.Encoding.Unicode);
 
-                byte nSpecial = 0;
+                byte nCountOffset = 0;
                 // The header offset depends on the ROM type. Type 2 keeps the object count at byte
                 // 2 and pointers from byte 4. Other types keep the count at byte 0 and pointers
                 // from byte 1.
-                ushort TidyModify = (ushort)1;
-                if (GlobalShared.nRomType == 2)           // SFC has 1 extra
+                ushort nHeaderOffset = 1;
+                if (GlobalShared.nRomType == (byte)Rom.JPN10)           // SFC has 1 extra
                 {
-                    nSpecial = (byte)2;
-                    TidyModify = (ushort)4;
+                    nCountOffset = 2;
+                    nHeaderOffset = 4;
                 }
 
-                LESaveRecord LEInfo = (LESaveRecord)GlobalState.SaveRec[(int)RecType.LocEvent][nSize];
+                LESaveRecord LEInfo = (LESaveRecord)GlobalState.SaveRec[(int)RecType.LocEvent][nEvent];
                 byte[] LEData = LEInfo.nData;
 
-                ushort[][] StartAddr = new ushort[LEData[nSpecial]][];
+                ushort[][] StartAddr = new ushort[LEData[nCountOffset]][];
                 // Each object has a 32-byte header of 16 word pointers, and command bytes start
                 // right after all the headers. With 3 objects on type 2, commands start at (3 <<
                 // 5) + 4 = 100.
-                ushort nCommandSpot = (ushort)((LEData[nSpecial] << 5) + TidyModify);
+                ushort nCommandSpot = (ushort)((LEData[nCountOffset] << 5) + nHeaderOffset);
                 byte LEIndex, ActIndex;
-                ushort nIndex = 0;
+                ushort nScriptEnd = 0;
                 int i;
-                byte nActIndex = 0;
+                byte nScanSlot = 0;
                 ushort nSecSize;
                 List<ushort> EndPos = new List<ushort>();
                 uint nCtr = 0;
@@ -104,7 +104,7 @@ namespace Temporal_Flux
 
                 // Events with more than 64 objects, or non-type-2 data starting with 0D 0A, are
                 // treated as empty. They get an empty file and are skipped.
-                if (LEData[nSpecial] > 64 || (GlobalShared.nRomType != 2
+                if (LEData[nCountOffset] > 64 || (GlobalShared.nRomType != (byte)Rom.JPN10
                     && LEData[0] == 0x0D
                     && LEData[1] == 0x0A))
                 {
@@ -113,7 +113,7 @@ namespace Temporal_Flux
                     continue;                                           // Null Command
                 }
 				
-                for (LEIndex = 0; LEIndex < LEData[nSpecial]; ++LEIndex)
+                for (LEIndex = 0; LEIndex < LEData[nCountOffset]; ++LEIndex)
                 {                                                       // Get non-live commands found in header
                     StartAddr[LEIndex] = new ushort[16];
                     for (ActIndex = 0; ActIndex < 16; ++ActIndex)
@@ -121,11 +121,11 @@ namespace Temporal_Flux
                         // Each stored pointer gets the header offset added so it can be compared
                         // directly with nCommandSpot.
                         StartAddr[LEIndex][ActIndex] = (ushort)(SNES.GetShort(LEData,
-                            (uint)(TidyModify + (ActIndex << 1) + (LEIndex << 5))) + TidyModify);
+                            (uint)(nHeaderOffset + (ActIndex << 1) + (LEIndex << 5))) + nHeaderOffset);
                     }
                 }
 
-                for (LEIndex = 0; LEIndex < LEData[nSpecial]; ++LEIndex)
+                for (LEIndex = 0; LEIndex < LEData[nCountOffset]; ++LEIndex)
                 {                                                   // Go through each non-live command
                     for (ActIndex = 0; ActIndex < 16; ++ActIndex)
                     {                                               // Check for redundancy
@@ -133,7 +133,7 @@ namespace Temporal_Flux
                         // A pointer that equals the next object's startup pointer is treated as
                         // unused. It is replaced by the previous slot's value, so its label
                         // repeats the earlier one and no bytes are dumped for it.
-                        if (LEIndex < LEData[nSpecial] - (byte)1
+                        if (LEIndex < LEData[nCountOffset] - 1
                             && StartAddr[LEIndex][ActIndex]
                             == StartAddr[LEIndex + 1][0]
                             && ActIndex > 0)
@@ -170,14 +170,14 @@ namespace Temporal_Flux
                                     + " Arbitrary" + (ActIndex - 3).ToString("X") + "\n");
                         }
 
-                        if (LEIndex >= LEData[nSpecial] - (byte)1
+                        if (LEIndex >= LEData[nCountOffset] - 1
                             || StartAddr[LEIndex][ActIndex]
                             != StartAddr[LEIndex + 1][0])
                         {                                               // No redundancy
-                            // Pointers below nIndex fall in a range that has already been dumped.
-                            // Only those that point back before this object's own startup get an
-                            // explicit link line.
-                            if (StartAddr[LEIndex][ActIndex] < nIndex)
+                            // Pointers below nScriptEnd fall in a range that has already been
+                            // dumped. Only those that point back before this object's own
+                            // startup get an explicit link line.
+                            if (StartAddr[LEIndex][ActIndex] < nScriptEnd)
                             {                                           // Passed commands
                                 if (StartAddr[LEIndex][ActIndex]
                                     < StartAddr[LEIndex][0])
@@ -192,27 +192,27 @@ namespace Temporal_Flux
                                 // Scans forward for the first pointer beyond the current one,
                                 // across later objects. That pointer marks where this script's
                                 // dump stops.
-                                for (i = LEIndex; i < LEData[nSpecial] && nIndex
+                                for (i = LEIndex; i < LEData[nCountOffset] && nScriptEnd
                                     <= StartAddr[LEIndex][ActIndex]; ++i)
                                 {
                                     if (i == LEIndex)
-                                        nActIndex = ActIndex;
+                                        nScanSlot = ActIndex;
                                     else
-                                        nActIndex = 0;
-                                    while (nActIndex < 16 && nIndex <= StartAddr[LEIndex][ActIndex])
+                                        nScanSlot = 0;
+                                    while (nScanSlot < 16 && nScriptEnd <= StartAddr[LEIndex][ActIndex])
                                     {
-                                        nIndex =
-                                            StartAddr[i][nActIndex];
-                                        ++nActIndex;
+                                        nScriptEnd =
+                                            StartAddr[i][nScanSlot];
+                                        ++nScanSlot;
                                     }
                                 }
                                 // When no later pointer exists, the dump runs to the end of the
                                 // event data.
-                                if (i == LEData[nSpecial]
-                                    && nActIndex == (byte)16
-                                    && nIndex <= StartAddr[LEIndex][ActIndex])
-                                    nIndex = (ushort)LEInfo.nDataSize;
-                                while (nCommandSpot < nIndex)
+                                if (i == LEData[nCountOffset]
+                                    && nScanSlot == 16
+                                    && nScriptEnd <= StartAddr[LEIndex][ActIndex])
+                                    nScriptEnd = (ushort)LEInfo.nDataSize;
+                                while (nCommandSpot < nScriptEnd)
                                 {
                                     sNew = "";                          // Get the command
                                     // Ends this range if a command would start beyond the
@@ -315,7 +315,7 @@ namespace Temporal_Flux
                                     // Once a command is reported as undocumented, its size is
                                     // unknown, so it takes the rest of this range.
                                     if (sNew.IndexOf("Undocumented", 0) > -1)
-                                        nSecSize = (ushort)(nIndex - nCommandSpot);
+                                        nSecSize = (ushort)(nScriptEnd - nCommandSpot);
 
                                     outFile.Write(sNew);
                                     ComWriter[nCom].Write(SNES.HexStr(x, 3)
@@ -350,7 +350,7 @@ namespace Temporal_Flux
                                     for (i = EndPos.Count - 1; i > -1; --i)
                                     {
                                         if (nCommandSpot
-                                            == Convert.ToUInt16(EndPos[i]))
+                                            == EndPos[i])
                                         {
                                             EndPos.RemoveAt(i);
                                             --nStackCtr;
