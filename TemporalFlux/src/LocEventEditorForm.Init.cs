@@ -235,12 +235,12 @@ namespace Temporal_Flux {
 			// Row height is the font's line height rounded to whole pixels plus 6 px of padding;
 			// for example, GetHeight() of 13.8 gives 14 + 6 = 20. Math.Round rounds halves to
 			// even, so 12.5 becomes 12 and yields 18.
-			nItemHeight = (byte)(Math.Round((double)MForm.TransForm.TransFont.GetHeight()) + 6d);
-			byte i, nSpinH, nComH;
+			nItemHeight = (byte)(Math.Round(MForm.TransForm.TransFont.GetHeight()) + 6d);
+			byte i, nSpinH, nLabelH;
 			// Labels are drawn 2 px shorter and spinners 3 px shorter than the row, so with a 20
 			// px row the labels are 18 px and the spinners 17 px tall, leaving a gap between
 			// stacked rows.
-			nComH = (byte)(nItemHeight - 2);
+			nLabelH = (byte)(nItemHeight - 2);
 			nSpinH = (byte)(nItemHeight - 3);
 
 			for (i = 0; i < ComLabel.Length; ++i) {
@@ -254,7 +254,7 @@ namespace Temporal_Flux {
 				ComLabel[i].Font = MForm.TransForm.TransFont;
 				// The 78 px label width sets the left column; InitComLocation starts spinners at x
 				// 80 and drop-down lists at x 78, just right of it.
-				ComLabel[i].Size = new Size(78, nComH);
+				ComLabel[i].Size = new Size(78, nLabelH);
 			}
 			for (i = 0; i < ComSpin.Length; ++i) {
 				// FlatSpin receives the spinner height both through its constructor and through
