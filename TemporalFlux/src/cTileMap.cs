@@ -48,10 +48,10 @@ namespace Temporal_Flux {
             nType = nTypeIn;
 
             if (nType == 0) {
-                MapType = 1;
+                MapType = (byte)RecType.LocMap;
                 MapSpin = GlobalState.LocPropForm.MapSpin;
             } else {
-                MapType = 0;
+                MapType = (byte)RecType.OWMap;
                 MapSpin = MForm.OWPropForm.MapSpin;
             }
         }
@@ -115,7 +115,7 @@ namespace Temporal_Flux {
                 // For this ROM type the properties are stored raw as three planes of nSrcSize
                 // bytes each. The planes are interleaved into 3-byte cells. For example, cell i
                 // takes its bytes from off + i, off + n + i and off + 2n + i.
-                if (FluxShared.GlobalShared.nRomType == 2) {
+                if (FluxShared.GlobalShared.nRomType == (byte)FluxShared.Rom.JPN10) {
                     uint nSrcSize = (uint)nMaxHeight * (uint)nMaxWidth;
                     for (int i = 0; i < nSrcSize; i++) {
                         MapTileProp[i * 3] = MapData[i + MapTilePropOff];
@@ -410,11 +410,11 @@ namespace Temporal_Flux {
                                     bmptmp1[nLayerOrder[i]] = LocForm.nTilePrior[(nTile[nLayerOrder[i]] << 2) | nChunk] == 1;
                                     if (i < 3) {
                                         if (bmptmp[nLayerOrder[i]] == true && !bmptmp1[nLayerOrder[i]]) {
-                                            RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], (byte)x, (byte)y);
+                                            RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                         }
                                     } else {
                                         if (bLayerOn[nLayerOrder[i]] && bmptmp[nLayerOrder[i]] && bmptmp1[nLayerOrder[i]]) {
-                                            RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], (byte)x, (byte)y);
+                                            RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                         }
                                     }
                                 } // end for
@@ -476,11 +476,11 @@ namespace Temporal_Flux {
                                             bmptmp1[nLayerOrder[i]] = LocForm.nTilePrior[(nTile[nLayerOrder[i]] << 2) | nChunk] == 1;
                                             if (i < 3) {
                                                 if (!bmptmp1[nLayerOrder[i]]) {
-                                                    RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], (byte)x, (byte)y);
+                                                    RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                                 }
                                             } else {
                                                 if (bmptmp1[nLayerOrder[i]]) {
-                                                    RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], (byte)x, (byte)y);
+                                                    RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                                 }
                                             }
                                         } // end for
@@ -934,7 +934,7 @@ namespace Temporal_Flux {
         /// overlays on the copy so that bmpMap stays free of them.
         /// </summary>
         public void RestoreMap() {
-            LocForm.imgMap.Image = (Image)bmpMap.Clone(new Rectangle(0, 0, bmpMap.Width, bmpMap.Height), bmpMap.PixelFormat);
+            LocForm.imgMap.Image = bmpMap.Clone(new Rectangle(0, 0, bmpMap.Width, bmpMap.Height), bmpMap.PixelFormat);
 
             if (LocForm.mnuScrollMask.Checked) {
                 DrawScrollBoundary();
@@ -1075,7 +1075,7 @@ namespace Temporal_Flux {
             Graphics g = Graphics.FromImage(LocForm.imgMap.Image);
             g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
             SolidBrush sb = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
-            if (FluxShared.GlobalShared.nRomType == 2) {
+            if (FluxShared.GlobalShared.nRomType == (byte)FluxShared.Rom.JPN10) {
                 return;
             }
 
