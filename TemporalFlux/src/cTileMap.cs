@@ -167,55 +167,55 @@ namespace Temporal_Flux {
 
             //recalculate the offsets of the layer data
             ushort nOff = 6;
-            ushort nGrp4Off = (ushort)(nOff + (nw0 * nh0));
-            ushort nGrp3Off = (ushort)(nGrp4Off + (nw1 * nh1));
-            ushort nTilePropOff = nGrp3Off;
+            ushort nL2Off = (ushort)(nOff + (nw0 * nh0));
+            ushort nL3Off = (ushort)(nL2Off + (nw1 * nh1));
+            ushort nTilePropOff = nL3Off;
             if (L3Enable == 1) {
                 nTilePropOff += (ushort)(nw2 * nh2);
             }
 
             // Only the overlap of the old and new sizes is copied, so shrinking crops the right
             // and bottom edges and growing leaves zero tiles.
-            byte nOldMaxWidth;
+            byte nCopyL1Width;
             if (nLWidth[0] < nw0) {
-                nOldMaxWidth = nLWidth[0];
+                nCopyL1Width = nLWidth[0];
             } else {
-                nOldMaxWidth = nw0;
+                nCopyL1Width = nw0;
             }
 
-            byte nOldMaxHeight;
+            byte nCopyL1Height;
             if (nLHeight[0] < nh0) {
-                nOldMaxHeight = nLHeight[0];
+                nCopyL1Height = nLHeight[0];
             } else {
-                nOldMaxHeight = nh0;
+                nCopyL1Height = nh0;
             }
 
-            byte nOldGrp4MaxWidth;
+            byte nCopyL2Width;
             if (nLWidth[1] < nw1) {
-                nOldGrp4MaxWidth = nLWidth[1];
+                nCopyL2Width = nLWidth[1];
             } else {
-                nOldGrp4MaxWidth = nw1;
+                nCopyL2Width = nw1;
             }
 
-            byte nOldGrp4MaxHeight;
+            byte nCopyL2Height;
             if (nLHeight[1] < nh1) {
-                nOldGrp4MaxHeight = nLHeight[1];
+                nCopyL2Height = nLHeight[1];
             } else {
-                nOldGrp4MaxHeight = nh1;
+                nCopyL2Height = nh1;
             }
 
-            byte nOldGrp3MaxWidth;
+            byte nCopyL3Width;
             if (nLWidth[2] < nw2) {
-                nOldGrp3MaxWidth = nLWidth[2];
+                nCopyL3Width = nLWidth[2];
             } else {
-                nOldGrp3MaxWidth = nw2;
+                nCopyL3Width = nw2;
             }
 
-            byte nOldGrp3MaxHeight;
+            byte nCopyL3Height;
             if (nLHeight[2] < nh2) {
-                nOldGrp3MaxHeight = nLHeight[2];
+                nCopyL3Height = nLHeight[2];
             } else {
-                nOldGrp3MaxHeight = nh2;
+                nCopyL3Height = nh2;
             }
             //End processing layer data variables
 
@@ -235,17 +235,17 @@ namespace Temporal_Flux {
             }
 
             //copy background layer 1 data
-            for (y = 0; y < nOldMaxHeight; y++) {
-                for (x = 0; x < nOldMaxWidth; x++) {
+            for (y = 0; y < nCopyL1Height; y++) {
+                for (x = 0; x < nCopyL1Width; x++) {
                     nTmpMapData[nOff + (y * nw0) + x] = MapData[nLOffset[0] + (y * nLWidth[0]) + x];
                 }
             }
             //end copy background layer 1 data
 
             //copy background layer 2 data
-            for (y = 0; y < nOldGrp4MaxHeight; y++) {
-                for (x = 0; x < nOldGrp4MaxWidth; x++) {
-                    nTmpMapData[nGrp4Off + (y * nw1) + x] = MapData[nLOffset[1] + (y * nLWidth[1]) + x];
+            for (y = 0; y < nCopyL2Height; y++) {
+                for (x = 0; x < nCopyL2Width; x++) {
+                    nTmpMapData[nL2Off + (y * nw1) + x] = MapData[nLOffset[1] + (y * nLWidth[1]) + x];
                 }
             }
             //end copy background layer 2 data
@@ -255,9 +255,9 @@ namespace Temporal_Flux {
                 // Layer 3 is copied only when it was present before and is still enabled. A newly
                 // enabled layer 3 starts as all zero tiles.
                 if (bDrawLayer3) {
-                    for (y = 0; y < nOldGrp3MaxHeight; y++) {
-                        for (x = 0; x < nOldGrp3MaxWidth; x++) {
-                            nTmpMapData[nGrp3Off + (y * nw2) + x] = MapData[nLOffset[2] + (y * nLWidth[2]) + x];
+                    for (y = 0; y < nCopyL3Height; y++) {
+                        for (x = 0; x < nCopyL3Width; x++) {
+                            nTmpMapData[nL3Off + (y * nw2) + x] = MapData[nLOffset[2] + (y * nLWidth[2]) + x];
                         }
                     }
                 }
@@ -304,8 +304,8 @@ namespace Temporal_Flux {
             bmpMap = new Bitmap(nMaxWidth << 4, nMaxHeight << 4);
 
             nLOffset[0] = nOff;
-            nLOffset[1] = nGrp4Off;
-            nLOffset[2] = nGrp3Off;
+            nLOffset[1] = nL2Off;
+            nLOffset[2] = nL3Off;
 
             MapTilePropOff = nTilePropOff;
             // The new map size is only drawn by the RedrawMap call, after the sizes, offsets and
@@ -326,8 +326,8 @@ namespace Temporal_Flux {
         public unsafe void ChangeMapSection(byte nTop, byte nBottom, byte nLeft, byte nRight) {
             byte y, x, nChunk;
             ushort[] nTile = new ushort[3];
-            bool[] bmptmp = new bool[3];
-            bool[] bmptmp1 = new bool[3];
+            bool[] bInLayer = new bool[3];
+            bool[] bPriorityChunk = new bool[3];
             sbyte i;
             bool[] bLayerOn = new bool[3];
 
@@ -383,9 +383,9 @@ namespace Temporal_Flux {
                                 // bit, 0x100, of the layer 1 tile number, and bit 1 is the high
                                 // bit of the layer 2 tile number.
                                 ushort offset = (ushort)(3 * ((y * nMaxWidth) + x));
-                                bmptmp[nLayerOrder[i]] = (nLWidth[nLayerOrder[i]] > x) && (nLHeight[nLayerOrder[i]] > y);
+                                bInLayer[nLayerOrder[i]] = (nLWidth[nLayerOrder[i]] > x) && (nLHeight[nLayerOrder[i]] > y);
                                 if (nType == 0) {
-                                    if (bmptmp[nLayerOrder[i]] == true) {
+                                    if (bInLayer[nLayerOrder[i]] == true) {
                                         if (nLayerOrder[i] == 2) {
                                             // The 0x200 flag routes the tile to the layer 3 tile
                                             // set in RenderSubtile.
@@ -396,7 +396,7 @@ namespace Temporal_Flux {
                                             nTile[0] = (ushort)(((MapTileProp[offset] & 1) << 8) | MapData[6 + (y * nLWidth[0]) + x]);
                                         }
                                     }
-                                } else if (bmptmp[nLayerOrder[i]] == true) {
+                                } else if (bInLayer[nLayerOrder[i]] == true) {
                                     if (nLayerOrder[i] == 1) {
                                         // In overworld maps the layer 2 tiles are offset by 0x100
                                         // into the shared tile set.
@@ -407,13 +407,13 @@ namespace Temporal_Flux {
                                 }
 
                                 for (nChunk = 0; nChunk < 4; nChunk++) {
-                                    bmptmp1[nLayerOrder[i]] = LocForm.nTilePrior[(nTile[nLayerOrder[i]] << 2) | nChunk] == 1;
+                                    bPriorityChunk[nLayerOrder[i]] = LocForm.nTilePrior[(nTile[nLayerOrder[i]] << 2) | nChunk] == 1;
                                     if (i < 3) {
-                                        if (bmptmp[nLayerOrder[i]] == true && !bmptmp1[nLayerOrder[i]]) {
+                                        if (bInLayer[nLayerOrder[i]] == true && !bPriorityChunk[nLayerOrder[i]]) {
                                             RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                         }
                                     } else {
-                                        if (bLayerOn[nLayerOrder[i]] && bmptmp[nLayerOrder[i]] && bmptmp1[nLayerOrder[i]]) {
+                                        if (bLayerOn[nLayerOrder[i]] && bInLayer[nLayerOrder[i]] && bPriorityChunk[nLayerOrder[i]]) {
                                             RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                         }
                                     }
@@ -453,9 +453,9 @@ namespace Temporal_Flux {
                             for (y = nTop; y < nBottom; y++) {
                                 for (x = nLeft; x < nRight; x++) {
                                     ushort offset = (ushort)(3 * ((y * nMaxWidth) + x));
-                                    bmptmp[nLayerOrder[i]] = (nLWidth[nLayerOrder[i]] > x) && (nLHeight[nLayerOrder[i]] > y);
+                                    bInLayer[nLayerOrder[i]] = (nLWidth[nLayerOrder[i]] > x) && (nLHeight[nLayerOrder[i]] > y);
 
-                                    if (bmptmp[nLayerOrder[i]] == true) {
+                                    if (bInLayer[nLayerOrder[i]] == true) {
                                         if (nType == 0) {
                                             if (nLayerOrder[i] == 2) {
                                                 nTile[2] = (ushort)(MapData[nLOffset[2] + (y * nLWidth[2]) + x] | 0x200);
@@ -473,13 +473,13 @@ namespace Temporal_Flux {
                                         }
 
                                         for (nChunk = 0; nChunk < 4; nChunk++) {
-                                            bmptmp1[nLayerOrder[i]] = LocForm.nTilePrior[(nTile[nLayerOrder[i]] << 2) | nChunk] == 1;
+                                            bPriorityChunk[nLayerOrder[i]] = LocForm.nTilePrior[(nTile[nLayerOrder[i]] << 2) | nChunk] == 1;
                                             if (i < 3) {
-                                                if (!bmptmp1[nLayerOrder[i]]) {
+                                                if (!bPriorityChunk[nLayerOrder[i]]) {
                                                     RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                                 }
                                             } else {
-                                                if (bmptmp1[nLayerOrder[i]]) {
+                                                if (bPriorityChunk[nLayerOrder[i]]) {
                                                     RenderSubtile(nTile[nLayerOrder[i]], nChunk, PSubVar[nLayerOrder[i]], x, y);
                                                 }
                                             }
@@ -507,17 +507,17 @@ namespace Temporal_Flux {
         /// </summary>
         unsafe private void RenderSubtile(ushort nTile, byte nChunk, PSVRender.PutSubtileVar TileChunk, byte xt, byte yt) {
             if ((nTile & 0x200) != 0x200) {
-                ushort nCountData = PSVRender.SNES.GetShort(LocForm.L12TileAsm, (nTile << 3) + (nChunk << 1));
+                ushort nAsmEntry = PSVRender.SNES.GetShort(LocForm.L12TileAsm, (nTile << 3) + (nChunk << 1));
                 if (nType == 0) {
                     // Location graphics skip the first 0x100 8x8 cells, at 32 bytes each. Chunks
                     // that fall past the loaded graphics are skipped.
-                    TileChunk.nDecodingStart = (ushort)(((nCountData & 0x3FF) - 0x100) << 5);
+                    TileChunk.nDecodingStart = (ushort)(((nAsmEntry & 0x3FF) - 0x100) << 5);
                 } else {
-                    TileChunk.nDecodingStart = (ushort)((nCountData & 0x3FF) << 5);
+                    TileChunk.nDecodingStart = (ushort)((nAsmEntry & 0x3FF) << 5);
                 }
                 if (TileChunk.nDecodingStart < (0x6000 + (nType << 12))) {
-                    TileChunk.nFlip = (byte)(nCountData >> 14);
-                    TileChunk.nPaletteShift = (byte)((nCountData & 0x1C00) >> 10);
+                    TileChunk.nFlip = (byte)(nAsmEntry >> 14);
+                    TileChunk.nPaletteShift = (byte)((nAsmEntry & 0x1C00) >> 10);
 
                     // Chunk bit 0 selects the right half and bit 1 the bottom half. For example,
                     // chunk 3 of tile (2, 1) lands at (40, 24).
@@ -529,14 +529,14 @@ namespace Temporal_Flux {
             } else {
                 if (LocForm.L3TileAsm != null) {
                     nTile &= 0xFF;
-                    ushort nCountData = PSVRender.SNES.GetShort(LocForm.L3TileAsm, (nTile << 3) + (nChunk << 1));
+                    ushort nAsmEntry = PSVRender.SNES.GetShort(LocForm.L3TileAsm, (nTile << 3) + (nChunk << 1));
                     // Layer 3 graphics use 16 bytes per 8x8 cell, and only the first 256 cells are
                     // drawn.
-                    TileChunk.nDecodingStart = (ushort)((nCountData & 0x3FF) << 4);
+                    TileChunk.nDecodingStart = (ushort)((nAsmEntry & 0x3FF) << 4);
 
                     if (TileChunk.nDecodingStart < 2048 * 2) {
-                        TileChunk.nFlip = (byte)(nCountData >> 14);
-                        TileChunk.nPaletteShift = (byte)((nCountData & 0x1C00) >> 10);
+                        TileChunk.nFlip = (byte)(nAsmEntry >> 14);
+                        TileChunk.nPaletteShift = (byte)((nAsmEntry & 0x1C00) >> 10);
 
                         TileChunk.dx = (ushort)((xt << 4) | ((nChunk & 1) << 3));
                         TileChunk.dy = (ushort)((yt << 4) | ((nChunk & 2) << 2));
@@ -738,25 +738,25 @@ namespace Temporal_Flux {
                 }
 
                 if (nPasteAreaSelectH > 0 && nPasteAreaSelectH <= nMaxHeight && nPasteAreaSelectW > 0 && nPasteAreaSelectW <= nMaxWidth && nCopyH != 0 && nCopyW != 0) {
-                    byte nTestx;
-                    byte nTesty = 0;
+                    byte nSrcX;
+                    byte nSrcY = 0;
 
                     for (byte y = 0; y < nPasteAreaSelectH; y++) {
-                        nTestx = 0;
+                        nSrcX = 0;
                         for (byte x = 0; x < nPasteAreaSelectW; x++) {
                             byte newx = (byte)(x + nPasteAreaSelectX);
                             byte newy = (byte)(y + nPasteAreaSelectY);
 
-                            CopyTile(nTestx, newx, nTesty, newy);
+                            CopyTile(nSrcX, newx, nSrcY, newy);
 
-                            nTestx++;
-                            if (nTestx == nCopyW) {
-                                nTestx = 0;
+                            nSrcX++;
+                            if (nSrcX == nCopyW) {
+                                nSrcX = 0;
                             }
                         }
-                        nTesty++;
-                        if (nTesty == nCopyH) {
-                            nTesty = 0;
+                        nSrcY++;
+                        if (nSrcY == nCopyH) {
+                            nSrcY = 0;
                         }
                     }
 
@@ -979,24 +979,24 @@ namespace Temporal_Flux {
             SolidBrush sb = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
             int nUpS = ((int)GlobalState.LocPropForm.TopSpin.Value) << 4;
             int nDownS = ((int)GlobalState.LocPropForm.BottomSpin.Value) << 4;
-            int nLeftS = ((int)GlobalState.LocPropForm.RightSpin.Value) << 4;
-            int nRightS = ((int)GlobalState.LocPropForm.LeftSpin.Value) << 4;
+            int nRightS = ((int)GlobalState.LocPropForm.RightSpin.Value) << 4;
+            int nLeftS = ((int)GlobalState.LocPropForm.LeftSpin.Value) << 4;
 
             // 0x800 is 0x80 << 4. When the left spin holds 0x80, the shading covers the whole
             // 64x64 area as if unrestricted.
-            if (nRightS == 0x800) {
-                nRightS = 0;
+            if (nLeftS == 0x800) {
+                nLeftS = 0;
                 nUpS = 0;
-                nLeftS = 0x3F0;
+                nRightS = 0x3F0;
                 nDownS = 0x3F0;
             }
 
             g.FillRectangle(sb, 0, 0, bmpMap.Width, nUpS); //Top
             // The right and bottom bounds are the last visible tile, so the shading starts one
             // tile (0x10) past them.
-            g.FillRectangle(sb, nLeftS + 0x10, nUpS, bmpMap.Width - (nLeftS + 0x10), bmpMap.Height - nUpS); //Right
-            g.FillRectangle(sb, 0, nDownS + 0x10, nLeftS + 0x10, bmpMap.Height - (nDownS + 0x10)); //Bottom
-            g.FillRectangle(sb, 0, nUpS, nRightS, nDownS + 0x10 - nUpS); //Left
+            g.FillRectangle(sb, nRightS + 0x10, nUpS, bmpMap.Width - (nRightS + 0x10), bmpMap.Height - nUpS); //Right
+            g.FillRectangle(sb, 0, nDownS + 0x10, nRightS + 0x10, bmpMap.Height - (nDownS + 0x10)); //Bottom
+            g.FillRectangle(sb, 0, nUpS, nLeftS, nDownS + 0x10 - nUpS); //Left
         }
 
         public void DrawCoordinates() {
