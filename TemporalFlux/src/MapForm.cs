@@ -532,8 +532,8 @@ namespace Temporal_Flux
 		{
 			Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-			MenuItem mForm = (MenuItem)sender;
-			mForm.Checked = !mForm.Checked;
+			MenuItem ClickedItem = (MenuItem)sender;
+			ClickedItem.Checked = !ClickedItem.Checked;
 
 			// A layer toggle needs a full RedrawMap, while overlay toggles use the cheaper
 			// RestoreMap.
@@ -544,10 +544,10 @@ namespace Temporal_Flux
 
 		public void OnExplicit(object sender, EventArgs e)
 		{
-			MenuItem mForm = (MenuItem)sender;
+			MenuItem ClickedItem = (MenuItem)sender;
 			// Clicking Normal clears the four layer and property flags but leaves Most Recent Copy
 			// and Swap unchanged.
-			if (mnuExplicit[0] == mForm)
+			if (mnuExplicit[0] == ClickedItem)
 			{
 				mnuExplicit[0].Checked = true;
 				mnuExplicit[1].Checked = false;
@@ -557,7 +557,7 @@ namespace Temporal_Flux
 			}
 			else
 			{
-				mForm.Checked = !mForm.Checked;
+				ClickedItem.Checked = !ClickedItem.Checked;
 				// Example: checking Layer 1 unchecks Normal; unchecking Layer 1 again leaves none
 				// of 1 to 4 checked, so Normal comes back on.
 				if (mnuExplicit[1].Checked || mnuExplicit[2].Checked || mnuExplicit[3].Checked || mnuExplicit[4].Checked)
@@ -579,8 +579,8 @@ namespace Temporal_Flux
 			bMouseDown = false;
 			// A tick is 100 ns, so 10,000,000 ticks is one second. A release within a second of a
 			// resize or of MForm.nOpenTime is dropped, after bMouseDown has already been cleared.
-			long newTimer = DateTime.Now.Ticks - 10000000;
-			if (nResizeTime > newTimer || MForm.nOpenTime > newTimer) return; // cancel mouse up event if form was resized recently
+			long nCutoffTime = DateTime.Now.Ticks - 10000000;
+			if (nResizeTime > nCutoffTime || MForm.nOpenTime > nCutoffTime) return; // cancel mouse up event if form was resized recently
 
 			// Integer division turns zoomed screen pixels into map pixels; at zoom 2, screen X 101
 			// becomes map X 50.
@@ -778,16 +778,16 @@ namespace Temporal_Flux
 		protected void OnCheckMenu(object sender, EventArgs e)
 		{
 			Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-			MenuItem mForm = (MenuItem)sender;
-			mForm.Checked = !mForm.Checked;
+			MenuItem ClickedItem = (MenuItem)sender;
+			ClickedItem.Checked = !ClickedItem.Checked;
 
 			for (byte i = 0; i < 10; i++)
 			{
 				// Only items 4 to 13 are saved per mode; Scroll Mask and No Landing Zone toggle
 				// without being recorded, and SetDisplayMode leaves them untouched.
-				if (mnuMap.MenuItems[4 + i] == mForm)
+				if (mnuMap.MenuItems[4 + i] == ClickedItem)
 				{
-					bDisplayState[(byte)Display][i] = mForm.Checked;
+					bDisplayState[(byte)Display][i] = ClickedItem.Checked;
 					break;
 				}
 			}
@@ -899,8 +899,8 @@ namespace Temporal_Flux
 			FileStream fOut = File.Open(SaveFileDlg.FileName, FileMode.Create, FileAccess.Write, FileShare.Read);
 			//streamwriter
 			StreamWriter sOut = new StreamWriter(fOut, System.Text.Encoding.Unicode);
-			//temp string
-			string temp = "";
+			//line string
+			string sLine = "";
 			//output header row
 			sOut.Write("Room  Chest  X   Y   Type  Value               Location\r\n");
 			//loop for each room/location
@@ -911,54 +911,54 @@ namespace Temporal_Flux
 				//get a local copy of the chest data
 				byte[] rData = sRec[i].nData;
 				//loop for each chest in the room
-				for(byte j=0, num = (byte)(sRec[i].nDataSize>>2); j<num; j++)
+				for(byte j=0, nChests = (byte)(sRec[i].nDataSize>>2); j<nChests; j++)
 				{
 					//add in room number
-					temp = " " + SNES.HexStr(i, 3) + "  ";
+					sLine = " " + SNES.HexStr(i, 3) + "  ";
 					//add in chest number
-					temp += j.ToString("X").PadLeft(5) + "  ";
+					sLine += j.ToString("X").PadLeft(5) + "  ";
 					//the starting location
 					byte k = (byte)(j<<2);
 					//add x location
-					temp += (SNES.HexStr(rData[k]) + "  ");
+					sLine += (SNES.HexStr(rData[k]) + "  ");
 					//add y location
-					temp += (SNES.HexStr(rData[k+1]) + "  ");
+					sLine += (SNES.HexStr(rData[k+1]) + "  ");
 					//no chest
 					if(rData[k]==0 && rData[k+1]==0)
 					{
 						//add in type
-						temp += "Pntr  ";
+						sLine += "Pntr  ";
 						//add in the value
-						temp += SNES.HexStr(SNES.GetShort(rData, k+2), 3).PadRight(20);
+						sLine += SNES.HexStr(SNES.GetShort(rData, k+2), 3).PadRight(20);
 					}
 					//gold
 					else if((rData[k+3]&0x80)==0x80)
 					{
 						//add in type
-						temp += "Gold  ";
+						sLine += "Gold  ";
 						//add in the value
-						temp += SNES.HexStr((ushort)(((rData[k+3]&0x7f)<<8 | rData[k+2])<<1)).PadRight(20);
+						sLine += SNES.HexStr((ushort)(((rData[k+3]&0x7f)<<8 | rData[k+2])<<1)).PadRight(20);
 					}
 					//chest that was already opened
 					else if((rData[k+3]&0x40)==0x40)
 					{
 						//add in type
-						temp += "Empt  ";
+						sLine += "Empt  ";
 						//filler space
-						temp += "".PadRight(20);
+						sLine += "".PadRight(20);
 					}
 					//item
 					else
 					{
 						//add in type
-						temp += "Item  ";
+						sLine += "Item  ";
 						//add in value
-						temp += ((StrSaveRecord)GlobalState.SaveRec[(int)RecType.Strings][(int)StrRecType.ItemNames]).GetStr(rData[k+2]).PadRight(20);
+						sLine += ((StrSaveRecord)GlobalState.SaveRec[(int)RecType.Strings][(int)StrRecType.ItemNames]).GetStr(rData[k+2]).PadRight(20);
 					}
 					//location name
-					temp += GlobalShared.sLocation[i] + "\r\n";
+					sLine += GlobalShared.sLocation[i] + "\r\n";
 					//write string
-					sOut.Write(temp);
+					sOut.Write(sLine);
 				}
 			}
 
