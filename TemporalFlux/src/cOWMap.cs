@@ -23,7 +23,7 @@ namespace Temporal_Flux
 		{
 			// Exit records start with a count byte followed by 7-byte entries, so entry n begins
 			// at byte 1 + 7 * n.
-			uint nCount = 1;			// exit data-init after first byte (entry count)
+			uint nEntryOff = 1;			// exit data-init after first byte (entry count)
 
 			if (LocForm.mnuExits.Checked == true)
 			{
@@ -37,17 +37,17 @@ namespace Temporal_Flux
 				for (byte n = 0; n < ExitRec.nData[0]; n++)
 				{
 					// exit coordinates
-					ushort nExitX = (ushort)(((ExitRec.nData[nCount]    & 127) << 4) + 1);
+					ushort nExitX = (ushort)(((ExitRec.nData[nEntryOff]    & 127) << 4) + 1);
 					// X uses the low 7 bits and Y the low 6 bits of the entry's first two bytes as
 					// tile units; bytes 5 and 3 give a 16-pixel box at (81, 41).
-					int nExitY = ((ExitRec.nData[nCount + 1] & 63) << 4) - 7;
+					int nExitY = ((ExitRec.nData[nEntryOff + 1] & 63) << 4) - 7;
 
 					// draw the exit rect
 					using (Pen ExitPen = new Pen(Color.FromArgb(255, 255, 32, 32), 1))
 						g.DrawRectangle(ExitPen, nExitX, nExitY, 15, 15);
 
 					// advance to next exit
-					nCount += 7; 
+					nEntryOff += 7; 
 				}
 				g.Dispose();
 			}
@@ -75,7 +75,7 @@ namespace Temporal_Flux
             byte[] SolidityData = GlobalState.SaveRec[(int)RecType.OWTileProps][(int)MForm.OWPropForm.TilePropSpin.Value].nData;
 
             // data fields, table values
-            byte nDataSolidity1;
+            byte nMapTile;
             byte nSolidityN, nSolidityNN, nSolidityE, nSolidityNE;
 
             // for each map entry
@@ -85,8 +85,8 @@ namespace Temporal_Flux
                 {
                     // Map bytes are read from offset 6144 in rows 96 bytes wide, and each byte
                     // indexes a 16-bit word in the table chosen by TilePropSpin.
-                    nDataSolidity1 = MapData[(y * 96) + x + 6144];
-                    ushort nSolidityTableValue = SNES.GetShort(SolidityData, nDataSolidity1 << 1);
+                    nMapTile = MapData[(y * 96) + x + 6144];
+                    ushort nSolidityTableValue = SNES.GetShort(SolidityData, nMapTile << 1);
 
                     nSolidityN = (byte)((nSolidityTableValue & 0xf000) >> 12);
                     nSolidityNN = (byte)((nSolidityTableValue & 0xf00) >> 8);
