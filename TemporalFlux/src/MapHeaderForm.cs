@@ -764,7 +764,7 @@ namespace Temporal_Flux
 			L1HeightSpin.Value = TileMap.nLHeight[0];
 
 			// For a 32 by 48 layer 1, this is 6 + 1536 = 1542.
-			TileMap.nLOffset[1] = (ushort)(TileMap.nLOffset[0] + ((int)TileMap.nLWidth[0]*TileMap.nLHeight[0]));
+			TileMap.nLOffset[1] = (ushort)(TileMap.nLOffset[0] + (TileMap.nLWidth[0]*TileMap.nLHeight[0]));
 
 			TileMap.nLWidth[1] = (byte)((TileMap.MapData[0]&48) + 16);
 
@@ -775,7 +775,7 @@ namespace Temporal_Flux
 
 			L2HeightSpin.Value = TileMap.nLHeight[1];
 
-			TileMap.nLOffset[2] = (ushort)(TileMap.nLOffset[1] + ((int)TileMap.nLWidth[1]*TileMap.nLHeight[1]));
+			TileMap.nLOffset[2] = (ushort)(TileMap.nLOffset[1] + (TileMap.nLWidth[1]*TileMap.nLHeight[1]));
 
 			TileMap.nLWidth[2] = (byte)(((TileMap.MapData[1]&3)+1)<<4);
 
@@ -786,7 +786,7 @@ namespace Temporal_Flux
 			L3HeightSpin.Value = TileMap.nLHeight[2];
 
 			// Bits 4-6 hold the layer 1 scroll value, 0..7, matching the spin's maximum.
-			L1ScrollSpin.Value =  (decimal)((TileMap.MapData[1]&112)>>4);
+			L1ScrollSpin.Value =  (TileMap.MapData[1]&112)>>4;
 
 			TileMap.bDrawLayer3 = System.Convert.ToBoolean(TileMap.MapData[1]&128);
 			DrawL3Combo.SelectedIndex = System.Convert.ToByte(TileMap.bDrawLayer3);
