@@ -81,22 +81,22 @@ namespace Temporal_Flux
 			if (nIndex < 65535)
 			{
 				OverworldPropertiesForm Prop = MForm.OWPropForm;
-				uint e = GlobalShared.GetRomAddr(RomAddr.OWProp) + nIndex * 23;
+				uint nAddr = GlobalShared.GetRomAddr(RomAddr.OWProp) + nIndex * 23;
 				for (uint i = 0; i < 7; i++)
-					GlobalShared.WorkingData[e + i] = (byte)Prop.TSSpin[i].Value;
-				GlobalShared.WorkingData[e + 0x08] = (byte)Prop.L3TilesetSpin.Value;
-				GlobalShared.WorkingData[e + 0x0A] = (byte)Prop.PaletteSpin.Value;
-				GlobalShared.WorkingData[e + 0x0B] = (byte)Prop.OceanPalSpin.Value;
-				GlobalShared.WorkingData[e + 0x0C] = (byte)Prop.Sprite0Spin.Value;
-				GlobalShared.WorkingData[e + 0x0D] = (byte)Prop.Sprite1Spin.Value;
-				GlobalShared.WorkingData[e + 0x0E] = (byte)Prop.Sprite2Spin.Value;
-				GlobalShared.WorkingData[e + 0x0F] = (byte)Prop.Sprite3Spin.Value;
-				GlobalShared.WorkingData[e + 0x10] = (byte)Prop.L12TASMSpin.Value;
-				GlobalShared.WorkingData[e + 0x11] = (byte)Prop.MapSpin.Value;
-				GlobalShared.WorkingData[e + 0x12] = (byte)Prop.TilePropSpin.Value;
-				GlobalShared.WorkingData[e + 0x13] = (byte)Prop.MusicTransitionSpin.Value;
-				GlobalShared.WorkingData[e + 0x15] = (byte)Prop.ExitSpin.Value;
-				GlobalShared.WorkingData[e + 0x16] = (byte)Prop.EventsSpin.Value;
+					GlobalShared.WorkingData[nAddr + i] = (byte)Prop.TSSpin[i].Value;
+				GlobalShared.WorkingData[nAddr + 0x08] = (byte)Prop.L3TilesetSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x0A] = (byte)Prop.PaletteSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x0B] = (byte)Prop.OceanPalSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x0C] = (byte)Prop.Sprite0Spin.Value;
+				GlobalShared.WorkingData[nAddr + 0x0D] = (byte)Prop.Sprite1Spin.Value;
+				GlobalShared.WorkingData[nAddr + 0x0E] = (byte)Prop.Sprite2Spin.Value;
+				GlobalShared.WorkingData[nAddr + 0x0F] = (byte)Prop.Sprite3Spin.Value;
+				GlobalShared.WorkingData[nAddr + 0x10] = (byte)Prop.L12TASMSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x11] = (byte)Prop.MapSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x12] = (byte)Prop.TilePropSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x13] = (byte)Prop.MusicTransitionSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x15] = (byte)Prop.ExitSpin.Value;
+				GlobalShared.WorkingData[nAddr + 0x16] = (byte)Prop.EventsSpin.Value;
 
 				uint[] nNLZAddr = GetNLZAddr(nIndex);
 				if (nNLZAddr != null)
@@ -224,11 +224,11 @@ namespace Temporal_Flux
 				{
 					for (int nTileCol = 0; nTileCol < 16; nTileCol++)
 					{
-						for (int nTileRow = 0; nTileRow < 4; nTileRow++)  //Read tile data for the subtiles that make up this 16x16 tile
+						for (int nQuarter = 0; nQuarter < 4; nQuarter++)  //Read tile data for the subtiles that make up this 16x16 tile
 						{
-							nTile = SNES.GetShort(L12TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nTileRow << 1));
+							nTile = SNES.GetShort(L12TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuarter << 1));
 							// 512 tiles of 4 quarters fill all 2048 priority entries.
-							nTilePrior[nTileRow | (nTileCol << 2) | (nTileY << 6)] = (byte)((nTile & 0x2000) >> 13);
+							nTilePrior[nQuarter | (nTileCol << 2) | (nTileY << 6)] = (byte)((nTile & 0x2000) >> 13);
 							// Overworld subtiles count from 0, 32 bytes each, up to the seven
 							// loaded graphics (0x7000 bytes).
 							PstVar.nDecodingStart = (ushort)((nTile & 0x3ff) << 5);
@@ -236,8 +236,8 @@ namespace Temporal_Flux
 							{
 								PstVar.nFlip = (byte)(nTile >> 14);
 								PstVar.nPaletteShift = (byte)((nTile & 0x1c00) >> 10);
-								PstVar.dx = (nTileCol << 4) | ((nTileRow & 0x01) << 3);
-								PstVar.dy = (nTileY << 4) | ((nTileRow & 0x02) << 2);
+								PstVar.dx = (nTileCol << 4) | ((nQuarter & 0x01) << 3);
+								PstVar.dy = (nTileY << 4) | ((nQuarter & 0x02) << 2);
 								PstVar.PutSubtile();
 							}
 						}
@@ -396,17 +396,17 @@ namespace Temporal_Flux
 				{
 					for (int nTileCol = 0; nTileCol < 16; nTileCol++)
 					{
-						for (int nTileRow = 0; nTileRow < 4; nTileRow++)
+						for (int nQuarter = 0; nQuarter < 4; nQuarter++)
 						{
-							nTile = SNES.GetShort(L3TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nTileRow << 1));
+							nTile = SNES.GetShort(L3TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuarter << 1));
 							// L3 subtiles are 16 bytes each from number 0.
 							PstVar.nDecodingStart = (ushort)((nTile & 0x3ff) << 4);
 							if (PstVar.nDecodingStart < 4096)
 							{
 								PstVar.nFlip = (byte)(nTile >> 14);
 								PstVar.nPaletteShift = (byte)((nTile & 0x1c00) >> 10);
-								PstVar.dx = (nTileCol << 4) | ((nTileRow & 0x01) << 3);
-								PstVar.dy = (nTileY << 4) | ((nTileRow & 0x02) << 2);
+								PstVar.dx = (nTileCol << 4) | ((nQuarter & 0x01) << 3);
+								PstVar.dy = (nTileY << 4) | ((nQuarter & 0x02) << 2);
 								PstVar.PutSubtile();
 							}
 						}
