@@ -106,7 +106,7 @@ namespace Temporal_Flux
         public OverworldPropertiesForm(MDIForm CallingForm)
         {
             InitializeComponent();
-            MoreInit();
+            InitTilesetSpins();
 
             // OnChangeOverworld returns at once while ActiveMap is null, so attaching it before
             // MForm is assigned never reaches MForm.
@@ -1088,7 +1088,7 @@ namespace Temporal_Flux
         /// "L1/2 Tileset 0".."6" labels; for example i=3 gives y=423 and TabIndex 75, right after
         /// label10 (TabIndex 74) at the same height.
         /// </summary>
-        private void MoreInit()
+        private void InitTilesetSpins()
         {
             int i;
             for (i = 0; i < 7; ++i)
@@ -1242,8 +1242,8 @@ namespace Temporal_Flux
 		public void SelectSubtileAsm(byte nSelSubtile)
 		{
 			bNoUpdate = true;
-			ushort nSubtileAsm = (ushort)((!ActiveMap.mnuLayer[2].Checked) ? SNES.GetShort(ActiveMap.L12TileAsm, (ActiveMap.TileMap.AreaSelected[0][0][0] << 3) + (nSelSubtile << 1))
-				: SNES.GetShort(ActiveMap.L3TileAsm, (ActiveMap.TileMap.AreaSelected[0][0][0] << 3) + (nSelSubtile << 1)));
+			ushort nSubtileAsm = (!ActiveMap.mnuLayer[2].Checked) ? SNES.GetShort(ActiveMap.L12TileAsm, (ActiveMap.TileMap.AreaSelected[0][0][0] << 3) + (nSelSubtile << 1))
+				: SNES.GetShort(ActiveMap.L3TileAsm, (ActiveMap.TileMap.AreaSelected[0][0][0] << 3) + (nSelSubtile << 1));
 			SubtileSpin.Value = nSubtileAsm & 0x3FF;
 			// If the quadrant changes, OnSelectSubtile runs this method again for the same index.
 			// The writes after it then repeat values that are already set.
@@ -1257,9 +1257,7 @@ namespace Temporal_Flux
 
 		private void OnEditEvents(object sender, EventArgs e)
 		{
-			byte nEventAdr = (byte)EventsSpin.Value;
-
-			MForm.EditOWEvents(nEventAdr);
+			MForm.EditOWEvents((byte)EventsSpin.Value);
 		}
 
 		private void OnSelectSubtile(object sender, EventArgs e)
