@@ -131,10 +131,10 @@ namespace Temporal_Flux
 			for (int i = 0; i < MForm.MdiChildren.Length; i++)
 				if (MForm.MdiChildren[i].GetType() == typeof(OverworldForm))
 				{
-					OverworldForm MC = (OverworldForm)MForm.MdiChildren[i];
+					OverworldForm OWForm = (OverworldForm)MForm.MdiChildren[i];
 
 					// sidebar in music trans mode
-					MC.SetDisplayMode(DisplayMode.MTD);
+					OWForm.SetDisplayMode(DisplayMode.MTD);
 				}
 		}
 	}
