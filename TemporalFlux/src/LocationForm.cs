@@ -59,16 +59,16 @@ namespace Temporal_Flux
 			// Indexes of 65535 and above write nothing, and only "Done" is posted.
 			if (nIndex < 65535)
 			{
-				uint e;
-				e = GlobalShared.GetRomAddr(RomAddr.LocProp) + nIndex * 14;		// 14 is the size of each record in the table
-				GlobalShared.WorkingData[e + 1] = (byte)GlobalState.LocPropForm.L12TilesetSpin.Value;
-				GlobalShared.WorkingData[e + 2] = (byte)GlobalState.LocPropForm.L3TilesetSpin.Value;
-				GlobalShared.WorkingData[e + 3] = (byte)GlobalState.LocPropForm.PaletteSpin.Value;
-				GlobalShared.WorkingData[e + 4] = (byte)GlobalState.LocPropForm.MapSpin.Value;
-				GlobalShared.WorkingData[e + 10] = (byte)GlobalState.LocPropForm.LeftSpin.Value;
-				GlobalShared.WorkingData[e + 11] = (byte)GlobalState.LocPropForm.TopSpin.Value;
-				GlobalShared.WorkingData[e + 12] = (byte)GlobalState.LocPropForm.RightSpin.Value;
-				GlobalShared.WorkingData[e + 13] = (byte)GlobalState.LocPropForm.BottomSpin.Value;
+				uint nAddr;
+				nAddr = GlobalShared.GetRomAddr(RomAddr.LocProp) + nIndex * 14;		// 14 is the size of each record in the table
+				GlobalShared.WorkingData[nAddr + 1] = (byte)GlobalState.LocPropForm.L12TilesetSpin.Value;
+				GlobalShared.WorkingData[nAddr + 2] = (byte)GlobalState.LocPropForm.L3TilesetSpin.Value;
+				GlobalShared.WorkingData[nAddr + 3] = (byte)GlobalState.LocPropForm.PaletteSpin.Value;
+				GlobalShared.WorkingData[nAddr + 4] = (byte)GlobalState.LocPropForm.MapSpin.Value;
+				GlobalShared.WorkingData[nAddr + 10] = (byte)GlobalState.LocPropForm.LeftSpin.Value;
+				GlobalShared.WorkingData[nAddr + 11] = (byte)GlobalState.LocPropForm.TopSpin.Value;
+				GlobalShared.WorkingData[nAddr + 12] = (byte)GlobalState.LocPropForm.RightSpin.Value;
+				GlobalShared.WorkingData[nAddr + 13] = (byte)GlobalState.LocPropForm.BottomSpin.Value;
 
 				//Write tile proporties
 				GlobalShared.PostStatus("Writing tile properties");
@@ -90,7 +90,7 @@ namespace Temporal_Flux
 					// MapSpin. The record bytes must be written first, or the tile data lands in
 					// the previous map's record. The size is cast to ushort, so it wraps if the
 					// offset plus the compressed size exceeds 65535.
-					GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + CompVar.nCompressedSize);
+					GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[nAddr + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + CompVar.nCompressedSize);
 				}
 				else
 				{
@@ -105,12 +105,12 @@ namespace Temporal_Flux
 						TileMap.MapData[c + TileMap.MapTilePropOff + nMapSize] = TileMap.MapTileProp[c * 3 + 1];
 						TileMap.MapData[c + TileMap.MapTilePropOff + (nMapSize << 1)] = TileMap.MapTileProp[c * 3 + 2];
 					}
-					GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + nMapSize * 3);
+					GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[nAddr + 4]].nDataSize = (ushort)(TileMap.MapTilePropOff + nMapSize * 3);
 				}
 				// Only the first nDataSize bytes of MapData are copied into the record.
-				Array.Copy(TileMap.MapData, 0, GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nData,
-							0, GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].nDataSize);
-				GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[e + 4]].bModified = true;
+				Array.Copy(TileMap.MapData, 0, GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[nAddr + 4]].nData,
+							0, GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[nAddr + 4]].nDataSize);
+				GlobalState.SaveRec[(int)RecType.LocMap][GlobalShared.WorkingData[nAddr + 4]].bModified = true;
 			}
 			GlobalShared.PostStatus("Done");
 		}
@@ -156,11 +156,9 @@ namespace Temporal_Flux
 			//Draw the subtile image
 			GlobalShared.PostStatus("Drawing subtiles");
 			bmpL12Subtiles = new Bitmap(128, 384, PixelFormat.Format32bppArgb);
-			#region new code
 			ChunkVar12.WorkingImage = bmpL12Subtiles;
 			ChunkVar12.nDecodingStart = 0;
 			ChunkVar12.ProcessSpriteData();
-			#endregion
 
 			MForm.L12SubtilesForm.SetTiles(bmpL12Subtiles);
 			// With bNoUpdate set, the tiles are not redrawn; focus handling sets several spins in
@@ -202,13 +200,11 @@ namespace Temporal_Flux
 				PalVar.nSnesStartIndex = GlobalShared.GetRomAddr(RomAddr.LocPal) + (uint)GlobalState.LocPropForm.PaletteSpin.Value * 210;
 				PalVar.GetSnesPalette();
 
-				#region new code
 				PutSubtileVar PstVar = new PutSubtileVar();
 				PstVar.nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3;
 				PstVar.WorkingBuffer = L12SubtileData;
 				PstVar.WorkingImage = bmpL12Tiles;
 				PstVar.WorkingPalette = LPalette;
-				#endregion
 
 				GlobalShared.PostStatus("Drawing tiles");
 
@@ -222,29 +218,27 @@ namespace Temporal_Flux
 				{
 					for (int nTileCol = 0; nTileCol < 16; nTileCol++)
 					{
-						for (int nTileRow = 0; nTileRow < 4; nTileRow++)  //Read tile data for the subtiles that make up this 16x16 tile
+						for (int nQuad = 0; nQuad < 4; nQuad++)  //Read tile data for the subtiles that make up this 16x16 tile
 						{
 							// In a subtile word, bits 0-9 are the subtile number, 10-12 the
 							// palette, 13 the priority and 14-15 the flip.
-							nTile = SNES.GetShort(L12TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nTileRow << 1));
+							nTile = SNES.GetShort(L12TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuad << 1));
 							// The priority index packs the subtile in bits 0-1, the column in bits
 							// 2-5 and the row in bits 6-10, which gives 0 to 2047.
-							nTilePrior[nTileRow | (nTileCol << 2) | (nTileY << 6)] = (byte)((nTile & 0x2000) >> 13);
+							nTilePrior[nQuad | (nTileCol << 2) | (nTileY << 6)] = (byte)((nTile & 0x2000) >> 13);
 							// Subtile numbers start at 256, at 32 bytes each: 0x105 gives (5 * 32)
 							// = 160. Numbers below 256 wrap in the ushort cast and are rejected by
 							// the limit below.
 							PstVar.nDecodingStart = (ushort)(((nTile & 0x3ff) - 256) << 5);
 							if (PstVar.nDecodingStart < 24576)
 							{
-								#region new code
 								PstVar.nFlip = (byte)(nTile >> 14);
 								PstVar.nPaletteShift = (byte)((nTile & 0x1c00) >> 10);
 								// Subtile bit 0 selects the right 8 pixels and bit 1 the lower 8
 								// pixels of the tile.
-								PstVar.dx = (nTileCol << 4) | ((nTileRow & 0x01) << 3);
-								PstVar.dy = (nTileY << 4) | ((nTileRow & 0x02) << 2);
+								PstVar.dx = (nTileCol << 4) | ((nQuad & 0x01) << 3);
+								PstVar.dy = (nTileY << 4) | ((nQuad & 0x02) << 2);
 								PstVar.PutSubtile();
-								#endregion
 							}
 						}
 					}
@@ -265,7 +259,7 @@ namespace Temporal_Flux
 				// Setting the controls below would otherwise fire their change handlers against
 				// this map while it is half-loaded.
 				bNoUpdate = true;
-				GlobalState.LocPropForm.LocationCombo.SelectedIndex = (int)nLocation;
+				GlobalState.LocPropForm.LocationCombo.SelectedIndex = nLocation;
 				GlobalState.LocPropForm.EventsSpin.Value = nEvents;
 				GlobalState.LocPropForm.MapSpin.Value = nMap;
 
@@ -364,10 +358,8 @@ namespace Temporal_Flux
 			PstVar.WorkingPalette = new Color[16];
 			PSV.GetGreyPalette(ref PstVar.WorkingPalette, 16);
 			GlobalShared.PostStatus("Drawing subtiles");
-			#region new code
 			PstVar.nDecodingStart = 0;
 			PstVar.ProcessSpriteData();
-			#endregion
 
 			MForm.L3SubtilesForm.SetTiles(bmpL3Subtiles);
 			if (!bNoUpdate)
@@ -403,43 +395,37 @@ namespace Temporal_Flux
 				PalVar.nWorkStartIndex = 16;
 				PalVar.nSnesStartIndex = GlobalShared.GetRomAddr(RomAddr.LocPal) + (uint)GlobalState.LocPropForm.PaletteSpin.Value * 210;
 				PalVar.GetSnesPalette();
-				#region new code
 				PutSubtileVar PstVar = new PutSubtileVar();
 				PstVar.nBitPlanes = BitPlanes.BitPlane1;
 				PstVar.WorkingBuffer = L3SubtileData;
 				PstVar.WorkingImage = bmpL3Tiles;
 				PstVar.WorkingPalette = LPalette;
-				#endregion
 				//Draw the subtiles from the subtile/tilemap
 				GlobalShared.PostStatus("Drawing tiles");
-				#region new code
 				BmpData = bmpL3Tiles.LockBits(new Rectangle(0, 0,
 											  bmpL3Tiles.Width, bmpL3Tiles.Height),
 											  ImageLockMode.ReadWrite,
 											  PixelFormat.Format32bppArgb);
 				PstVar.nWorkingImage = (byte*)BmpData.Scan0.ToPointer();
-				#endregion
 				for (int nTileY = 0; nTileY < 16; nTileY++)
 				{
 					for (int nTileCol = 0; nTileCol < 16; nTileCol++)
 					{
-						for (int nTileRow = 0; nTileRow < 4; nTileRow++)  //Read tile data for the subtiles that make up this 16x16 tile
+						for (int nQuad = 0; nQuad < 4; nQuad++)  //Read tile data for the subtiles that make up this 16x16 tile
 						{
-							nTile = SNES.GetShort(L3TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nTileRow << 1));
+							nTile = SNES.GetShort(L3TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuad << 1));
 							// Adding 0x800 puts the L3 priorities after the 2048 L1/L2 entries.
-							nTilePrior[nTileRow | (nTileCol << 2) | (nTileY << 6) | 0x800] = (byte)((nTile & 0x2000) >> 13);
+							nTilePrior[nQuad | (nTileCol << 2) | (nTileY << 6) | 0x800] = (byte)((nTile & 0x2000) >> 13);
 							// L3 subtiles are 16 bytes each from number 0, so only numbers below
 							// 256 are drawn.
 							PstVar.nDecodingStart = (ushort)((nTile & 0x3ff) << 4);
 							if (PstVar.nDecodingStart < 4096)
 							{
-								#region new code
 								PstVar.nFlip = (byte)(nTile >> 14);
 								PstVar.nPaletteShift = (byte)((nTile & 0x1c00) >> 10);
-								PstVar.dx = (nTileCol << 4) | ((nTileRow & 0x01) << 3);
-								PstVar.dy = (nTileY << 4) | ((nTileRow & 0x02) << 2);
+								PstVar.dx = (nTileCol << 4) | ((nQuad & 0x01) << 3);
+								PstVar.dy = (nTileY << 4) | ((nQuad & 0x02) << 2);
 								PstVar.PutSubtile();
-								#endregion
 							}
 						}
 					}
