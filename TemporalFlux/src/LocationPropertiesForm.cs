@@ -609,17 +609,17 @@ namespace Temporal_Flux
 			// Offsets in the record: 0 music, 1 layer 1-2 tileset, 2 layer 3 tileset, 3 palette, 4
 			// map, 8-9 event index, and 10-13 the left, top, right and bottom scroll limits. For
 			// example, location 3 starts 42 bytes past LocationData.
-			uint src = GlobalShared.GetRomAddr(RomAddr.LocProp) + (uint)(LocationCombo.SelectedIndex * 14);
+			uint nAddr = GlobalShared.GetRomAddr(RomAddr.LocProp) + (uint)(LocationCombo.SelectedIndex * 14);
             // Stops OnChangeMap and the tileset handlers from acting as the spins are filled. The
             // explicit Change calls below do that work in order instead.
             ActiveMap.bNoUpdate = true;
             // Maps the music byte to a combo index. With 10 songs, 4 stays 4, 255 becomes 11, and
             // any other byte from 10 upward becomes 10.
-            if (GlobalShared.WorkingData[src] < GlobalShared.GetRomValue(RomValue.SongCount))
+            if (GlobalShared.WorkingData[nAddr] < GlobalShared.GetRomValue(RomValue.SongCount))
             {
-                MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.WorkingData[src];
+                MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.WorkingData[nAddr];
             }
-            else if (GlobalShared.WorkingData[src] == 255)
+            else if (GlobalShared.WorkingData[nAddr] == 255)
             {
                 MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount) + 1;
             }
@@ -628,18 +628,18 @@ namespace Temporal_Flux
                 MForm.MusicForm.MusicCombo.SelectedIndex = GlobalShared.GetRomValue(RomValue.SongCount);
             }
             ActiveMap.DecVar.SrcBuffer = GlobalShared.WorkingData;
-			PaletteSpin.Value = GlobalShared.WorkingData[src + 3];
-			L12TilesetSpin.Value = GlobalShared.WorkingData[src + 1];
+			PaletteSpin.Value = GlobalShared.WorkingData[nAddr + 3];
+			L12TilesetSpin.Value = GlobalShared.WorkingData[nAddr + 1];
 			ActiveMap.ChangeTileset12();
-			L3TilesetSpin.Value = GlobalShared.WorkingData[src + 2];
+			L3TilesetSpin.Value = GlobalShared.WorkingData[nAddr + 2];
 			ActiveMap.ChangeTileset3();
-			MapSpin.Value = GlobalShared.WorkingData[src + 4];
+			MapSpin.Value = GlobalShared.WorkingData[nAddr + 4];
 			ActiveMap.ChangeMap();
-			EventsSpin.Value = SNES.GetShort(GlobalShared.WorkingData, src + 8);
-			LeftSpin.Value = GlobalShared.WorkingData[src + 10];
-			TopSpin.Value = GlobalShared.WorkingData[src + 11];
-            RightSpin.Value = GlobalShared.WorkingData[src + 12];
-            BottomSpin.Value = GlobalShared.WorkingData[src + 13];
+			EventsSpin.Value = SNES.GetShort(GlobalShared.WorkingData, nAddr + 8);
+			LeftSpin.Value = GlobalShared.WorkingData[nAddr + 10];
+			TopSpin.Value = GlobalShared.WorkingData[nAddr + 11];
+            RightSpin.Value = GlobalShared.WorkingData[nAddr + 12];
+            BottomSpin.Value = GlobalShared.WorkingData[nAddr + 13];
             // Cleared before ChangePalette so the palette is applied with updates enabled.
             ActiveMap.bNoUpdate = false;
 			ActiveMap.ChangePalette();
@@ -678,13 +678,13 @@ namespace Temporal_Flux
 
 		private void OnChangeEvents(object sender, EventArgs e)
 		{
-            uint src = (uint)GlobalShared.GetRomAddr(RomAddr.LocProp) +
+            uint nAddr = GlobalShared.GetRomAddr(RomAddr.LocProp) +
                 (uint)(LocationCombo.SelectedIndex * 14);
 			// Stores the event index low byte first, so 0x1A3 becomes 0xA3 then 0x01. No bNoUpdate
 			// check is made here, so filling EventsSpin during a location load writes back the
 			// value just read.
-			GlobalShared.WorkingData[src + 8] = (byte)((ushort)EventsSpin.Value & 0xFF);
-			GlobalShared.WorkingData[src + 9] = (byte)((ushort)EventsSpin.Value >> 8);
+			GlobalShared.WorkingData[nAddr + 8] = (byte)((ushort)EventsSpin.Value & 0xFF);
+			GlobalShared.WorkingData[nAddr + 9] = (byte)((ushort)EventsSpin.Value >> 8);
 		}
 
 		private void OnChangeL12Tileset(object sender, EventArgs e)
@@ -715,20 +715,20 @@ namespace Temporal_Flux
 		public void SelectSubtileAsm(byte nSelSubtile)
 		{
 			this.bNoUpdate = true;
-			ushort subtile = 0;
+			ushort nQuadWord = 0;
 
 			// The layer 3 assembly is read only when the third layer menu item is checked and the
 			// L3 tileset is not 255.
 			if(!ActiveMap.mnuLayer[2].Checked || L3TilesetSpin.Value == 255)
             {
-				subtile = SNES.GetShort(ActiveMap.L12TileAsm,
+				nQuadWord = SNES.GetShort(ActiveMap.L12TileAsm,
 					((uint)ActiveMap.TileMap.AreaSelected[0][0][0]<<3) +
 					((uint)nSelSubtile<<1));
 				bL3Selected = false;
 			}
 			else
             {
-				subtile = SNES.GetShort(ActiveMap.L3TileAsm,
+				nQuadWord = SNES.GetShort(ActiveMap.L3TileAsm,
 					((uint)ActiveMap.TileMap.AreaSelected[0][0][0]<<3) +
 					((uint)nSelSubtile<<1));
 				bL3Selected = true;
@@ -737,14 +737,14 @@ namespace Temporal_Flux
 			// Word layout: bits 0-9 are the graphic index, 10-12 the palette, 13 the priority, 14
 			// the horizontal flip and 15 the vertical flip. For example, 0x6C05 gives index 5,
 			// palette 3, priority 1, horizontal flip 1 and vertical flip 0.
-			SubtileSpin.Value = (int)(subtile & 0x3FF);
+			SubtileSpin.Value = (int)(nQuadWord & 0x3FF);
 			// This raises OnSelectSubtileAsm, which returns at once because bNoUpdate is still
 			// set.
 			QuadCombo.SelectedIndex = nSelSubtile;
-			OverSpritesCombo.SelectedIndex = (int)((subtile & 0x2000) >> 13);
-			FlipHorizCombo.SelectedIndex = (subtile >> 14) & 1;
-			FlipVertCombo.SelectedIndex = subtile >> 15;
-			PalShiftSpin.Value = (subtile & 0x1C00) >> 10;
+			OverSpritesCombo.SelectedIndex = (int)((nQuadWord & 0x2000) >> 13);
+			FlipHorizCombo.SelectedIndex = (nQuadWord >> 14) & 1;
+			FlipVertCombo.SelectedIndex = nQuadWord >> 15;
+			PalShiftSpin.Value = (nQuadWord & 0x1C00) >> 10;
 			this.bNoUpdate = false;
 		}
 
@@ -761,22 +761,22 @@ namespace Temporal_Flux
 			}
 
 			// Builds the word in the same bit layout that SelectSubtileAsm decodes.
-			ushort subtile = (ushort)SubtileSpin.Value;
-			subtile |= (ushort)((byte)PalShiftSpin.Value << 10);
-			subtile |= (ushort)((byte)OverSpritesCombo.SelectedIndex << 13);
-			subtile |= (ushort)((byte)FlipHorizCombo.SelectedIndex << 14);
-			subtile |= (ushort)((byte)FlipVertCombo.SelectedIndex << 15);
+			ushort nQuadWord = (ushort)SubtileSpin.Value;
+			nQuadWord |= (ushort)((byte)PalShiftSpin.Value << 10);
+			nQuadWord |= (ushort)((byte)OverSpritesCombo.SelectedIndex << 13);
+			nQuadWord |= (ushort)((byte)FlipHorizCombo.SelectedIndex << 14);
+			nQuadWord |= (ushort)((byte)FlipVertCombo.SelectedIndex << 15);
 
 			// Uses the same offset rule, tile*8 + quarter*2, held as a ushort.
-			ushort offset = (ushort)((ActiveMap.TileMap.AreaSelected[0][0][0]<<3) +
+			ushort nOffset = (ushort)((ActiveMap.TileMap.AreaSelected[0][0][0]<<3) +
 				(QuadCombo.SelectedIndex<<1));
 
 			try
             {
                 if (!bL3Selected)
                 {
-                    ActiveMap.L12TileAsm[offset] = (byte)(subtile & 0xFF);
-                    ActiveMap.L12TileAsm[offset + 1] = (byte)(subtile >> 8);
+                    ActiveMap.L12TileAsm[nOffset] = (byte)(nQuadWord & 0xFF);
+                    ActiveMap.L12TileAsm[nOffset + 1] = (byte)(nQuadWord >> 8);
                     GlobalState.L12TilesForm.DrawSelectedTile((byte)this.QuadCombo.SelectedIndex);
                     // Group 5 of SaveRec holds layer 1-2 tilesets and group 7 holds layer 3
                     // tilesets, indexed by tileset number. Setting the flag marks the tileset for
@@ -785,8 +785,8 @@ namespace Temporal_Flux
                 }
                 else
                 {
-                    ActiveMap.L3TileAsm[offset] = (byte)(subtile & 0xFF);
-                    ActiveMap.L3TileAsm[offset + 1] = (byte)(subtile >> 8);
+                    ActiveMap.L3TileAsm[nOffset] = (byte)(nQuadWord & 0xFF);
+                    ActiveMap.L3TileAsm[nOffset + 1] = (byte)(nQuadWord >> 8);
                     GlobalState.L3TilesForm.DrawSelectedTile((byte)this.QuadCombo.SelectedIndex);
                     GlobalState.SaveRec[(int)RecType.LocTileAsmL3][(byte)this.L3TilesetSpin.Value].bModified = true;
                 }
@@ -834,11 +834,11 @@ namespace Temporal_Flux
 		private void OnFocusEnter(object sender, EventArgs e)
 		{
 			// Entering this panel sets every open map window back to normal display mode.
-			foreach(Form x in MForm.MdiChildren)
+			foreach(Form ChildForm in MForm.MdiChildren)
             {
-				if(x.GetType() == typeof(LocationForm))
+				if(ChildForm.GetType() == typeof(LocationForm))
                 {
-					((LocationForm)x).SetDisplayMode(DisplayMode.Normal);
+					((LocationForm)ChildForm).SetDisplayMode(DisplayMode.Normal);
 				}
 			}
 		}
