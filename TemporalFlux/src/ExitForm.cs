@@ -555,26 +555,26 @@ namespace Temporal_Flux {
 		}
 		private void OnChangeExit(object sender, System.EventArgs e) {
 			bNoUpdate = true;
-			byte[] MapData = GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
+			byte[] ExitData = GlobalState.SaveRec[(int)RecType.LocExits][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
 			// The record layout is: byte 0 source X, byte 1 source Y, byte 2 width-1 in bits 0-6
 			// with the vertical flag in bit 7, bytes 3-4 destination, byte 5 destination X, byte 6
 			// destination Y.
-			int i = (int)ExitSpin.Value * 7;
-			SrcXSpin.Value = MapData[i];
-			SrcYSpin.Value = MapData[i + 1];
+			int nOff = (int)ExitSpin.Value * 7;
+			SrcXSpin.Value = ExitData[nOff];
+			SrcYSpin.Value = ExitData[nOff + 1];
 			// Byte 2 = 0x83 gives width 4 and vertical True.
-			WidthSpin.Value = (MapData[i + 2] & 0x7F) + 1;
-			VerticalCombo.SelectedIndex = (MapData[i + 2] & 0x80) >> 7;
+			WidthSpin.Value = (ExitData[nOff + 2] & 0x7F) + 1;
+			VerticalCombo.SelectedIndex = (ExitData[nOff + 2] & 0x80) >> 7;
 			// The destination is 9 bits: byte 3 plus bit 0 of byte 4. For example, 0x05 and 0x01
 			// give 261.
-			DestCombo.SelectedIndex = MapData[i + 3] | (MapData[i + 4] & 1) << 8;
-			DestXSpin.Value = MapData[i + 5];
-			DestYSpin.Value = MapData[i + 6];
+			DestCombo.SelectedIndex = ExitData[nOff + 3] | (ExitData[nOff + 4] & 1) << 8;
+			DestXSpin.Value = ExitData[nOff + 5];
+			DestYSpin.Value = ExitData[nOff + 6];
 			// Byte 4 bits 1-2 hold the facing (0-3 in Up, Down, Left, Right order), bit 3 holds
 			// half tile left, and bit 4 holds half tile up.
-			FacingCombo.SelectedIndex = (MapData[i + 4] & 6) >> 1;
-			HalfLeftCombo.SelectedIndex = (MapData[i + 4] & 8) >> 3;
-			HalfUpCombo.SelectedIndex = (MapData[i + 4] & 0x10) >> 4;
+			FacingCombo.SelectedIndex = (ExitData[nOff + 4] & 6) >> 1;
+			HalfLeftCombo.SelectedIndex = (ExitData[nOff + 4] & 8) >> 3;
+			HalfUpCombo.SelectedIndex = (ExitData[nOff + 4] & 0x10) >> 4;
 			bNoUpdate = false;			
 		}
 		private void OnChangeTotal(object sender, System.EventArgs e) {
