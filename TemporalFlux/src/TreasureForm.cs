@@ -410,7 +410,7 @@ namespace Temporal_Flux
 		{
 			// nDataSize counts bytes at four per chest, so 0x18 gives 6 chests; when the value
 			// changes, OnChangeTotal fires, rewrites the same size and sets ChestSpin's maximum.
-			TotalChestsSpin.Value = (decimal)(GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize >> 2);
+			TotalChestsSpin.Value = GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nDataSize >> 2;
 			ChestSpin.Value = 0;
 			// Called directly because setting ChestSpin to 0 raises ValueChanged only when it was
 			// not already 0.
@@ -419,32 +419,32 @@ namespace Temporal_Flux
 
 		private void OnChangeTreasure(object sender, EventArgs e)
 		{
-			int chest;
-			byte[] tdata;
+			int nChestOff;
+			byte[] ChestData;
 
 			bNoUpdate = true;
 
-			tdata = GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
+			ChestData = GlobalState.SaveRec[(int)RecType.Treasure][0].LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
 			// Byte offset of the record: chest 5 starts at byte 20.
-			chest = ((int)ChestSpin.Value) << 2;
+			nChestOff = ((int)ChestSpin.Value) << 2;
 
 			// X and Y both zero mark a pointer whose bytes 2-3 hold a location number.
-			if( (tdata[chest] == 0) && (tdata[chest + 1] == 0) )
+			if( (ChestData[nChestOff] == 0) && (ChestData[nChestOff + 1] == 0) )
 			{
 				// No position, so the slot points to another location's treasure data
 				TypeCombo.SelectedIndex = 3;
-				LocationSpin.Value =  (decimal)SNES.GetShort( tdata, (long)(chest + 2)); ;
+				LocationSpin.Value =  SNES.GetShort( ChestData, nChestOff + 2); ;
 			}
 
-			else if( (tdata[chest + 3] & 0x80) == 0x80)
+			else if( (ChestData[nChestOff + 3] & 0x80) == 0x80)
 			{
                 TypeCombo.SelectedIndex = 1;	// GP
 				// Bit 15 flags gold and the other 15 bits hold half the amount: bytes 0x32, 0x80
 				// give 0x32 << 1 = 100.
-				GoldSpin.Value = (decimal)((((tdata[chest + 3] & 0x7F) << 8) | tdata[chest + 2] ) << 1);
+				GoldSpin.Value = ((((ChestData[nChestOff + 3] & 0x7F) << 8) | ChestData[nChestOff + 2] ) << 1);
 			}
 
-			else if( (tdata[chest + 3] & 0x40) == 0x40 )
+			else if( (ChestData[nChestOff + 3] & 0x40) == 0x40 )
 			{
 				// Bit 14 without bit 15 marks an empty chest.
 				TypeCombo.SelectedIndex = 2;	//Empty
@@ -454,19 +454,19 @@ namespace Temporal_Flux
 			{
 				TypeCombo.SelectedIndex = 0;	// Item
 				// Byte 2 is the item index; values past the combo's entries show as entry 0.
-				if( (tdata[chest + 2]) >= ItemCombo.Items.Count )
+				if( (ChestData[nChestOff + 2]) >= ItemCombo.Items.Count )
 				{
 					ItemCombo.SelectedIndex = 0;
 				}
 				else
 				{
-					ItemCombo.SelectedIndex = (int)(tdata[chest + 2]);
+					ItemCombo.SelectedIndex = ChestData[nChestOff + 2];
 				}
 			}
 
 			// Set after the type, so a pointer shows 0,0.
-			XSpin.Value = (decimal)tdata[chest];
-			YSpin.Value = (decimal)tdata[chest + 1];
+			XSpin.Value = ChestData[nChestOff];
+			YSpin.Value = ChestData[nChestOff + 1];
 
 
 			bNoUpdate = false;
@@ -537,7 +537,7 @@ namespace Temporal_Flux
 						SaveRecord srec;
 						srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 						// Bit 14 alone marks the chest empty.
-						SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (long)((((int)ChestSpin.Value) << 2) + 2), (uint)0x4000);
+						SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (((int)ChestSpin.Value) << 2) + 2, 0x4000);
 						srec.bModified = true;
 
 						break;
@@ -557,16 +557,16 @@ namespace Temporal_Flux
 			if(!bNoUpdate)
 			{
 				SaveRecord srec;
-				byte[] tdata;
-				int chest;
+				byte[] ChestData;
+				int nChestOff;
 
 				srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
-				tdata = srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
-				chest = ((int)ChestSpin.Value) << 2;
+				ChestData = srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData;
+				nChestOff = ((int)ChestSpin.Value) << 2;
 				// Clearing byte 3 removes the gold and empty flags, so the record decodes as an
 				// item.
-				tdata[chest + 2] = (byte)ItemCombo.SelectedIndex;
-				tdata[chest + 3] = 0;
+				ChestData[nChestOff + 2] = (byte)ItemCombo.SelectedIndex;
+				ChestData[nChestOff + 3] = 0;
 				srec.bModified = true;
 			}
 		}
@@ -575,14 +575,14 @@ namespace Temporal_Flux
 		{
 			if(!bNoUpdate)
 			{
-				ushort gvalue;
+				ushort nHalfGold;
 				SaveRecord srec;
 
 				// The amount is stored halved, matching GoldSpin's step of 2: 100 becomes 50 and
 				// is written as 0x8032.
-				gvalue = (ushort)((int)GoldSpin.Value >> 1);
+				nHalfGold = (ushort)((int)GoldSpin.Value >> 1);
 				srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
-				SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (long)((((int)ChestSpin.Value) << 2) + 2), (uint)((ushort)(0x8000 | gvalue)));
+				SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (((int)ChestSpin.Value) << 2) + 2, (uint)(0x8000 | nHalfGold));
 				srec.bModified = true;
 			}
 		}
@@ -591,14 +591,14 @@ namespace Temporal_Flux
 		{
 			if(!bNoUpdate)
 			{
-				ushort loc;
+				ushort nLocation;
 				SaveRecord srec;
 
-				loc = (ushort)LocationSpin.Value;
+				nLocation = (ushort)LocationSpin.Value;
 				srec = GlobalState.SaveRec[(int)RecType.Treasure][0];
 				// Locations run to 511, so bits 14 and 15 stay clear and the value never decodes
 				// as gold or empty.
-				SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (long)((((int)ChestSpin.Value) << 2) + 2), (uint)(loc));
+				SNES.SetShort( srec.LocalRec[GlobalState.LocPropForm.LocationCombo.SelectedIndex].nData, (((int)ChestSpin.Value) << 2) + 2, nLocation);
 				srec.bModified = true;
 			}
 		}
