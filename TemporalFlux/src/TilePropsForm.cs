@@ -827,7 +827,7 @@ namespace Temporal_Flux
 			Unk120Combo.SelectedIndex = ((int)nTilePropSwatch & 0x2000) >> 13;
 			// Bits 2-7 pick the type by range: 0, 4, 0x08-0x54 rounded corner, 0x58-0x5C stairs,
 			// 0x60-0x74 quads and 0x78 ladder. Anything above 0x78 shows as Walkable.
-			uint nProp = ((uint)nTilePropSwatch) & 0xFC;
+			uint nProp = nTilePropSwatch & 0xFC;
 			if (nProp == 0x0)
 			{
 				SolidityCombo.SelectedIndex = 0;
@@ -878,7 +878,7 @@ namespace Temporal_Flux
 				SolidityCombo.SelectedIndex = 3;
 				// Selects the table entry equal to the type byte and bit 19. If no entry matches,
 				// SolidQuadCombo keeps its previous selection.
-				nProp = (uint)nTilePropSwatch & 0x800FC;
+				nProp = nTilePropSwatch & 0x800FC;
 				for (int i = 0; i < 12; i++)
 					if (nSolidQuads[i] ==  nProp)
 					{
@@ -906,10 +906,10 @@ namespace Temporal_Flux
 			// child forms are skipped.
 			for (int i = 0; i < MForm.MdiChildren.Length; i++)
 			{
-				Form frm = MForm.MdiChildren[i];
-				if (frm.GetType() == typeof(LocationForm))
+				Form ChildForm = MForm.MdiChildren[i];
+				if (ChildForm.GetType() == typeof(LocationForm))
 				{
-					((LocationForm)frm).SetDisplayMode(DisplayMode.Props);
+					((LocationForm)ChildForm).SetDisplayMode(DisplayMode.Props);
 				}
 			}
 		}
