@@ -155,17 +155,17 @@ namespace Temporal_Flux
 			if (MForm.ActiveMdiChild != null)
 			{
 				// get the textype of the active form
-				byte nActiveFormTmp;
+				byte nActiveForm;
 
 				// Type code 0 for locations and 1 for overworld maps; any other active child
 				// returns without touching a selection.
 				if (MForm.ActiveMdiChild.GetType() == typeof(LocationForm))
 				{
-					nActiveFormTmp = 0;
+					nActiveForm = 0;
 				}
 				else if(MForm.ActiveMdiChild.GetType() == typeof(OverworldForm))
 				{
-					nActiveFormTmp = 1;
+					nActiveForm = 1;
 				}
 				else
 				{
@@ -195,18 +195,18 @@ namespace Temporal_Flux
 				if (sender != null)
 				{
 					// get clicked images on a 16X16 boundry
-					ushort nNewW = (ushort)(eZoomed.X & 0xfff0);
+					ushort nNewX = (ushort)(eZoomed.X & 0xfff0);
 					// The release point snapped to the 16-pixel grid; if it lies left of or above
 					// the press point it becomes the start corner, so X and Y end up as the
 					// smaller corner while W and H, set by OnMouseMove as distances, stay as they
 					// are.
-					ushort nNewH = (ushort)(eZoomed.Y & 0xfff0);
+					ushort nNewY = (ushort)(eZoomed.Y & 0xfff0);
 
 					// new area start
-					if (nNewW < TheMap.nCopyAreaSelectX)
-						TheMap.nCopyAreaSelectX = nNewW;
-					if (nNewH < TheMap.nCopyAreaSelectY)
-						TheMap.nCopyAreaSelectY = nNewH;
+					if (nNewX < TheMap.nCopyAreaSelectX)
+						TheMap.nCopyAreaSelectX = nNewX;
+					if (nNewY < TheMap.nCopyAreaSelectY)
+						TheMap.nCopyAreaSelectY = nNewY;
 
 					// convert to map units
 					TheMap.nCopyAreaSelectY = (ushort)(TheMap.nCopyAreaSelectY >> 4);
@@ -273,14 +273,14 @@ namespace Temporal_Flux
 
 				// Only location maps, and only when a real or replayed click supplied a sender,
 				// reset the property swatch to 0 and decode again through DecodeMED.
-				if (nActiveFormTmp == 0 && sender != null)
+				if (nActiveForm == 0 && sender != null)
 				{
 					MForm.TPropForm.nTilePropSwatch = 0;
 					MForm.TPropForm.DecodeMED();
 				}
 
 				// create a copy not locked by the bitmap
-				imgTiles.Image = (Image)bmpTiles.Clone(new Rectangle(0, 0,
+				imgTiles.Image = bmpTiles.Clone(new Rectangle(0, 0,
 					bmpTiles.Width, bmpTiles.Height), bmpTiles.PixelFormat);
 				// The clone drops any hover highlight drawn into the previous display image; the
 				// forced collection targets the discarded clones.
@@ -317,9 +317,7 @@ namespace Temporal_Flux
 				nActiveForm = 2;
 			}
 
-			BitPlanes nBitPlanes;
-
-			ushort nTmpBlock;
+			ushort nQuadWord;
 
 			Bitmap bmpSP = new Bitmap(16, 16);
 			PutSubtileVar TileInfo = new PutSubtileVar();
@@ -330,23 +328,21 @@ namespace Temporal_Flux
 			// layer-3 data with plane 1 only.
 			if (nTileType == 0)
 			{
-				nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3;
-				TileInfo.nBitPlanes = nBitPlanes;
+				TileInfo.nBitPlanes = BitPlanes.BitPlane1 | BitPlanes.BitPlane3;
 				TileInfo.WorkingBuffer = CalledForm.L12SubtileData;
 			}
 			else
 			{
-				nBitPlanes = BitPlanes.BitPlane1;
-				TileInfo.nBitPlanes = nBitPlanes;
+				TileInfo.nBitPlanes = BitPlanes.BitPlane1;
 				TileInfo.WorkingBuffer = CalledForm.L3SubtileData;
 			}
 
 			// decode the subtiles
-			BitmapData TempBD = bmpSP.LockBits(new System.Drawing.Rectangle(0, 0, bmpSP.Width, bmpSP.Height),
+			BitmapData BmpData = bmpSP.LockBits(new System.Drawing.Rectangle(0, 0, bmpSP.Width, bmpSP.Height),
 				ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			// PutSubtile writes through this pointer, so all four calls must happen before
 			// UnlockBits.
-			TileInfo.nWorkingImage = (byte*)TempBD.Scan0.ToPointer();
+			TileInfo.nWorkingImage = (byte*)BmpData.Scan0.ToPointer();
 
 			// Each tile's assembly is four 16-bit words at tile * 8 + i * 2; word i fills quarter
 			// i, placed by dx and dy as 0 top-left, 1 top-right, 2 bottom-left, 3 bottom-right.
@@ -354,7 +350,7 @@ namespace Temporal_Flux
 			{
 				if (nTileType == 0)
 				{
-					nTmpBlock = (PSVRender.SNES.GetShort(CalledForm.L12TileAsm,
+					nQuadWord = (PSVRender.SNES.GetShort(CalledForm.L12TileAsm,
 						(TheMap.AreaSelected[0][0][0] << 3) + (i << 1)));
 
 					// The low ten bits pick a 32-byte subtile; locations count from subtile 256,
@@ -362,9 +358,9 @@ namespace Temporal_Flux
 					// Example: word 0x4D12 gives subtile 274, start (274 - 256) * 32 = 576 on a
 					// location, palette 3 and flip 1.
 					if (nActiveForm == 0)
-						TileInfo.nDecodingStart = (ushort)(((nTmpBlock & 1023) - 256) << 5);
+						TileInfo.nDecodingStart = (ushort)(((nQuadWord & 1023) - 256) << 5);
 					else
-						TileInfo.nDecodingStart = (ushort)((nTmpBlock & 1023) << 5);
+						TileInfo.nDecodingStart = (ushort)((nQuadWord & 1023) << 5);
 
 					// ensure within bounds
 					if (TileInfo.nDecodingStart < 24576+(nActiveForm * 4096))
@@ -372,8 +368,8 @@ namespace Temporal_Flux
 						// Bits 14-15 are the flip and bits 10-12 the palette shift; the accepted
 						// start limit is 24576 bytes for locations and grows by 4096 per higher
 						// form code.
-						TileInfo.nFlip = (byte)(nTmpBlock >> 14);
-						TileInfo.nPaletteShift = (byte)((nTmpBlock & 7168) >> 10);
+						TileInfo.nFlip = (byte)(nQuadWord >> 14);
+						TileInfo.nPaletteShift = (byte)((nQuadWord & 7168) >> 10);
 						TileInfo.dx = ((i % 2) << 3);
 						TileInfo.dy = ((i & 2) << 2);
 						TileInfo.PutSubtile();
@@ -385,17 +381,17 @@ namespace Temporal_Flux
 					// after this call.
 					TheMap.AreaSelected[0][0][0] &= 0xff;
 
-					nTmpBlock = (SNES.GetShort(CalledForm.L3TileAsm,
+					nQuadWord = (SNES.GetShort(CalledForm.L3TileAsm,
 						(TheMap.AreaSelected[0][0][0] << 3) + (i << 1)));
 		
 					// Layer-3 subtiles are 16 bytes each and must start below 0x1000 to be drawn.
-					TileInfo.nDecodingStart = (ushort)((nTmpBlock & 1023) << 4);
+					TileInfo.nDecodingStart = (ushort)((nQuadWord & 1023) << 4);
 
 					// ensure within bounds
 					if (TileInfo.nDecodingStart < 0x1000)
 					{
-						TileInfo.nFlip = (byte)(nTmpBlock >> 14);
-						TileInfo.nPaletteShift = (byte)((nTmpBlock & 7168) >> 10);
+						TileInfo.nFlip = (byte)(nQuadWord >> 14);
+						TileInfo.nPaletteShift = (byte)((nQuadWord & 7168) >> 10);
 						TileInfo.dx = ((i % 2) << 3);
 						TileInfo.dy = ((i & 2) << 2);
 						TileInfo.PutSubtile();
@@ -403,7 +399,7 @@ namespace Temporal_Flux
 				}
 			}
 			// unlock bits for GC and Bitmap references
-			bmpSP.UnlockBits(TempBD);
+			bmpSP.UnlockBits(BmpData);
 
 			// Locations send the preview to the location property panel; every other form code
 			// uses the overworld panel.
@@ -447,7 +443,7 @@ namespace Temporal_Flux
 				if (nNewX != nPrevMouseTileX || nNewY != nPrevMouseTileY)
 				{
 					// create a copy not locked by the bitmap
-					imgTiles.Image = (Image)bmpTiles.Clone(new Rectangle(0, 0,
+					imgTiles.Image = bmpTiles.Clone(new Rectangle(0, 0,
 						bmpTiles.Width, bmpTiles.Height), bmpTiles.PixelFormat);
 					System.GC.Collect();
 
@@ -465,8 +461,8 @@ namespace Temporal_Flux
 					if (bMouseDown == true)
 					{
 						// initialize new selection dimensions
-						ushort NewX = 0;
-						ushort NewY = 0;
+						ushort nSelW = 0;
+						ushort nSelH = 0;
 						ushort RegionX = 0;
 						ushort RegionY = 0;
 
@@ -475,36 +471,36 @@ namespace Temporal_Flux
 						// keep the press point until OnMouseUp.
 						if (nNewX < TheMap.nCopyAreaSelectX )
 						{
-							NewX = (ushort)(TheMap.nCopyAreaSelectX - nNewX);
+							nSelW = (ushort)(TheMap.nCopyAreaSelectX - nNewX);
 							RegionX = nNewX;
 						}
 						else
 						{
-							NewX = (ushort)(nNewX - TheMap.nCopyAreaSelectX);
+							nSelW = (ushort)(nNewX - TheMap.nCopyAreaSelectX);
 							RegionX = TheMap.nCopyAreaSelectX;
 						}
 
 						if (nNewY < TheMap.nCopyAreaSelectY)
 						{
-							NewY = (ushort)(TheMap.nCopyAreaSelectY  - nNewY);
+							nSelH = (ushort)(TheMap.nCopyAreaSelectY  - nNewY);
 							RegionY = nNewY;
 						}
 						else
 						{
-							NewY = (ushort)(nNewY - TheMap.nCopyAreaSelectY);
+							nSelH = (ushort)(nNewY - TheMap.nCopyAreaSelectY);
 							RegionY = TheMap.nCopyAreaSelectY;
 						}
 
 						// if they changed the selection--update it
-						if (NewX != TheMap.nCopyAreaSelectW || NewY != TheMap.nCopyAreaSelectH)
+						if (nSelW != TheMap.nCopyAreaSelectW || nSelH != TheMap.nCopyAreaSelectH)
 						{
 							// Stored in pixels here; OnMouseUp shifts them to tile units, and
 							// dragging back onto the start cell leaves 0, which OnMouseUp rejects.
-							TheMap.nCopyAreaSelectW = NewX;
-							TheMap.nCopyAreaSelectH = NewY;
+							TheMap.nCopyAreaSelectW = nSelW;
+							TheMap.nCopyAreaSelectH = nSelH;
 
 							g.FillRectangle(new SolidBrush(Color.FromArgb(32, 255, 255, 255)),
-								RegionX, RegionY, NewX, NewY);
+								RegionX, RegionY, nSelW, nSelH);
 						}
 					}
 					else if (TheMap.AreaSelected !=null && TheMap.nCopyAreaSelectH != 0 && TheMap.nCopyAreaSelectH <=64 &&
