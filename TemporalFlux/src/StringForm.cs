@@ -60,7 +60,7 @@ namespace Temporal_Flux
 			TransForm = MForm.TransForm;
 			// One slot per string group, indexed by StrRecType. InitForm fills the slots and
 			// leaves the menu text slot null on the Japanese release.
-			StrRec = new StringRecList[15];
+			StrRec = new StringRecList[(int)StrRecType.Count];
 			// Lets string cells hold several lines, with Enter adding a line break instead of
 			// ending the edit.
 			StringGridCol2.TextBox.Multiline = true;
@@ -639,7 +639,7 @@ namespace Temporal_Flux
 			StrRec[(int)StrRecType.Years] = new StringRecList();
 
 			// Read every string group; the Japanese ROM has no credits or menu text groups
-			for(i = 0;i < 15;i++)
+			for(i = 0;i < (ushort)StrRecType.Count;i++)
 			{
 				// Skips the two groups marked Empty on the Japanese release, whose records get no
 				// pointers above.
@@ -649,7 +649,7 @@ namespace Temporal_Flux
 					else if(i == (ushort)StrRecType.Menu) continue;
 				}
 
-				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)i];
+				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][i];
 				// Each record gets its group number and bNoUpdate before StringsGet runs. This
 				// loop runs only after every group's settings above are in place.
 				StrSaveRec.bNoUpdate = true;
@@ -670,14 +670,14 @@ namespace Temporal_Flux
 		public void InitTranslation()
 		{
 			StrSaveRecord StrSaveRec;
-			for(ushort i = 0;i < 15;i++)
+			for(ushort i = 0;i < (ushort)StrRecType.Count;i++)
 			{
 				if(GlobalShared.nRomType == (byte)Rom.JPN10)
 				{
 					if(i == (ushort)StrRecType.ClosingCredits) continue;
 					else if(i == (ushort)StrRecType.Menu) continue;
 				}
-				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)i];
+				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][i];
 				StrSaveRec.InitTranslation();
 			}
 			StringGridColT.Width = 300;
@@ -692,7 +692,7 @@ namespace Temporal_Flux
 		{
 			short nResult;
 			StrSaveRecord StrSaveRec;
-			for(ushort i = 0;i < 15;i++)
+			for(ushort i = 0;i < (ushort)StrRecType.Count;i++)
 			{
 				if(GlobalShared.nRomType == (byte)Rom.JPN10)
 				{
@@ -700,7 +700,7 @@ namespace Temporal_Flux
 					else if(i == (ushort)StrRecType.Menu) continue;
 				}
 
-				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)i];
+				StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][i];
 				nResult = StrSaveRec.FindDefault(bChange);
 				if (nResult != -1)
 				{
