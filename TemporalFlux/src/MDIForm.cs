@@ -382,7 +382,7 @@ namespace Temporal_Flux
 				if (nRegion == 1 && nVersion < 2)
 					nType = nVersion;
 				else if (nRegion == 0 && nVersion == 0)
-					nType = 2;
+					nType = (int)Rom.JPN10;
 			}
 			if (nType < 0)
 			{

@@ -744,10 +744,10 @@ namespace Temporal_Flux
 				GlobalShared.PostStatus("Error - File may be corrupt");
 			}
 			//disable if not US rom
-			bool v = GlobalShared.nRomType != 2;
+			bool bUSRom = GlobalShared.nRomType != (byte)Rom.JPN10;
 
 			//get settings from rom
-            if (GlobalShared.nRomType != 2)
+            if (GlobalShared.nRomType != (byte)Rom.JPN10)
             {
                 // Read only when nRomType is not 2; otherwise both spins keep their previous
                 // values and stay disabled.
@@ -756,8 +756,8 @@ namespace Temporal_Flux
             }
 
 			//enable/disable controls
-			PartyEquipSpin.Enabled = v;
-			BlackOmenStorySpin.Enabled = v;
+			PartyEquipSpin.Enabled = bUSRom;
+			BlackOmenStorySpin.Enabled = bUSRom;
 
 			//is startup location patch applied
 			if (!MForm.mnuStartupLoc.Enabled)
@@ -808,7 +808,7 @@ namespace Temporal_Flux
 				GlobalShared.WorkingData[GlobalShared.GetRomAddr(RomAddr.EpochUpgradedMusic)] = (byte)this.EpochUpgradedCombo.SelectedIndex;
 
 				// if US rom
-				if (GlobalShared.nRomType != 2)
+				if (GlobalShared.nRomType != (byte)Rom.JPN10)
 				{
                     // The late Last Village byte has no control of its own; it is copied from the
                     // byte written just above, keeping the two equal.
