@@ -559,22 +559,22 @@ namespace Temporal_Flux
            
             // Keys are display names and values are record type numbers. Add throws if a name is
             // added twice, so Init can run only once per process.
-            RecTypeDict.Add("Custom Data", 15);
-            RecTypeDict.Add("Location Events & Dialogue", 12);
-            RecTypeDict.Add("Location Exits", 9);
-            RecTypeDict.Add("Location Map", 1);
-            RecTypeDict.Add("Location Tile Assembly L12", 5);
-            RecTypeDict.Add("Location Tile Assembly L3", 7);
-            RecTypeDict.Add("Overworld Events", 2);
-            RecTypeDict.Add("Overworld Exits", 3);
-            RecTypeDict.Add("Overworld Map", 0);
-            RecTypeDict.Add("Overworld Music Transition", 4);
-            RecTypeDict.Add("Overworld Tile Assembly L12", 6);
-            RecTypeDict.Add("Overworld Tile Assembly L3", 8);
-            RecTypeDict.Add("Overworld Tile Properties", 10);
-            RecTypeDict.Add("Strings", 11);
-            RecTypeDict.Add("Substrings", 14);
-            RecTypeDict.Add("Treasure", 13);
+            RecTypeDict.Add("Custom Data", (int)RecType.CustomData);
+            RecTypeDict.Add("Location Events & Dialogue", (int)RecType.LocEvent);
+            RecTypeDict.Add("Location Exits", (int)RecType.LocExits);
+            RecTypeDict.Add("Location Map", (int)RecType.LocMap);
+            RecTypeDict.Add("Location Tile Assembly L12", (int)RecType.LocTileAsmL12);
+            RecTypeDict.Add("Location Tile Assembly L3", (int)RecType.LocTileAsmL3);
+            RecTypeDict.Add("Overworld Events", (int)RecType.OWEvent);
+            RecTypeDict.Add("Overworld Exits", (int)RecType.OWExit);
+            RecTypeDict.Add("Overworld Map", (int)RecType.OWMap);
+            RecTypeDict.Add("Overworld Music Transition", (int)RecType.OWMTD);
+            RecTypeDict.Add("Overworld Tile Assembly L12", (int)RecType.OWTileAsmL12);
+            RecTypeDict.Add("Overworld Tile Assembly L3", (int)RecType.OWTileAsmL3);
+            RecTypeDict.Add("Overworld Tile Properties", (int)RecType.OWTileProps);
+            RecTypeDict.Add("Strings", (int)RecType.Strings);
+            RecTypeDict.Add("Substrings", (int)RecType.Substrings);
+            RecTypeDict.Add("Treasure", (int)RecType.Treasure);
 
             // The list starts with one null slot for each record type, 16 in all. The RecTypeDict
             // values run from 0 to 15 with no gaps or repeats, so each value can serve as a slot
