@@ -134,17 +134,17 @@ namespace Temporal_Flux
         /// </summary>
         public Dictionary<byte, StringRec> DeepClone()
         {
-            Dictionary<byte, StringRec> newDict = new Dictionary<byte, StringRec>(StringArr.Count);
-            foreach (byte key in StringArr.Keys)
+            Dictionary<byte, StringRec> NewDict = new Dictionary<byte, StringRec>(StringArr.Count);
+            foreach (byte nIndex in StringArr.Keys)
             {
-                StringRec data = StringArr[key];
-                StringRec newData = new StringRec(data.sString, data.nStringPointerAddress, data.nStringAddress, data.nStringLength);
-                newData.sOriginal = data.sOriginal;
-                newData.nNewIndex = data.nNewIndex;
-                newDict.Add(key, newData);
+                StringRec Rec = StringArr[nIndex];
+                StringRec NewRec = new StringRec(Rec.sString, Rec.nStringPointerAddress, Rec.nStringAddress, Rec.nStringLength);
+                NewRec.sOriginal = Rec.sOriginal;
+                NewRec.nNewIndex = Rec.nNewIndex;
+                NewDict.Add(nIndex, NewRec);
             }
 
-            return newDict;
+            return NewDict;
         }
 
 
