@@ -608,7 +608,7 @@ namespace Temporal_Flux
 			
 			// Offsets in the record: 0 music, 1 layer 1-2 tileset, 2 layer 3 tileset, 3 palette, 4
 			// map, 8-9 event index, and 10-13 the left, top, right and bottom scroll limits. For
-			// example, location 3 starts 42 bytes past LocationData.
+			// example, location 3 starts 42 bytes past LocProp.
 			uint nAddr = GlobalShared.GetRomAddr(RomAddr.LocProp) + (uint)(LocationCombo.SelectedIndex * 14);
             // Stops OnChangeMap and the tileset handlers from acting as the spins are filled. The
             // explicit Change calls below do that work in order instead.

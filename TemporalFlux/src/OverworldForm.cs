@@ -1,7 +1,7 @@
 /*
  * Overworld map window, the sibling of LocationForm, drawn by cOWMap. Its state is the 23-byte
  * overworld record shown in OverworldPropertiesForm: the spins are saved into the form on focus
- * leave and pushed back on focus enter. The seven L1/L2 graphics come from the CompressedGfx
+ * leave and pushed back on focus enter. The seven L1/L2 graphics come from the LocTilesL12
  * pointer table that the location tilesets use, and the palette is a compressed record behind the
  * OWPal pointer table. Write To Memory is the only place the record (but for its events byte,
  * which the panel writes at once), the NLZ box and the map tiles are written back.
@@ -224,11 +224,11 @@ namespace Temporal_Flux
 				{
 					for (int nTileCol = 0; nTileCol < 16; nTileCol++)
 					{
-						for (int nQuarter = 0; nQuarter < 4; nQuarter++)  //Read tile data for the subtiles that make up this 16x16 tile
+						for (int nQuad = 0; nQuad < 4; nQuad++)  //Read tile data for the subtiles that make up this 16x16 tile
 						{
-							nTile = SNES.GetShort(L12TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuarter << 1));
+							nTile = SNES.GetShort(L12TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuad << 1));
 							// 512 tiles of 4 quarters fill all 2048 priority entries.
-							nTilePrior[nQuarter | (nTileCol << 2) | (nTileY << 6)] = (byte)((nTile & 0x2000) >> 13);
+							nTilePrior[nQuad | (nTileCol << 2) | (nTileY << 6)] = (byte)((nTile & 0x2000) >> 13);
 							// Overworld subtiles count from 0, 32 bytes each, up to the seven
 							// loaded graphics (0x7000 bytes).
 							PstVar.nDecodingStart = (ushort)((nTile & 0x3ff) << 5);
@@ -236,8 +236,8 @@ namespace Temporal_Flux
 							{
 								PstVar.nFlip = (byte)(nTile >> 14);
 								PstVar.nPaletteShift = (byte)((nTile & 0x1c00) >> 10);
-								PstVar.dx = (nTileCol << 4) | ((nQuarter & 0x01) << 3);
-								PstVar.dy = (nTileY << 4) | ((nQuarter & 0x02) << 2);
+								PstVar.dx = (nTileCol << 4) | ((nQuad & 0x01) << 3);
+								PstVar.dy = (nTileY << 4) | ((nQuad & 0x02) << 2);
 								PstVar.PutSubtile();
 							}
 						}
@@ -396,17 +396,17 @@ namespace Temporal_Flux
 				{
 					for (int nTileCol = 0; nTileCol < 16; nTileCol++)
 					{
-						for (int nQuarter = 0; nQuarter < 4; nQuarter++)
+						for (int nQuad = 0; nQuad < 4; nQuad++)
 						{
-							nTile = SNES.GetShort(L3TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuarter << 1));
+							nTile = SNES.GetShort(L3TileAsm, (((nTileY << 4) | (nTileCol)) << 3) + (nQuad << 1));
 							// L3 subtiles are 16 bytes each from number 0.
 							PstVar.nDecodingStart = (ushort)((nTile & 0x3ff) << 4);
 							if (PstVar.nDecodingStart < 4096)
 							{
 								PstVar.nFlip = (byte)(nTile >> 14);
 								PstVar.nPaletteShift = (byte)((nTile & 0x1c00) >> 10);
-								PstVar.dx = (nTileCol << 4) | ((nQuarter & 0x01) << 3);
-								PstVar.dy = (nTileY << 4) | ((nQuarter & 0x02) << 2);
+								PstVar.dx = (nTileCol << 4) | ((nQuad & 0x01) << 3);
+								PstVar.dy = (nTileY << 4) | ((nQuad & 0x02) << 2);
 								PstVar.PutSubtile();
 							}
 						}

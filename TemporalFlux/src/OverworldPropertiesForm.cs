@@ -1115,7 +1115,7 @@ namespace Temporal_Flux
         #region Overworld Tab
 
         /// <summary>
-        /// The record sits at OWMaps_Data + index*23, so index 2 reads from base+46. Bytes 0-6 are
+        /// The record sits at OWProp + index*23, so index 2 reads from base+46. Bytes 0-6 are
         /// the tilesets, 8 L3 tileset, 0x0A palette, 0x0B ocean palette, 0x0C-0x0F sprites, 0x10
         /// tile assembly, 0x11 map, 0x12 tile props, 0x13 music transition, 0x15 exits and 0x16
         /// events.

@@ -561,7 +561,7 @@ namespace Temporal_Flux
 			// Tech Names
 			StrSaveRec = (StrSaveRecord)GlobalState.SaveRec[(ushort)RecType.Strings][(ushort)StrRecType.TechNames];
 			// Tech names are a fixed-length table like enemy and item names, with the per-name
-			// length taken from nEnemyNameLen.
+			// length taken from EnemyTechNameLength.
 			StrSaveRec.nOrigAddr = GlobalShared.GetRomAddr(RomAddr.TechNames);
 			StrSaveRec.nRecords = GlobalShared.GetRomValue(RomValue.TechNameCount);
 			StrSaveRec.nAlphaType = AlphaType.ItemFont;

@@ -2,7 +2,7 @@
  * Lets the user build a map tile's property word from dropdowns and spin boxes, and reads an
  * existing word back into them. Any control change runs OnChangeSwatch, which rebuilds
  * nTilePropSwatch from every field. A type change first runs OnChangeTileType to enable only the
- * fields that type uses. DecodeMED goes the other way, so a caller sets nTilePropSwatch and then
+ * fields that type uses. DecodeSwatch goes the other way, so a caller sets nTilePropSwatch and then
  * calls it. The shared bNoUpdate flag stops control events raised during setup, decoding or a
  * rebuild from rebuilding the word halfway through.
  */
@@ -30,7 +30,7 @@ namespace Temporal_Flux
 			private uint[] nSolidQuads = new uint[12] {0x74, 0x70, 0x68, 0x6C, 0x60, 0x64, 0x80060, 0x80064, 0x8006C, 0x80068, 0x80070, 0x80074};
 			/// <summary>
 			/// Maps an AngleCombo index to the two-bit angle code stored in the word; for example,
-			/// index 0 stores 2. DecodeMED searches this table in reverse.
+			/// index 0 stores 2. DecodeSwatch searches this table in reverse.
 			/// </summary>
 			private byte[] nAngles = new byte[4] {2, 1, 0, 3};
 
@@ -808,7 +808,7 @@ namespace Temporal_Flux
 		/// <summary>
 		/// Sets the fields of the tile type from the current tile data.
 		/// </summary>
-		public void DecodeMED()
+		public void DecodeSwatch()
 		{
 			// The flag is held for the whole decode. Setting the type still runs OnChangeTileType
 			// to update which fields are enabled, but it doesn't rebuild the word.

@@ -272,11 +272,11 @@ namespace Temporal_Flux
 				DrawSelectedTile(0);
 
 				// Only location maps, and only when a real or replayed click supplied a sender,
-				// reset the property swatch to 0 and decode again through DecodeMED.
+				// reset the property swatch to 0 and decode again through DecodeSwatch.
 				if (nActiveForm == 0 && sender != null)
 				{
 					MForm.TPropForm.nTilePropSwatch = 0;
-					MForm.TPropForm.DecodeMED();
+					MForm.TPropForm.DecodeSwatch();
 				}
 
 				// create a copy not locked by the bitmap

@@ -87,7 +87,7 @@ namespace Temporal_Flux
 						}
 						else if (nSolid >= 0x08 && nSolid < 0x58)
 						{
-							// Rounded corner: the corner bits read as TilePropsForm.DecodeMED
+							// Rounded corner: the corner bits read as TilePropsForm.DecodeSwatch
 							// reads them (0 NW, 1 NE, 2 SW, 3 SE), reversed by bit 19.
 							int nCorner = (int)(((nSolid >> 2) - 2) & 3);
 							if ((nProp & 0x80000) == 0x80000)

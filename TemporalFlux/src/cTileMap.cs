@@ -573,7 +573,7 @@ namespace Temporal_Flux {
                 // The low two bits are the layer 1 and layer 2 tile-number high bits. They are
                 // dropped so the swatch carries only the properties.
                 MForm.TPropForm.nTilePropSwatch = nProp & 0xFFFFFC;
-                MForm.TPropForm.DecodeMED();
+                MForm.TPropForm.DecodeSwatch();
                 GlobalState.RecentMap = this;
             } else {
                 if (LocForm.mnuSolidity.Checked) {
