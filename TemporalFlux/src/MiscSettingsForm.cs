@@ -747,7 +747,7 @@ namespace Temporal_Flux
 			bool bUSRom = GlobalShared.nRomType != (byte)Rom.JPN10;
 
 			//get settings from rom
-            if (GlobalShared.nRomType != (byte)Rom.JPN10)
+            if (bUSRom)
             {
                 // Read only when nRomType is not 2; otherwise both spins keep their previous
                 // values and stay disabled.
